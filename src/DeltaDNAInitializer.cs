@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class DeltaDNAInitializer : MonoBehaviour {
+	
+	public static bool initialized = false;
+	
+	void Start () 
+	{	
+		// Using the singleton pattern
+		if (!initialized)
+		{
+			DeltaDNA.SDK.Instance.Settings.DebugMode = true;
+			DeltaDNA.SDK.Instance.ClientVersion = "1.6.1";
+			// Reads keys set by TelteRex.ReadSerialFile, so that must run first.
+			DeltaDNA.SDK.Instance.StartSDK(TelteRex.DELTADNA_KEY_DEV,
+		                               TelteRex.DELTADNA_URL_COLLECT,
+		                               TelteRex.DELTADNA_URL_ENGAGE,
+		                               DeltaDNA.SDK.AUTO_GENERATED_USER_ID);
+		}
+		initialized = true;
+	}
+}

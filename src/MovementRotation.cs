@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class MovementRotation : MonoBehaviour {
+    
+    public bool m_ignoreY = true;
+
+    public float m_turnSpeed = 1;
+
+    private Vector3    _lastPosition;
+    private Quaternion _targetRotation;
+
+    void Start() {
+        _lastPosition  = transform.localPosition;
+        _targetRotation = transform.rotation;
+    }
+
+    /// <summary>
+    /// Faces the object along its local-space movement; the turn rate is in degrees per second.
+    /// </summary>
+    void Update() {
+        if (_lastPosition != transform.localPosition) {
+            Vector3 direction = transform.localPosition - _lastPosition;
+            if (m_ignoreY) {
+                direction.y = 0;
+            }
+            // Skips movement with no horizontal part, since LookRotation of a zero vector has no
+            // direction to face.
+            if (direction != Vector3.zero) {
+                _targetRotation = Quaternion.LookRotation(direction);
+            }
+            _lastPosition = transform.localPosition;
+        }
+
+        if (transform.rotation != _targetRotation) {
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, _targetRotation, m_turnSpeed * Time.deltaTime);
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class TriggerAniOnPlay : PlayAndComplete
+{
+	public Animator m_target;
+	public string m_trigger = "TakeOff";
+	
+	public override void Play()
+	{
+		// This only logs the object's path; the SetTrigger call below still runs on the null
+		// target.
+		if (m_target == null)
+		{
+			Debug.Log ("ERROR FOUND");
+			if (transform.parent != null)
+			{
+				Debug.Log(transform.parent.name + ", "  + name);
+			}
+			else
+			{
+				Debug.Log(name);
+			}
+		}
+		// The trigger name must match a trigger on the Animator.
+		this.m_target.SetTrigger (this.m_trigger);
+		this.Complete();
+	}
+}
