@@ -130,6 +130,11 @@ public class IAPContainer : MonoBehaviour
 		);
 	}
 	
+	public void ShowLockScreen()
+	{
+		StartCoroutine( ShowLockScreen( 0f ) );
+	}
+
 	public IEnumerator ShowLockScreen(float waitTime)
 	{
 		// The lock slides from bottom centre (0.5, 0) toward its scene anchor while fading in.

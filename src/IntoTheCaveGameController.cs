@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using com.bravavel.ActionChain.Actions;
 using com.bravavel.ActionChain;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using UnityEngine;
 using com.bravavel.ActionChain;
 using com.bravavel.util;
-using com.bravavel.interfaces;
 
 public class IntroCutscene : PlayAndComplete
 {

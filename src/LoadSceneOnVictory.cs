@@ -5,7 +5,8 @@ using com.bravavel.util;
 
 public enum LoadType
 {
-    Normal, Mission, MissionReversed
+    Normal, Mission, MissionReversed,
+    Loading = Normal
 }
 
 // Put this component on a scene that you want to load once the player reaches

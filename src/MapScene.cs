@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Collections;
 using com.bravavel.ActionChain;
-using com.dalvania.nelly;
 using com.bravavel.util;
 using UnityEngine.UI;
 

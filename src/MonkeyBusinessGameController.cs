@@ -1,4 +1,3 @@
-using com.bravavel.ActionChain.Actions;
 using com.bravavel.ActionChain;
 
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using com.bravavel.ActionChain.Actions;
 using com.bravavel.ActionChain;
 using System.Collections;
 

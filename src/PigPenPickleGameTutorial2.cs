@@ -46,23 +46,23 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 		// The gesture path is built from the hand's world position read when Play runs, before the
 		// fade delays, so Play must first reset the hand to _startHandPos or each replay drifts
 		// further from it.
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-					new ActionChain.CallFunction(()=> {
+		_disposer.add(_chain.run(new Sequence(
+					new CallFunction(()=> {
 						// If the player finishes the drag first, CompleteEarly stops this chain
 						// and completes the step at once instead of waiting for the animation.
 						_disposer.connect(m_dragDistPerc.Complete, CompleteEarly);
 					}),
-					new ActionChain.Parallel(
-						new ActionChain.Sequence(
-							new ActionChain.PlaySound(m_soundFx.GetClip(SCREW_2))
+					new Parallel(
+						new Sequence(
+							new PlaySound(m_soundFx.GetClip(SCREW_2))
 						),
-						new ActionChain.Sequence(
-							new ActionChain.Delay(1f),
-							new ActionChain.CallFunction(()=>m_tutorialHand.MouseDown()),
-							new ActionChain.Delay(0.125f),
-							new ActionChain.CallFunction(()=>m_tutorialHand.Show(false)),
-							new ActionChain.Delay(m_tutorialHand.fadeDuration),
-							new ActionChain.PlayLTween(
+						new Sequence(
+							new Delay(1f),
+							new CallFunction(()=>m_tutorialHand.MouseDown()),
+							new Delay(0.125f),
+							new CallFunction(()=>m_tutorialHand.Show(false)),
+							new Delay(m_tutorialHand.fadeDuration),
+							new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y - 0.2f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z),
@@ -70,7 +70,7 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 							),
-							new ActionChain.CallFunction(SecondMouseMove)
+							new CallFunction(SecondMouseMove)
 						)
 					)
 				)));
@@ -82,8 +82,8 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 	/// </summary>
 	protected void SecondMouseMove()
 	{
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.PlayLTween(
+		_disposer.add(_chain.run(new Sequence(
+						new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y + 0.275f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z),
@@ -91,13 +91,13 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y + 0.1f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 								),
-						new ActionChain.Delay(.5f),
-						new ActionChain.CallFunction(()=>m_tutorialHand.MouseUp()),
-						new ActionChain.Delay(1f),
-						new ActionChain.Delay(m_tutorialHand.clickDuration),
-						new ActionChain.CallFunction(()=>m_tutorialHand.Hide(false)),
-						new ActionChain.Delay(m_tutorialHand.fadeDuration),
-						new ActionChain.CallFunction(Complete)
+						new Delay(.5f),
+						new CallFunction(()=>m_tutorialHand.MouseUp()),
+						new Delay(1f),
+						new Delay(m_tutorialHand.clickDuration),
+						new CallFunction(()=>m_tutorialHand.Hide(false)),
+						new Delay(m_tutorialHand.fadeDuration),
+						new CallFunction(Complete)
 						)));
 	}
 
@@ -117,18 +117,18 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 	{
 		m_tutorialHand.transform.localPosition = _startHandPos;
 
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.CallFunction(() => {
+		_disposer.add(_chain.run(new Sequence(
+						new CallFunction(() => {
 							_disposer.connect(m_dragDistPerc.Complete, CompleteEarly);
 						}),
-						new ActionChain.Delay(1f),
-						new ActionChain.Parallel(
-							new ActionChain.CallFunction(()=>m_tutorialHand.MouseDown()),
-							new ActionChain.Sequence(
-								new ActionChain.Delay(0.125f),
-								new ActionChain.CallFunction(()=>m_tutorialHand.Show(false)),
-								new ActionChain.Delay(m_tutorialHand.fadeDuration),
-								new ActionChain.PlayLTween(
+						new Delay(1f),
+						new Parallel(
+							new CallFunction(()=>m_tutorialHand.MouseDown()),
+							new Sequence(
+								new Delay(0.125f),
+								new CallFunction(()=>m_tutorialHand.Show(false)),
+								new Delay(m_tutorialHand.fadeDuration),
+								new PlayLTween(
 									LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 										new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 										new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y - 0.2f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z),
@@ -136,7 +136,7 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 										new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z)},
 										1f)
 								),
-								new ActionChain.CallFunction(SecondMouseMoveInactive)
+								new CallFunction(SecondMouseMoveInactive)
 							)
 						)
 					)));
@@ -148,8 +148,8 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 	/// </summary>
 	protected void SecondMouseMoveInactive()
 	{
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.PlayLTween(
+		_disposer.add(_chain.run(new Sequence(
+						new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y + 0.275f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z),
@@ -157,11 +157,11 @@ public class PigPenPickleGameTutorial2 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.y + 0.1f * TURN_RADIUS_FACTOR, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 								),
-						new ActionChain.Delay(.5f),
-						new ActionChain.CallFunction(()=>m_tutorialHand.MouseUp()),
-						new ActionChain.Delay(1f),
-						new ActionChain.Delay(m_tutorialHand.clickDuration),
-						new ActionChain.CallFunction(m_tutorialHand.Hide)
+						new Delay(.5f),
+						new CallFunction(()=>m_tutorialHand.MouseUp()),
+						new Delay(1f),
+						new Delay(m_tutorialHand.clickDuration),
+						new CallFunction(m_tutorialHand.Hide)
 					)));
 	}
 

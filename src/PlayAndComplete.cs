@@ -23,7 +23,7 @@ public abstract class PlayAndComplete : MonoBehaviour, IPlayAndComplete
 	/// <summary>
 	/// Subclasses decide what halting means; this base only handles completion.
 	/// </summary>
-	public virtual void Stop(bool triggerComplete)
+	public virtual void Stop(bool triggerComplete = false)
 	{
 		if (triggerComplete) {
 			Complete();

@@ -39,23 +39,23 @@ public class PopcornChickenTutorial1 : PlayAndComplete
     {
         m_tutorialHand.gameObject.SetActive(true);
 
-        var sequence = new ActionChain.Sequence(
-            new ActionChain.Parallel(
-                new ActionChain.PlaySound(m_soundFx.m_audioSource, m_soundFx.GetClip(TUT1)),
-                new ActionChain.Sequence(
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.5f, 0.5f),
-                    new ActionChain.CallFunction(()=>m_tutorialHand.Show(false)),
-                    new ActionChain.Delay(m_tutorialHand.fadeDuration + 0.1f),
-                    new ActionChain.CallFunction(()=>m_tutorialHand.MouseDown()),
-                    new ActionChain.Delay(m_tutorialHand.clickDuration + 0.25f),
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.25f, 0.75f, 0.5f),
-                    new ActionChain.CallFunction(()=>m_tutorialHand.MouseUp()),
-                    new ActionChain.Delay(m_tutorialHand.clickDuration + 0.25f),
-                    new ActionChain.CallFunction(()=>m_tutorialHand.Hide()),
-                    new ActionChain.Delay(m_tutorialHand.fadeDuration)
+        var sequence = new Sequence(
+            new Parallel(
+                new PlaySound(m_soundFx.m_audioSource, m_soundFx.GetClip(TUT1)),
+                new Sequence(
+                    new MoveRect(m_tutorialHand.gameObject, 0.5f, 0.5f),
+                    new CallFunction(()=>m_tutorialHand.Show(false)),
+                    new Delay(m_tutorialHand.fadeDuration + 0.1f),
+                    new CallFunction(()=>m_tutorialHand.MouseDown()),
+                    new Delay(m_tutorialHand.clickDuration + 0.25f),
+                    new MoveRect(m_tutorialHand.gameObject, 0.25f, 0.75f, 0.5f),
+                    new CallFunction(()=>m_tutorialHand.MouseUp()),
+                    new Delay(m_tutorialHand.clickDuration + 0.25f),
+                    new CallFunction(()=>m_tutorialHand.Hide()),
+                    new Delay(m_tutorialHand.fadeDuration)
                 )
             ),
-            new ActionChain.CallFunction(()=> {
+            new CallFunction(()=> {
                 // The inactivity watcher is switched back on only after the hand has faded, so it
                 // cannot fire while the hint is still showing.
                 _inactiveSignaler.Running = true;
@@ -65,7 +65,7 @@ public class PopcornChickenTutorial1 : PlayAndComplete
 
         // Only complete the tutorial if it is the first time playing
         if (PopcornChickenGameController.FirstTimePlayed) {
-            sequence.add(new ActionChain.CallFunction(Complete));
+            sequence.add(new CallFunction(Complete));
         }
 
         _disposer.add(_chain.run(sequence));

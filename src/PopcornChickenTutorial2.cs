@@ -37,12 +37,12 @@ public class PopcornChickenTutorial2 : PlayAndComplete
 
         m_tutorialHand.gameObject.SetActive(true);
 
-        var sequence = new ActionChain.Sequence(
-            new ActionChain.Parallel(
-                new ActionChain.PlaySound(m_soundFx.m_audioSource, m_soundFx.GetClip(TUT1)),
-                new ActionChain.Sequence(
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.33f, 0.45f),
-                    new ActionChain.CallFunction(()=> {
+        var sequence = new Sequence(
+            new Parallel(
+                new PlaySound(m_soundFx.m_audioSource, m_soundFx.GetClip(TUT1)),
+                new Sequence(
+                    new MoveRect(m_tutorialHand.gameObject, 0.33f, 0.45f),
+                    new CallFunction(()=> {
                         m_tutorialHand.Show(false);
                         // The wipe image fades in over the same fadeDuration as the hand, so the
                         // two appear together.
@@ -52,13 +52,13 @@ public class PopcornChickenTutorial2 : PlayAndComplete
                             }
                         );
                     }),
-                    new ActionChain.Delay(m_tutorialHand.fadeDuration + 0.1f),
-                    new ActionChain.CallFunction(()=>m_tutorialHand.MouseDown()),
-                    new ActionChain.Delay(m_tutorialHand.clickDuration + 0.25f),
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.5f, 0.45f, 0.25f),
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.33f, 0.45f, 0.25f),
-                    new ActionChain.MoveRect(m_tutorialHand.gameObject, 0.5f, 0.45f, 0.25f),
-                    new ActionChain.CallFunction(()=>{
+                    new Delay(m_tutorialHand.fadeDuration + 0.1f),
+                    new CallFunction(()=>m_tutorialHand.MouseDown()),
+                    new Delay(m_tutorialHand.clickDuration + 0.25f),
+                    new MoveRect(m_tutorialHand.gameObject, 0.5f, 0.45f, 0.25f),
+                    new MoveRect(m_tutorialHand.gameObject, 0.33f, 0.45f, 0.25f),
+                    new MoveRect(m_tutorialHand.gameObject, 0.5f, 0.45f, 0.25f),
+                    new CallFunction(()=>{
                         m_tutorialHand.Hide(false);
                         // The wipe fades out together with the hand; its object is deactivated
                         // only after the final delay, so the fade is not cut short.
@@ -68,10 +68,10 @@ public class PopcornChickenTutorial2 : PlayAndComplete
                             }
                         );
                     }),
-                    new ActionChain.Delay(m_tutorialHand.fadeDuration)
+                    new Delay(m_tutorialHand.fadeDuration)
                 )
             ),
-            new ActionChain.CallFunction(()=> {
+            new CallFunction(()=> {
                 _inactiveSignaler.Running = true;
                 m_tutorialHand.gameObject.SetActive(false);
                 m_wipeImage.gameObject.SetActive(false);
@@ -80,7 +80,7 @@ public class PopcornChickenTutorial2 : PlayAndComplete
 
         // Only complete the tutorial if it is the first time playing
         if (PopcornChickenGameController.FirstTimePlayed) {
-            sequence.add(new ActionChain.CallFunction(Complete));
+            sequence.add(new CallFunction(Complete));
         }
 
         _disposer.add(_chain.run(sequence));

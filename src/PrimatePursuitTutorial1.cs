@@ -50,20 +50,20 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 		// after the second clip ends.
 		_inactiveSignaler.Running = false;
 
-		var sequence = new ActionChain.Sequence(
-			new ActionChain.Delay(0.3f),
-			new ActionChain.PlaySound(m_soundFx.GetClip(_introVO[0])),
-			new ActionChain.Parallel(
-				new ActionChain.PlaySound(m_soundFx.GetClip(_introVO[1])),
-				new ActionChain.Sequence(
-					new ActionChain.CallFunction(()=>{
+		var sequence = new Sequence(
+			new Delay(0.3f),
+			new PlaySound(m_soundFx.GetClip(_introVO[0])),
+			new Parallel(
+				new PlaySound(m_soundFx.GetClip(_introVO[1])),
+				new Sequence(
+					new CallFunction(()=>{
 						// The hand chain runs separately from this sequence, so the Parallel waits
 						// only for the second clip, not for the hand.
 						ShowHandGraphicSequence();
 					})
 				)
 			),
-			new ActionChain.CallFunction(()=>{
+			new CallFunction(()=>{
 				_inactiveSignaler.Running = true;
 			})
 		);
@@ -74,7 +74,7 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 
 		// Only complete the tutorial if it is the first time playing
 		if (PrimatePursuitGameController.FirstTimePlayed) {
-			sequence.add(new ActionChain.CallFunction(Complete));
+			sequence.add(new CallFunction(Complete));
 		}
 
 		_disposer.add(_chain.run(sequence));
@@ -88,21 +88,21 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 	{
 		m_tutorialHand.gameObject.transform.position = _tutorialHandStartPos;
 
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.Sequence(
-							new ActionChain.CallFunction(()=>m_tutorialHand.Show(false)),
-							new ActionChain.Delay(m_tutorialHand.fadeDuration),
-							new ActionChain.CallFunction(()=>m_tutorialHand.MouseDown()),
-							new ActionChain.Delay(m_tutorialHand.clickDuration),
-							new ActionChain.CallFunction(RotateHandFirstHalf)
+		_disposer.add(_chain.run(new Sequence(
+						new Sequence(
+							new CallFunction(()=>m_tutorialHand.Show(false)),
+							new Delay(m_tutorialHand.fadeDuration),
+							new CallFunction(()=>m_tutorialHand.MouseDown()),
+							new Delay(m_tutorialHand.clickDuration),
+							new CallFunction(RotateHandFirstHalf)
 						)
 					)));
 	}
 
 	protected void RotateHandFirstHalf()
 	{
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.PlayLTween(
+		_disposer.add(_chain.run(new Sequence(
+						new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y - 0.2f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.z),
@@ -110,14 +110,14 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 							),
-						new ActionChain.CallFunction(RotateHandSecondHalf)
+						new CallFunction(RotateHandSecondHalf)
 					)));
 	}
 
 	protected void RotateHandSecondHalf()
 	{
-		_disposer.add(_chain.run(new ActionChain.Sequence(
-						new ActionChain.PlayLTween(
+		_disposer.add(_chain.run(new Sequence(
+						new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y + 0.275f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.z),
@@ -125,7 +125,7 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x + 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y + 0.0f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 								),
-						new ActionChain.CallFunction(RotateHandThirdHalf)
+						new CallFunction(RotateHandThirdHalf)
 					)));
 	}
 
@@ -134,9 +134,9 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 	/// </summary>
 	protected void RotateHandThirdHalf()
 	{
-		_disposer.add(_chain.run(new ActionChain.Parallel(
+		_disposer.add(_chain.run(new Parallel(
 						// Hand returns back to spot
-						new ActionChain.PlayLTween(
+						new PlayLTween(
 								LeanTween.move(m_tutorialHand.gameObject, new Vector3[] {
 									new Vector3(m_tutorialHand.gameObject.transform.position.x, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z),
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y - 0.2f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.z),
@@ -144,11 +144,11 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 									new Vector3(m_tutorialHand.gameObject.transform.position.x - 0.4f * _turnRadiusFactor, m_tutorialHand.gameObject.transform.position.y, m_tutorialHand.gameObject.transform.position.z)},
 									1f)
 								),
-						new ActionChain.Sequence(
-							new ActionChain.Delay(0.25f),
-							new ActionChain.CallFunction(m_tutorialHand.Hide),
-							new ActionChain.Delay(m_tutorialHand.fadeDuration),
-							new ActionChain.CallFunction(Complete)
+						new Sequence(
+							new Delay(0.25f),
+							new CallFunction(m_tutorialHand.Hide),
+							new Delay(m_tutorialHand.fadeDuration),
+							new CallFunction(Complete)
 						)
 					)));
 	}

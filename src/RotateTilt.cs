@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.rasa.user;
 using com.bravavel.util;
 
 /// <summary>

@@ -35,7 +35,7 @@ public class S2OmnitureTracker : MonoBehaviour
 		SendInformation("exit",m_trackWorld,true);
 	}
 
-	public void SendInformation(string action, bool includeWorld, bool includeTime)
+	public void SendInformation(string action, bool includeWorld = false, bool includeTime = false)
 	{
 		Dictionary<string,string> dict = new Dictionary<string, string>();
 		dict.Add("pageName",_pageName);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using com.bravavel.util;
-using com.bravavel.interfaces;
 using com.bravavel.ActionChain;
 
 public class SeaChickenMissionIntroCutscene : PlayAndComplete

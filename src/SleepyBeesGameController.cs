@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using com.bravavel.ActionChain;
-using com.bravavel.audio;
 
 /// <summary>
 /// Game 1 ends when every entry in m_game1Complete has completed; game 2 ends on a successful line

@@ -94,7 +94,7 @@ public class SoundFXPlayer : MonoBehaviour
 	/// Returns false only when the name was never loaded; true does not mean the clip played, since
 	/// a non-queued request is dropped while the main source is busy.
 	/// </summary>
-	public bool PlaySoundFX(string sClipName, bool addToQueue, float volume = 1, bool overrideQueue = false)
+	public bool PlaySoundFX(string sClipName, bool addToQueue = false, float volume = 1, bool overrideQueue = false)
 	{
         if (!_clips.ContainsKey(sClipName))
         {
@@ -107,7 +107,7 @@ public class SoundFXPlayer : MonoBehaviour
 		return true;
 	}
 	
-	public void PlayRandomFX(string[] aClips, bool addToQueue, float volume = 1, bool overrideQueue = false)
+	public void PlayRandomFX(string[] aClips, bool addToQueue = false, float volume = 1, bool overrideQueue = false)
 	{
 		// Throws on an empty array or an unloaded name, because there is no ContainsKey check
 		// here.

@@ -6,7 +6,7 @@ public class SpaceTransform : MonoBehaviour
 	/// Pins the anchors to the viewport point, so the rect follows the object relative to its
 	/// parent, assumed to cover the screen. A null camera means Camera.main.
 	/// </summary>
-	public static void WorldToViewport(RectTransform vpTrans, GameObject worldObject, Camera camera = null)
+	public static Vector2 WorldToViewport(RectTransform vpTrans, GameObject worldObject, Camera camera = null)
 	{
 		Camera targetCamera = camera == null ? Camera.main : camera;
 		// The depth component is dropped; objects behind the camera still get a position.
@@ -14,15 +14,17 @@ public class SpaceTransform : MonoBehaviour
 		
 		vpTrans.anchorMin = canvPos;
 		vpTrans.anchorMax = canvPos;
+		return canvPos;
 	}
 	
-	public static void WorldToViewport(RectTransform vpTrans, Vector3 worldPos, Camera camera = null)
+	public static Vector2 WorldToViewport(RectTransform vpTrans, Vector3 worldPos, Camera camera = null)
 	{
 		Camera targetCamera = camera == null ? Camera.main : camera;
 		Vector2 canvPos = targetCamera.WorldToViewportPoint(worldPos);
 		
 		vpTrans.anchorMin = canvPos;
 		vpTrans.anchorMax = canvPos;
+		return canvPos;
 	}	
 	
 	public static Vector2 WorldToViewportCoord(GameObject worldObject, Camera camera = null)

@@ -1,6 +1,5 @@
 using UnityEngine;
 using com.bravavel.util;
-using com.bravavel.interfaces;
 using com.bravavel.ActionChain;
 
 public class SubsequentCutscene : PlayAndComplete {

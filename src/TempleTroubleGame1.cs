@@ -1,10 +1,4 @@
 using UnityEngine;
-using com.rasa.db;
-using com.rasa.data.inited;
-using com.dorvora;
-using com.rasa.Rescue;
-using com.rasa.audio;
-using com.rasa.user;
 using com.bravavel.util;
 using com.bravavel.ActionChain;
 

@@ -54,6 +54,11 @@ public class TutorialHand : MonoBehaviour
 		LeanTween.scale( m_target, Vector3.one, m_clickDuration).setEase(LeanTweenType.easeOutQuad);
 	}
 
+	public void Show()
+	{
+		Show( false );
+	}
+
 	public void Show( bool cancelPreviousTweens = false )
 	{
 		if( cancelPreviousTweens ) {
@@ -68,6 +73,11 @@ public class TutorialHand : MonoBehaviour
 					m_canvasGroup.alpha = alpha;
 				}
 			);
+	}
+
+	public void Hide()
+	{
+		Hide( false );
 	}
 
 	public void Hide( bool cancelPreviousTweens = false )

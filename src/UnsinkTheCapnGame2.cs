@@ -2,10 +2,7 @@ using System;
 using com.bravavel;
 using com.bravavel.ActionChain;
 using com.bravavel.util;
-using s2;
-using Signals;
 using UnityEngine;
-using UnityUiLoader;
 
 /// <summary>
 /// CAPN DAM - Launching Pear Buoy

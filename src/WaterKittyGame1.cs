@@ -1,9 +1,8 @@
 using System;
 using com.bravavel;
 using com.bravavel.ActionChain;
-using Signals;
+using com.bravavel.util;
 using UnityEngine;
-using UnityUiLoader;
 using Random = UnityEngine.Random;
 
 /// <summary>

@@ -150,7 +150,7 @@ public class WaterKittyGame2 : PlayAndComplete
     {
         // Holding the connection lets PrepareForNextClick dispose it after the third click, so
         // hints stop once the exam is over.
-        _inactivitySignal = _inactiveSignaler.InactiveSignal.connect<bool>(HandleInactivity, false);
+        _inactivitySignal = _inactiveSignaler.InactiveSignal.connect(HandleInactivity, false);
 
         _disposer.connect(m_marshallClicked.ClickedSignal, HandleMarshallClick);
         _active = true;

@@ -16,7 +16,7 @@ namespace com.bravavel.ActionChain
 	
 		protected bool 		_bSetValues = true;
 
-		public  MoveRect( GameObject go, float x, float y, float duration )
+		public  MoveRect( GameObject go, float x, float y, float duration = 0 )
 		{
 			_rect = go.GetComponent<RectTransform>();
 			_endVec = new Vector2(x, y);

@@ -36,6 +36,16 @@ namespace com.bravavel.util
 			}
 		}
 		
+		/// <summary>
+		/// Reads the same value as _.
+		/// </summary>
+		public T value
+		{
+			get {
+				return _;
+			}
+		}
+		
 		public Signal<T,T> changed
 		{
 			get {

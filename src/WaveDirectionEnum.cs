@@ -1,0 +1,5 @@
+public enum WaveDirectionEnum
+{
+	Left,
+	Right,
+}
