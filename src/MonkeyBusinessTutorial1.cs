@@ -111,7 +111,7 @@ public class MonkeyBusinessTutorial1 : PlayAndComplete
 	/// <summary>
 	/// Does nothing on a first play, so the full hint cannot be cut short.
 	/// </summary>
-	public override void Stop(bool triggerComplete)
+	public override void Stop(bool triggerComplete = false)
 	{
 		if(MonkeyBusinessGameController.FirstTimePlayed)
 			return;

@@ -129,7 +129,7 @@ public class MonkeyBusinessTutorial2 : PlayAndComplete
 		)));
 	}
 	
-	public override void Stop(bool triggerComplete)
+	public override void Stop(bool triggerComplete = false)
 	{	
 		// On a first play, Stop is ignored and the hint runs to the end.
 		if(MonkeyBusinessGameController.FirstTimePlayed)

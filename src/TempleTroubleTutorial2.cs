@@ -112,7 +112,7 @@ public class TempleTroubleTutorial2 : PlayAndComplete
 		_disposer.add(_chain.run(chain));
 	}
 
-	public override void Stop( bool triggerComplete )
+	public override void Stop( bool triggerComplete = false )
 	{
 		if(TempleTroubleGameController.FirstTimePlayed) {
 			return;

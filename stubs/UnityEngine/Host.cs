@@ -106,6 +106,7 @@ namespace UnityEngine
 			quitRequested = false;
 			internetReachable = true;
 			Time.Reset();
+			StandInState.Reset();
 			Application.loadedLevelName = "";
 		}
 
@@ -168,9 +169,21 @@ namespace UnityEngine
 
 		// ---- lifecycle ----
 
+		/// Creates a component as Unity's serializer leaves it: serialized fields of serializable
+		/// classes, arrays and lists are never null.
 		internal static Component CreateComponent(Type type)
 		{
-			return (Component)Activator.CreateInstance(type, true);
+			var c = (Component)Activator.CreateInstance(type, true);
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					if (f.IsInitOnly || f.IsNotSerialized || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || f.GetValue(c) != null) continue;
+					Type ft = f.FieldType;
+					if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(c, Activator.CreateInstance(ft));
+					else if (ft.IsClass && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && ft != typeof(string) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+				}
+			}
+			return c;
 		}
 
 		/// A component whose GameObject is active in the hierarchy: Awake, then OnEnable if enabled.

@@ -24,11 +24,12 @@ namespace UnityEngine
 
     public enum GradientMode { Blend = 0, Fixed = 1 }
 
+    // Keys are [SerializeField] so that Instantiate copies them.
     [Serializable]
     public class Gradient
     {
-        GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
-        GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
+        [SerializeField] GradientColorKey[] m_colorKeys = { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
+        [SerializeField] GradientAlphaKey[] m_alphaKeys = { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
 
         public GradientMode mode = GradientMode.Blend;
 
