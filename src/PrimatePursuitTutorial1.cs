@@ -153,7 +153,7 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 					)));
 	}
 
-	public override void Stop(bool triggerComplete)
+	public override void Stop(bool triggerComplete = false)
 	{
 		if (PrimatePursuitGameController.FirstTimePlayed) {
 			return;

@@ -173,7 +173,7 @@ public class FrameworkTests
 	public void PlaySoundFinishesWhenItsClipHasEnded()
 	{
 		Host.Reset();
-		var clip = FrameworkTestClips.Make(1f);
+		var clip = AudioClip.Create("line", 1f);
 		var actor = new GameObject("voice");
 		var chain = actor.AddComponent<ActionChain>();
 		int done = 0;

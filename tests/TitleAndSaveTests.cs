@@ -28,9 +28,13 @@ public class TitleAndSaveTests : GameTest
 		Host.Run(4f);
 		Assert.False(ryder.GetBool("Talking"));
 
-		Vector3 scale = title.m_playButton.transform.localScale;
-		Host.Run(11f);
-		Assert.NotEqual(scale, title.m_playButton.transform.localScale);
+		// Idle past the first inactive time: the timeout line plays again and the button bounces.
+		int bouncingFrames = 0;
+		for (int i = 0; i < 330; i++) {
+			Host.Frame(1f / 30f);
+			if (title.m_playButton.transform.localScale.x > 1.01f) bouncingFrames++;
+		}
+		Assert.True(bouncingFrames > 0);
 
 		title.m_playButton.GetComponent<Button>().onClick.Invoke();
 		Host.Run(3f);

@@ -194,7 +194,11 @@ namespace UnityEngine
             return fallback;
         }
 
-        public void SetBool(string name, bool value) { m_params[name] = value; }
+        public void SetBool(string name, bool value)
+        {
+            if (GetBool(name) != value) Debug.Log("Animator: " + this.name + " " + name + " = " + value);
+            m_params[name] = value;
+        }
         public void SetBool(int id, bool value) { SetBool(Name(id), value); }
         public bool GetBool(string name)
         {

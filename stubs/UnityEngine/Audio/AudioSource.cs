@@ -95,6 +95,7 @@ namespace UnityEngine
         public void Play()
         {
             if (clip == null || !CanPlay()) return;
+            Debug.Log("Audio: " + name + " plays " + clip.name);
             m_playing = true;
             m_paused = false;
             m_time = 0f;
@@ -121,6 +122,7 @@ namespace UnityEngine
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (clip == null || !CanPlay()) return;
+            Debug.Log("Audio: " + name + " plays " + clip.name);
             float p = Math.Abs(m_pitch);
             if (p > 0f) m_oneShots.Add(clip.length / p);
         }
