@@ -4,7 +4,7 @@ using com.bravavel.ActionChain;
 
 /// <summary>
 /// Reload hint: the hand presses on the scribble area and rubs back and forth over it. The
-/// controller speaks the lines, so this plays no voice; it never waits on CompletedSignal.
+/// controller speaks the lines, so this plays no voice, and it does not wait for CompletedSignal.
 /// </summary>
 public class UpPupAndAwayGameTutorial1 : PlayAndComplete
 {

@@ -4,7 +4,7 @@ using com.bravavel.ActionChain;
 
 /// <summary>
 /// Shooting hint: the hand taps the tap area once. The controller speaks the lines, so this plays
-/// no voice; it never waits on CompletedSignal.
+/// no voice, and it does not wait for CompletedSignal.
 /// </summary>
 public class UpPupAndAwayGameTutorial2 : PlayAndComplete
 {

@@ -52,8 +52,8 @@ public class MiniGames14Tests : GameTest
 		_sound = Add<SoundFXPlayer>("SoundFX");
 		_sound.m_audioSource = _sound.gameObject.AddComponent<AudioSource>();
 		_sound.m_oneShotAudioSources = new[] { _sound.gameObject.AddComponent<AudioSource>(), _sound.gameObject.AddComponent<AudioSource>() };
-		_hand = Add<TutorialHand>("Hand");
-		_hand.m_target = Add<RectTransform>("HandImage");
+		_hand = new GameObject("Hand", typeof(RectTransform), typeof(TutorialHand)).GetComponent<TutorialHand>();
+		_hand.m_target = _hand.GetComponent<RectTransform>();
 		_hand.m_canvasGroup = _hand.gameObject.AddComponent<CanvasGroup>();
 		_idle = Add<InactiveSignaler>("Idle");
 		_idle.m_listenForTouch = true;
@@ -212,6 +212,8 @@ public class MiniGames14Tests : GameTest
 		Assert.Equal(new[] { RescueRewards.AirOinker }, GlobalSettings.activeRewards);
 		Assert.Equal(new[] { Pup.Rubble }, GlobalSettings.activePups);
 		Host.Run(5f);
+		foreach (var e in Host.Exceptions) Console.WriteLine("EXC " + e);
+		foreach (var l in Host.Logs) Console.WriteLine("LOG " + l);
 		Assert.True(t1);
 		AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
 

@@ -1,0 +1,193 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MapSceneTests : GameTest
+{
+	static T Add<T>(string name, Transform parent = null) where T : Component
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static GameObject Child(string name, Transform parent) { return Add<Transform>(name, parent).gameObject; }
+
+	/// MapScene as its scene file joins it: the map object (inactivity, camera pans, map logic), 20
+	/// level markers under the selector controller in four sections, the zoom camera, the tutorials,
+	/// the buttons, the badges and the Jungle purchase container (hidden).
+	static MapScene MakeMap()
+	{
+		SoundFXPlayer fx = Add<SoundFXPlayer>("SoundFX");
+		fx.m_audioSource = fx.gameObject.AddComponent<AudioSource>();
+		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
+		cam.AddComponent<Camera>();
+		MoveToGameObject zoomer = cam.AddComponent<MoveToGameObject>();
+		cam.GetComponent<SnapBackToStart>().m_target = cam;
+
+		LevelSelectorController levels = Add<LevelSelectorController>("Levels");
+		levels.m_clickedAudioSource = levels.gameObject.AddComponent<AudioSource>();
+		levels.m_level17LockedTrans = Child("Lock17", null).transform;
+		levels.m_level18LockedTrans = Child("Lock18", null).transform;
+		var sections = new List<Transform>();
+		for (int i = 0; i < 20; i++) {
+			if (i % 5 == 0) {
+				sections.Add(Child("Section" + i / 5, levels.transform).transform);
+				sections[i / 5].position = new Vector3(20 * (i / 5), 0, 0);
+			}
+			GameObject marker = Child("Level" + i, sections[i / 5]);
+			marker.transform.localPosition = new Vector3(3 * (i % 5), 0, 0);
+			marker.AddComponent<BoxCollider>();
+			marker.AddComponent<MapLevel>().m_level = (LevelNameEnum)i;
+			LevelSelector selector = marker.AddComponent<LevelSelector>();
+			selector.m_priority = Child("Priority", marker.transform);
+			Add<ParticleSystem>("Flash", selector.m_priority.transform);
+			selector.m_reward = Child("Reward", marker.transform);
+			selector.m_body = Child("Body", marker.transform);
+			selector.m_body.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
+			selector.m_highlight = Add<ParticleSystem>("Highlight", marker.transform);
+		}
+
+		Transform canvas = Add<Canvas>("Canvas").transform;
+		AudioSource ui = canvas.gameObject.AddComponent<AudioSource>();
+		Button back = Add<Button>("Back", canvas), left = Add<Button>("Left", canvas), right = Add<Button>("Right", canvas);
+		ImagePulse leftPulse = left.gameObject.AddComponent<ImagePulse>(), rightPulse = Add<ImagePulse>("Pulse", right.transform);
+		leftPulse.m_target = (RectTransform)left.transform;
+		rightPulse.m_target = (RectTransform)rightPulse.transform;
+		Button play = Add<Button>("Play", canvas), zoomOut = Add<Button>("ZoomOut", canvas);
+		play.gameObject.AddComponent<CanvasGroup>();
+		play.gameObject.SetActive(false);
+		zoomOut.gameObject.SetActive(false);
+		TutorialHand hand = Add<TutorialHand>("Hand", canvas);
+		hand.m_target = (RectTransform)hand.transform;
+		hand.m_canvasGroup = hand.gameObject.AddComponent<CanvasGroup>();
+		MapBadgeController badges = Add<MapBadgeController>("Badges", canvas);
+		badges.m_badgeGridContainer = Child("Grid", badges.transform);
+		badges.m_defaultBadgeContainer = Child("Hidden", badges.transform);
+		badges.m_badges = Enumerable.Range(0, 7).Select(b => Child(((MapBadgeEnum)b).ToString(), badges.m_defaultBadgeContainer.transform)).ToArray();
+
+		IAPContainer iap = Add<IAPContainer>("IAPContainer", canvas);
+		iap.m_lockCanvasGroup = Add<CanvasGroup>("Lock", iap.transform);
+		iap.m_iapBannerCanvasGroup = Add<CanvasGroup>("Banner", iap.transform);
+		Add<Text>("Price", iap.m_iapBannerCanvasGroup.transform);
+		iap.m_parentAreaConfirm = Add<ParentsAreaConfirm>("ParentsArea", iap.transform);
+		iap.m_parentAreaConfirm.gameObject.AddComponent<CanvasGroup>();
+		iap.m_parentAreaConfirm.m_inputText = Add<Text>("Input", iap.m_parentAreaConfirm.transform);
+		iap.m_parentAreaConfirm.m_expectedValuesText = Add<Text>("Expected", iap.m_parentAreaConfirm.transform);
+		iap.m_restoreBtn = Child("Restore", iap.transform);
+		iap.m_iapProcessingScreen = Child("Processing", iap.transform);
+		iap.m_txtProcessing = Add<Text>("ProcessingText", iap.transform);
+		iap.gameObject.SetActive(false);
+
+		var root = new GameObject("MapScene");
+		root.AddComponent<InactiveSignaler>().m_listenForTouch = true;
+		MapCameraMovement pan = root.AddComponent<MapCameraMovement>();
+		pan.m_camera = cam.transform;
+		pan.m_movement = new Vector3(20, 0, 0);
+		pan.m_mapSections = sections;
+		pan.m_leftArrow = left.gameObject;
+		pan.m_rightArrow = right.gameObject;
+		pan.m_uiAudioSource = ui;
+		MapScene map = root.AddComponent<MapScene>();
+		map.m_backButton = back; map.m_leftButton = left; map.m_rightButton = right;
+		map.m_camera = cam.transform;
+		map.m_cameraZoomer = zoomer;
+		MapTutorialFirstTime first = Add<MapTutorialFirstTime>("FirstTime");
+		first.m_soundFx = fx; first.m_leftArrow = leftPulse; first.m_rightArrow = rightPulse; first.m_tutorialHand = hand;
+		map.m_firstTimeTutorial = first;
+		(map.m_expeditionQuitTutorial = Add<MapTutorialExpeditionQuit>("ExpeditionQuit")).m_soundFx = fx;
+		(map.m_nonExpeditionTutorial = Add<MapTutorialNonExpedition>("NonExpedition")).m_soundFx = fx;
+		(map.m_levelCompleteTutorial = Add<MapTutorialLevelComplete>("LevelComplete")).m_soundFx = fx;
+		map.m_soundFx = fx;
+		map.m_levelSelectController = levels;
+		map.m_tutorialHand = hand;
+		map.m_zoomedOutObjects = new[] { back.gameObject, left.gameObject, right.gameObject };
+		map.m_zoomedInObjects = new[] { play.gameObject, zoomOut.gameObject };
+		map.m_badgeController = badges;
+		map.m_uiAudioSource = ui;
+		map.m_buttonPressedAudioClip = Resources.Load<AudioClip>("Audio/ButtonPress");
+		map.m_playButton = play.GetComponent<CanvasGroup>();
+		map.m_omnitureTracker = Add<S2OmnitureTracker>("Omniture");
+		map.m_iapContainer = iap;
+		map.m_IAPBanner = iap.m_iapBannerCanvasGroup.gameObject.AddComponent<IAPBanner>();
+		map.m_ParentArea = iap.m_parentAreaConfirm;
+		back.onClick.AddListener(map.BackButtonClickedHandler);
+		left.onClick.AddListener(pan.LeftButtonClickedHandler);
+		right.onClick.AddListener(pan.RightButtonClickedHandler);
+		play.onClick.AddListener(map.PlayButtonClicked);
+		zoomOut.onClick.AddListener(map.ZoomOutButtonClicked);
+		return map;
+	}
+
+	static GameObject s_vehicle;
+
+	/// MissionLoadingScene: its vehicle (starting off screen at x = 10) and its two sounds.
+	static void BuildMissionLoading()
+	{
+		s_vehicle = new GameObject("Vehicle");
+		s_vehicle.transform.position = new Vector3(10, 0, 0);
+		var go = new GameObject("MissionLoadingScene");
+		go.AddComponent<AudioSource>();
+		go.AddComponent<AudioSource>();
+		MissionLoadingScene loading = go.AddComponent<MissionLoadingScene>();
+		loading.m_target = s_vehicle;
+		loading.m_movingAnimator = s_vehicle.AddComponent<Animator>();
+	}
+
+	static MapScene StartMap()
+	{
+		MapScene map = null;
+		Host.Build(() => map = MakeMap());
+		Host.Run(0.1f);
+		return map;
+	}
+
+	static LevelSelector Marker(MapScene map, int level)
+	{
+		return map.m_levelSelectController.GetComponentsInChildren<LevelSelector>()[level];
+	}
+
+	static string Playing(MapScene map) { return map.m_soundFx.m_audioSource.isPlaying ? map.m_soundFx.m_audioSource.clip.name : null; }
+
+	[Fact]
+	public void ArrowThenLevelTapThenPlayLoadsTheLevelsGameThroughMissionLoading()
+	{
+		Host.RegisterScene("MissionLoadingScene", BuildMissionLoading);
+		MapScene map = StartMap();
+		Assert.Contains("ryder_7_1", Playing(map));
+
+		map.m_rightButton.onClick.Invoke();
+		Assert.Equal(WorldNameEnum.BAY, GlobalSettings.curWorld);
+		Assert.True(File.Exists(Path.Combine(DataPath, "SaveData", "GameSettings.dat")));
+		Host.Run(1.2f);
+		Assert.Equal(0f, map.m_camera.position.x, 3);
+
+		LevelSelector seaChicken = Marker(map, 6);
+		Host.Send(seaChicken.gameObject, "OnMouseDown");
+		Assert.Same(seaChicken, map.m_levelSelectController.curSelected);
+		Assert.True(map.m_zoomedInObjects.All(o => o.activeSelf));
+		Assert.False(map.m_backButton.gameObject.activeSelf);
+		Host.Run(0.5f);
+		Assert.Contains("ryder_17_1", Playing(map));
+		Host.Run(1f);
+		Assert.Same(map.m_badgeController.m_badgeGridContainer.transform, map.m_badgeController.m_badges[(int)MapBadgeEnum.Zuma].transform.parent);
+
+		map.m_playButton.GetComponent<Button>().onClick.Invoke();
+		Host.Run(0.5f);
+		Assert.Empty(Host.LoadedScenes);
+		Host.Run(1f);
+		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
+		Assert.Equal(LevelNameEnum.HappyChicken_1, GlobalSettings.curLevel);
+		Assert.Equal(WorldNameEnum.BAY, GlobalSettings.curWorld);
+		Host.Run(1.1f);
+		Assert.Equal(0f, s_vehicle.transform.position.x, 2);
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
+		Host.Run(1.2f);
+		Assert.Equal(new[] { "MissionLoadingScene", "SeaChickenGameScene" }, Host.LoadedScenes);
+		Assert.Empty(Host.Exceptions);
+	}
+}

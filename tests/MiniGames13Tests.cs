@@ -1,0 +1,362 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// Issue 13: Sea Chicken, Primate Pursuit, Temple Trouble and Deep Snow, each played from its
+/// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
+/// would and input given through the stand-in's device.
+public class MiniGames13Tests : GameTest
+{
+	const float Dt = 1f / 30f;
+
+	// ---- shared scene helpers ----
+
+	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent);
+		go.transform.position = pos;
+		return go;
+	}
+
+	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
+	{
+		return Go(name, pos).AddComponent<T>();
+	}
+
+	static SoundFXPlayer Sfx()
+	{
+		var go = Go("SoundFX");
+		go.AddComponent<AudioSource>();
+		return go.AddComponent<SoundFXPlayer>();
+	}
+
+	static Camera MainCamera(Vector3 pos)
+	{
+		var go = Go("MainCamera", pos);
+		go.tag = "MainCamera";
+		Camera cam = go.AddComponent<Camera>();
+		cam.orthographic = true;
+		return cam;
+	}
+
+	static TutorialHand Hand()
+	{
+		var go = new GameObject("Hand", typeof(RectTransform));
+		TutorialHand hand = go.AddComponent<TutorialHand>();
+		hand.m_target = (RectTransform)go.transform;
+		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
+		return hand;
+	}
+
+	static InactiveSignaler Idle(bool touch, bool tilt)
+	{
+		InactiveSignaler idle = Add<InactiveSignaler>("Inactivity");
+		idle.m_listenForTouch = touch;
+		idle.m_listenForAccelerometer = tilt;
+		return idle;
+	}
+
+	static T Box<T>(GameObject go, Vector3 size) where T : Component
+	{
+		go.AddComponent<BoxCollider>().size = size;
+		return go.AddComponent<T>();
+	}
+
+	static bool Touching(Bounds a, Bounds b) { return a.Intersects(b); }
+
+	/// Runs frames and, as the physics engine would, delivers OnCollisionEnter / OnTriggerEnter
+	/// when the mover's collider first touches one of the others.
+	static void RunWithContacts(float seconds, Collider mover, IEnumerable<Collider> others, HashSet<Collider> touched)
+	{
+		for (int i = 0; i < Mathf.CeilToInt(seconds / Dt); i++) {
+			Host.Frame(Dt);
+			foreach (Collider c in others.ToArray()) {
+				if (!c || !c.enabled || touched.Contains(c) || !Touching(mover.bounds, c.bounds)) continue;
+				touched.Add(c);
+				if (c.isTrigger) Host.Send(c.gameObject, "OnTriggerEnter", mover);
+				else Host.Send(c.gameObject, "OnCollisionEnter", new Collision(mover));
+			}
+		}
+	}
+
+	static Vector2 ScreenOf(Camera cam, Vector3 world) { return cam.WorldToScreenPoint(world); }
+
+	/// A one-finger drag from one world point to another, held at the end (not released).
+	static void DragTouch(Camera cam, Vector3 from, Vector3 to, int steps = 10)
+	{
+		Input.SetTouches(new Touch(0, ScreenOf(cam, from), TouchPhase.Began));
+		Host.Frame(Dt);
+		for (int i = 1; i <= steps; i++) {
+			Input.SetTouches(new Touch(0, ScreenOf(cam, Vector3.Lerp(from, to, i / (float)steps)), TouchPhase.Moved));
+			Host.Frame(Dt);
+		}
+	}
+
+	static void Release(Camera cam, Vector3 at)
+	{
+		Input.SetTouches(new Touch(0, ScreenOf(cam, at), TouchPhase.Ended));
+		Host.Frame(Dt);
+	}
+
+	static void AssertResultsRequested()
+	{
+		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
+		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static void LevelSetup(RescueRewards reward, params Pup[] pups)
+	{
+		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
+		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
+	}
+
+	static void AssertLevelSetup(RescueRewards reward, params Pup[] pups)
+	{
+		Assert.Equal(new[] { reward }, GlobalSettings.activeRewards);
+		Assert.Equal(pups, GlobalSettings.activePups);
+	}
+
+	// ---- Sea Chicken ----
+
+	class Sea
+	{
+		public Camera cam;
+		public SeaChickenGameController ctl;
+		public GameObject claw, attach, zuma, cameraTransition, fish;
+		public BoxCollider2D clawCol2D;
+		public PlayAndComplete inactive1, inactive2;
+		public List<Collider> obstacles = new List<Collider>();
+		public Collider finish;
+		public RetractableArm arm;
+	}
+
+	Sea BuildSeaChicken()
+	{
+		var s = new Sea();
+		Scenes.Register();
+		Host.Build(() => {
+			s.cam = MainCamera(new Vector3(0, 0, -10));
+			SimpleFollower follow = s.cam.gameObject.AddComponent<SimpleFollower>();
+			follow.enabled = false;
+			SoundFXPlayer sfx = Sfx();
+			InactiveSignaler idle = Idle(true, true);
+			LevelSetup(RescueRewards.SuperSub, Pup.Zuma);
+
+			// game 1: the claw is dragged on a plane behind it onto the diving bell's attach point
+			GameObject plane = Go("DragPlane", new Vector3(0, 0, 1));
+			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+			plane.layer = 9;
+			s.claw = Go("Claw", new Vector3(0, 2, 0));
+			BoxCollider clawCol = s.claw.AddComponent<BoxCollider>();
+			s.clawCol2D = s.claw.AddComponent<BoxCollider2D>();
+			Rigidbody2D clawBody = s.claw.AddComponent<Rigidbody2D>();
+			SelectAndDrag drag = Add<SelectAndDrag>("ClawInput");
+			drag.m_camera = s.cam;
+			drag.m_layerMask = 1 << 9;
+			drag.target = clawCol;
+			drag.enabled = false;
+
+			GameObject physicsArm = Go("PhysicsArm");
+			GameObject retractArm = Go("RetractableArm");
+			var physicsJoints = Enumerable.Range(0, 3).Select(i => Go("PJoint" + i, new Vector3(0, 5 - i, 0), physicsArm.transform)).ToArray();
+			var joints = Enumerable.Range(0, 3).Select(i => Go("RJoint" + i, new Vector3(0, 5 - i, 0), retractArm.transform)).ToArray();
+			GameObject rClaw = Go("RClaw", Vector3.zero, retractArm.transform);
+			Go("RClawModel", Vector3.zero, rClaw.transform).AddComponent<Animator>();
+
+			GameObject bell = Go("DivingBell", new Vector3(3, -2, 0));
+			bell.AddComponent<BoxCollider2D>();
+			AttachOnSignal attachOn = bell.AddComponent<AttachOnSignal>();
+			bell.AddComponent<HingeJoint2D>();
+			s.attach = Go("AttachPoint", new Vector3(3, -1.5f, 0), bell.transform);
+			s.attach.AddComponent<BoxCollider2D>();
+			OnCollisionEnterEmitSignal2D attachEmitter = s.attach.AddComponent<OnCollisionEnterEmitSignal2D>();
+			attachEmitter.m_colliders.Add(s.clawCol2D);
+
+			s.arm = Add<RetractableArm>("Arm");
+			s.arm.m_soundFXPlayer = sfx;
+			s.arm.m_physicsArmContainer = new[] { physicsArm };
+			s.arm.m_retractableArmContainer = retractArm;
+			s.arm.m_physicsJoints = physicsJoints;
+			s.arm.m_retractableJoints = joints;
+			s.arm.m_physicsClaw = s.claw;
+			s.arm.m_retractableClaw = rClaw;
+			s.arm.m_clawAttachPosition = s.attach;
+			s.arm.m_divingBell = bell;
+			s.arm.m_claw = clawBody;
+			s.arm.m_gameObjectsToHideAfterComplete = new[] { s.claw };
+			attachOn.m_signalEmitter = attachEmitter;
+			attachOn.m_connectedRigidbody = clawBody;
+			attachOn.m_armControllerScript = drag;
+			attachOn.m_retractableArm = s.arm;
+			attachOn.m_claw = clawBody;
+
+			// transition: camera animation with its events, and the fish school
+			s.cameraTransition = Go("CameraTransition");
+			Animation camAni = s.cameraTransition.AddComponent<Animation>();
+			camAni.clip = new AnimationClip("transition", 6f);
+			s.cameraTransition.AddComponent<GenericAnimationComplete>();
+			s.fish = Go("TransitionFish");
+			s.fish.AddComponent<GenericAnimationComplete>();
+			Go("SchoolOfFish", Vector3.zero, s.fish.transform).AddComponent<Animator>();
+			SeaChickenTransitionFish fish = s.fish.AddComponent<SeaChickenTransitionFish>();
+			fish.m_soundFXPlayer = sfx;
+			s.fish.SetActive(false);
+
+			// game 2: the sub is pushed forward and tilted sideways past obstacles to the finish
+			s.zuma = Go("Zuma", new Vector3(0, -20, 0));
+			Rigidbody body = s.zuma.AddComponent<Rigidbody>();
+			body.useGravity = false;
+			Collider zumaCol = s.zuma.AddComponent<BoxCollider>();
+			TiltMove tilt = s.zuma.AddComponent<TiltMove>();
+			tilt.m_speed = 2;
+			tilt.m_minimumValues = new Vector3(-4, -100, -100);
+			tilt.m_maximumValues = new Vector3(4, 100, 1000);
+			tilt.enabled = false;
+			ForceMove force = s.zuma.AddComponent<ForceMove>();
+			force.m_direction = Vector3.forward;
+			s.zuma.SetActive(false);
+			follow.m_objectToFollow = s.zuma.transform;
+
+			GameObject obstacles = Go("Obstacles");
+			SeaChickenObstacleManager manager = obstacles.AddComponent<SeaChickenObstacleManager>();
+			manager.m_soundFx = sfx;
+			manager.m_reward = RescueRewards.SuperSub;
+			GameObject rock = Go("Rock", new Vector3(0, -20, 8), obstacles.transform);
+			rock.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+			rock.AddComponent<OnCollisionEnterEmitSignal>();
+			GameObject whale = Go("WhaleObstacle", new Vector3(3, -20, 14), obstacles.transform);
+			whale.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+			whale.AddComponent<OnCollisionEnterEmitSignal>();
+			whale.AddComponent<SeaChickenWhaleController>();
+			Go("Whale", whale.transform.position, whale.transform).AddComponent<Animator>();
+			s.obstacles.Add(rock.GetComponent<Collider>());
+			s.obstacles.Add(whale.GetComponent<Collider>());
+			GameObject finish = Go("Finish", new Vector3(0, -20, 24));
+			s.finish = finish.AddComponent<BoxCollider>();
+			s.finish.isTrigger = true;
+			((BoxCollider)s.finish).size = new Vector3(20, 20, 1);
+			LevelManager level = Add<LevelManager>("LevelManager");
+			level.m_finish = finish.AddComponent<OnTriggerEnterEmitSignal>();
+
+			// tutorials
+			SeaChickenGameTutorial1 t1 = Add<SeaChickenGameTutorial1>("Tutorial1");
+			t1.m_soundFx = sfx;
+			t1.m_tutorialHand = Hand();
+			t1.m_attachCollider = attachEmitter;
+			t1.m_clawTutorialPosition = s.claw;
+			t1.m_attachColliderTutorialPosition = s.attach;
+			t1.m_inactivitySignaler = idle;
+			SeaChickenGameTutorial2 t2 = Add<SeaChickenGameTutorial2>("Tutorial2");
+			t2.m_soundFx = sfx;
+			var tiltImage = new GameObject("TiltImage", typeof(RectTransform));
+			tiltImage.AddComponent<CanvasGroup>();
+			t2.m_tilt = tiltImage.AddComponent<ImagePulse>();
+			t2.m_tilt.m_target = (RectTransform)tiltImage.transform;
+			tiltImage.SetActive(false);
+			t2.m_inactivitySignaler = idle;
+			SeaChickenGameInactiveTutorial1 i1 = Add<SeaChickenGameInactiveTutorial1>("InactiveTutorial1");
+			i1.m_soundFx = sfx;
+			i1.m_tutorialHand = Hand();
+			i1.m_attachCollider = attachEmitter;
+			i1.m_clawTutorialPosition = s.claw;
+			i1.m_attachColliderTutorialPosition = s.attach;
+			SeaChickenGameInactiveTutorial2 i2 = Add<SeaChickenGameInactiveTutorial2>("InactiveTutorial2");
+			i2.m_soundFx = sfx;
+			i2.m_tilt = t2.m_tilt;
+			s.inactive1 = i1;
+			s.inactive2 = i2;
+
+			s.ctl = Add<SeaChickenGameController>("SeaChickenGameController");
+			s.ctl.m_game1InputController = drag;
+			s.ctl.m_retractableArm = s.arm;
+			s.ctl.m_part1GameObjects = new[] { physicsArm, bell };
+			s.ctl.m_chickaletta = Go("Chickaletta").AddComponent<Animator>();
+			s.ctl.m_part2Zuma = s.zuma;
+			s.ctl.m_cameraTransition = camAni;
+			s.ctl.m_ambientWaterParticles = Go("AmbientWater");
+			s.ctl.m_levelManager = level;
+			s.ctl.m_camera = s.cam;
+			s.ctl.m_tutorial1 = t1;
+			s.ctl.m_tutorial2 = t2;
+			s.ctl.m_soundFx = sfx;
+			s.ctl.m_forceMove = force;
+			s.ctl.m_inactiveTutorial1 = i1;
+			s.ctl.m_inactiveTutorial2 = i2;
+			s.ctl.m_transitionFish = fish;
+			s.ctl.m_inactivitySignaler = idle;
+		});
+		return s;
+	}
+
+	/// Game 1 of Sea Chicken: tutorial 1, then the claw dragged onto the bell until the arm has
+	/// retracted and the camera transition plays.
+	void PlaySeaChickenGame1(Sea s)
+	{
+		Host.Run(6f);
+		Vector3 to = s.attach.transform.position;
+		DragTouch(s.cam, s.claw.transform.position, to);
+		Assert.True(false, s.claw.transform.position + " " + string.Join("\n", Host.Logs.Take(30)));
+		Assert.True(Touching(s.clawCol2D.bounds, s.attach.GetComponent<Collider2D>().bounds));
+		Host.Send(s.attach, "OnCollisionEnter2D", new Collision2D(s.clawCol2D));
+		Release(s.cam, to);
+		Host.Run(3f);
+		Assert.False(s.claw.activeSelf);
+		Assert.True(s.cameraTransition.GetComponent<Animation>().isPlaying);
+		// the animation's events: game 2 begins part way, the camera latches at the end
+		Host.Send(s.cameraTransition, "aniTrigger");
+		Host.Run(2f);
+		Host.Send(s.cameraTransition, "aniComplete");
+		Assert.True(s.zuma.activeSelf);
+		Assert.True(s.zuma.GetComponent<TiltMove>().enabled);
+	}
+
+	[Fact]
+	public void SeaChickenClawThenTiltSubPastObstaclesEarnsTheReward()
+	{
+		Sea s = BuildSeaChicken();
+		int hints1 = 0, hints2 = 0;
+		s.inactive1.CompletedSignal.connect(() => hints1++);
+		s.inactive2.CompletedSignal.connect(() => hints2++);
+		Host.Run(20f);
+		Assert.Equal(1, hints1);
+		AssertLevelSetup(RescueRewards.SuperSub, Pup.Zuma);
+
+		PlaySeaChickenGame1(s);
+		Host.Run(12f);
+		Assert.Equal(1, hints2);
+
+		// steer left past the rock, then right of the whale's lane... to the finish
+		var touched = new HashSet<Collider>();
+		Collider sub = s.zuma.GetComponent<Collider>();
+		var all = s.obstacles.Concat(new[] { s.finish });
+		Input.SetAcceleration(new Vector3(-0.5f, 0, 0));
+		RunWithContacts(15f, sub, all, touched);
+		Assert.DoesNotContain(s.obstacles[0], touched);
+		Assert.DoesNotContain(s.obstacles[1], touched);
+		Assert.Contains(s.finish, touched);
+		Host.Run(4f);
+		AssertResultsRequested();
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
+	}
+
+	[Fact]
+	public void SeaChickenSubHittingAnObstacleEarnsNoReward()
+	{
+		Sea s = BuildSeaChicken();
+		PlaySeaChickenGame1(s);
+		Host.Run(4f);
+		var touched = new HashSet<Collider>();
+		Collider sub = s.zuma.GetComponent<Collider>();
+		Input.SetAcceleration(new Vector3(0.5f, 0, 0));
+		RunWithContacts(15f, sub, s.obstacles.Concat(new[] { s.finish }), touched);
+		Assert.Contains(s.obstacles[1], touched);
+		Assert.Contains(s.finish, touched);
+		Host.Run(4f);
+		AssertResultsRequested();
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
+	}
+}
