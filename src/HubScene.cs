@@ -215,6 +215,8 @@ public class HubScene : MonoBehaviour
 		MapScene.introState = MapIntroEnum.FIRST_TIME;
 		_bPlayedTutorial = true;
 		if (GlobalSettings.firstHubSceneEver) {
+			// Saved with the next scene load, so later launches play the relaunch cutscene.
+			GlobalSettings.firstHubSceneEver = false;
 			// Kept so CompleteScenes can dispose it; otherwise a replayed cutscene would call
 			// CompleteScenes again.
 			_completedSignalConnection = m_introCutscene.CompletedSignal.connect(CompleteScenes,false);

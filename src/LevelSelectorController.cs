@@ -104,9 +104,9 @@ public class LevelSelectorController : MonoBehaviour
 
 		int start = 0;
 		int end = 0;
-		// Checks the first 25 markers in order, whatever world is passed in. The first one in
+		// Checks every world's markers in order, whatever world is passed in. The first one in
 		// state 2 becomes the priority.
-		for(int i=0; i<5; ++i)
+		for(int i=0; i<_aLevelSelectors.Length/5; ++i)
 		{
 			start = i * 5;
 			end = start + 5;
@@ -123,8 +123,9 @@ public class LevelSelectorController : MonoBehaviour
 			}
 		}
 
-		// If none is in state 2, start and end are left at 20 and 25 from the last pass. A random
-		// marker that is not coming soon is picked there; the loop never ends if all five are -1.
+		// If none is in state 2, start and end are left at the last world's markers from the last
+		// pass. A random marker that is not coming soon is picked there; the loop never ends if all
+		// five are -1.
 		int level = UnityEngine.Random.Range(start, end);
 		while(_aLevelSelectors[level].state == -1)
 		{

@@ -37,6 +37,8 @@ public class ResultsInactiveTutorial : PlayAndComplete
 		// never stack.
 		if(!m_soundFXPlayer.m_audioSource.isPlaying) {
 			_isPlaying = true;
+			// Picking up the treat cuts the demonstration short.
+			_disposer.connect(m_selectAndDrag.SelectedSignal, CompleteEarly);
 
 			string ryderDrag = string.Empty;
 			if (GlobalSettings.activePups.Length == 1) {

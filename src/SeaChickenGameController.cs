@@ -75,8 +75,8 @@ public class SeaChickenGameController : MonoBehaviour
 	private void PlayTutorial1()
 	{
 		// BeginGame1 runs when tutorial 1 completes, so the arm signals are not listened to before
-		// then.
-		_disposer.connect( m_tutorial1.CompletedSignal, BeginGame1 );
+		// then; only once, as the claw attaching completes tutorial 1 again (CompleteEarly).
+		_disposer.add( m_tutorial1.CompletedSignal.connect( BeginGame1 ).once() );
 		m_tutorial1.Play();
 	}
 	

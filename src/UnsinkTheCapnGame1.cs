@@ -128,6 +128,7 @@ public class UnsinkTheCapnGame1 : PlayAndComplete {
 	public override void Play ()
 	{
 		_inactivitySignal = _inactiveSignaler.InactiveSignal.connect(HandleInactivity);
+		_inactiveSignaler.Running = true;
 		_active = true;
 		
 		m_clickListener.SetActive(true);

@@ -95,6 +95,7 @@ public class UnsinkTheCapnGame2 : PlayAndComplete
         _disposer.connect(m_lineDrawSetup.lineDrawFailureSignal, OutsideTheLines);
         // Kept apart from the disposer so ShootBuoy can cut the inactivity prompt off at once.
         _inactivitySignal = _inactiveSignaler.InactiveSignal.connect(HandleInactivity);
+        _inactiveSignaler.Running = true;
     }
 
     #endregion

@@ -11,7 +11,7 @@ using com.bravavel.Animation;
 /// <summary>
 /// The framework the jobs rest on: signals, action chains, tweens.
 /// </summary>
-public class FrameworkTests
+public class FrameworkTests : GameTest
 {
 	// Exact in binary, so frame sums carry no rounding.
 	const float DT = 0.25f;
@@ -172,7 +172,6 @@ public class FrameworkTests
 	[Fact]
 	public void PlaySoundFinishesWhenItsClipHasEnded()
 	{
-		Host.Reset();
 		var clip = AudioClip.Create("line", 1f);
 		var actor = new GameObject("voice");
 		var chain = actor.AddComponent<ActionChain>();

@@ -35,15 +35,16 @@ public class HubSceneTests : GameTest
 		HubScene.queuedExpeditionCutscene = WorldNameEnum.NONE;
 		HubScene.comingFromTitle = false;
 		HubScene.SetReverseOnNextLoad(false);
-		NewLaunch();
+		NewLaunch(false);
 		MapScene.introState = MapIntroEnum.LEVEL_COMPLETE;
 		Host.RegisterScene("HubScene", () => s_hub = BuildHub());
 		Host.RegisterScene("LoadingScene", Scenes.BuildLoading);
 	}
 
-	static void NewLaunch()
+	/// A new launch of the game (false) or a later visit in the same one (true).
+	static void NewLaunch(bool introPlayedThisRun)
 	{
-		typeof(HubScene).GetField("_bPlayedTutorial", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		typeof(HubScene).GetField("_bPlayedTutorial", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, introPlayedThisRun);
 	}
 
 	static Hub BuildHub()
@@ -252,12 +253,13 @@ public class HubSceneTests : GameTest
 		// Back from the map, same run: the camera flies in, then the short lines.
 		HubScene.SetReverseOnNextLoad(true);
 		LoadingScene.LoadScene("HubScene");
-		List<string> heard = Listen(8f, s_hub.ryder);
-		Assert.Equal(new[] { "Ryder/ryder_3_1", "Ryder/ryder_3_2" }, heard);
+		Host.Run(0.2f);
+		Assert.Equal("HubScene", Host.LoadedScenes.Last());
+		Assert.Equal(new[] { "Ryder/ryder_3_1", "Ryder/ryder_3_2" }, Listen(8f, s_hub.ryder));
 		Assert.Equal(MapIntroEnum.NON_EXPEDITION, MapScene.introState);
 
 		// A later launch from the title: the relaunch lines.
-		NewLaunch();
+		NewLaunch(false);
 		HubScene.comingFromTitle = true;
 		LoadHub();
 		Assert.Equal(new[] { "Ryder/ryder_3_1", "Ryder/ryder_4_2", "Ryder/ryder_3_2", "Ryder/ryder_4_4" }, Listen(9f, s_hub.ryder));
@@ -275,6 +277,114 @@ public class HubSceneTests : GameTest
 		Assert.Equal(new[] { "HubScene", "LoadingScene", "MapScene" }, Host.LoadedScenes);
 		Assert.Equal(MapIntroEnum.EXPEDITION_QUIT, MapScene.introState);
 		Assert.Equal(WorldNameEnum.NONE, HubScene.queuedExpeditionCutscene);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static readonly string[] MapLines = { "Ryder/ryder_2_6", "Ryder/ryder_5_1" };
+	static readonly string[] Aroos = { "Chase/chase_3_3", "Everest/everest_3_4", "Marshall/marshall_3_5", "Rocky/rocky_3_6", "Rubble/rubble_3_3", "Skye/skye_3_4", "Zuma/zuma_3_5" };
+
+	[Fact]
+	public void IdlePromptsAlternateMapAndRewardsHintsAndEscapeGoesBackToTheTitle()
+	{
+		NewLaunch(true);
+		LoadHub();
+		AudioSource main = s_hub.sfx.m_audioSource;
+		// The short lines, then after 10 s idle the map hint with a pup's aroo.
+		List<string> heard = Listen(16f, s_hub.ryder, main);
+		Assert.Equal(new[] { "Ryder/ryder_3_1", "Ryder/ryder_3_2" }, heard.Take(2));
+		Assert.Equal(5, heard.Count);
+		Assert.Contains(heard[3], MapLines);
+		Assert.Contains(heard[4], Aroos);
+
+		// The rewards turn, with no reward yet: the map line again, without the aroo.
+		heard = Listen(22f, s_hub.ryder, main);
+		Assert.Single(heard);
+		Assert.Contains(heard[0], MapLines);
+
+		// Once a reward is held the rewards turn prompts the rewards button.
+		GlobalSettings.rewardEarnedState[RescueRewards.SuperSub] = false;
+		heard = Listen(22f, s_hub.ryder, main);
+		Assert.Equal(2, heard.Count);
+		Assert.Contains(heard[0], MapLines);
+		Assert.Equal(new[] { "Ryder/ryder_5_5" }, Listen(22f, s_hub.ryder, main));
+
+		Input.PressKey(KeyCode.Escape);
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "HubScene", "LoadingScene", "TitleScene" }, Host.LoadedScenes);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	/// Taps a gallery arrow and returns the page's voice line once the page has moved.
+	static string Page(Button arrow)
+	{
+		Assert.True(arrow.Click());
+		Assert.False(arrow.Click());
+		return Listen(1.1f, s_hub.sfx.m_audioSource).Single();
+	}
+
+	[Fact]
+	public void GalleryShowsEarnedUnearnedAndLockedRewardsWithTheirLinesAndPagesThroughTheWorlds()
+	{
+		GlobalSettings.rewardEarnedState[RescueRewards.SuperSub] = true;
+		GlobalSettings.rewardEarnedState[RescueRewards.IcySliders] = false;
+		LoadHub();
+		Host.Run(0.5f);
+		Assert.True(s_hub.rewards.Click());
+		// The intro is cut off; the loading view shows until the rewards are filled in, then the
+		// tutorial starts.
+		Assert.True(s_hub.gallery.m_loadingViewContainer.activeSelf);
+		Assert.False(s_hub.slots[0].gameObject.activeSelf);
+		Assert.Equal(new[] { "Ryder/ryder_82_3" }, Listen(2.5f, s_hub.ryder));
+		Assert.False(s_hub.gallery.m_loadingViewContainer.activeSelf);
+		RescueRewardSelector[] slots = s_hub.slots;
+		Assert.All(slots, s => Assert.True(s.gameObject.activeSelf));
+		Assert.Equal(new bool?[] { true, false, null, null }, slots.Select(s => s.CurrentRewardEarned));
+		Assert.Equal(new[] { true, false, false }, slots.Take(3).Select(s => s.m_earnedStretchImage.enabled));
+		Assert.Equal(new[] { false, true, true }, slots.Take(3).Select(s => s.m_unearnedStretchImage.enabled));
+		Assert.Equal(new[] { false, false, true }, slots.Take(3).Select(s => s.m_image.material == s_hub.notEarned));
+		Assert.Equal(new[] { 1f, 1f, 0.75f, 0f }, slots.Select(s => s.m_image.color.a));
+
+		// Each slot's line; a tap also cuts the tutorial short and the idle hints take over.
+		AudioSource main = s_hub.sfx.m_audioSource;
+		var lines = new List<string>();
+		foreach (int i in new[] { 0, 1, 2 }) {
+			Assert.True(slots[i].GetComponent<Button>().Click());
+			lines.AddRange(Listen(0.2f, main));
+		}
+		Assert.Equal(new[] { "Ryder/SuperSub_earned", "Ryder/IcySliders_notEarned", "Ryder/ryder_82_9" }, lines);
+		List<string> later = Listen(11f, s_hub.ryder, main);
+		Assert.DoesNotContain("Ryder/ryder_82_4", later);
+		Assert.Contains(later.Last(), new[] { "Ryder/ryder_82_5", "Ryder/ryder_82_6", "Ryder/ryder_82_8" });
+
+		// Four world pages and the final page, wrapping round both ways.
+		Host.Run(1.5f);
+		Assert.Equal(new[] { "Ryder/ryder_10_6", "Ryder/ryder_10_5", "Ryder/ryder_10_7", "Ryder/ryder_84_1_alt", "Ryder/ryder_10_4" },
+			new[] { s_hub.right, s_hub.right, s_hub.right, s_hub.right, s_hub.right }.Select(Page));
+		GlobalSettings.rewardEarnedState[RescueRewards.AllComplete] = true;
+		Assert.Equal(new[] { "Ryder/ryder_84_3", "Ryder/ryder_10_7" }, new[] { s_hub.left, s_hub.left }.Select(Page));
+
+		// Escape closes the gallery, not the hub; when the frame has gone out, the buttons are back.
+		Input.PressKey(KeyCode.Escape);
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "HubScene" }, Host.LoadedScenes);
+		Assert.True(s_hub.gallery.m_frameAnimator.GetCurrentAnimatorStateInfo(0).IsName("RewardsFrameTransitionOut"));
+		Assert.False(s_hub.right.Click());
+		Host.Send(s_hub.gallery.gameObject, "EnableCanvasButtons");
+
+		// Reopened: the tutorial only welcomes back; closed before the rewards are filled in, it
+		// never starts.
+		Assert.True(s_hub.rewards.Click());
+		Assert.Equal(new[] { "Ryder/ryder_82_10" }, Listen(2.5f, s_hub.ryder));
+		Assert.True(s_hub.close.Click());
+		Host.Send(s_hub.gallery.gameObject, "EnableCanvasButtons");
+		Assert.True(s_hub.rewards.Click());
+		Host.Run(0.5f);
+		Assert.True(s_hub.close.Click());
+		Assert.Empty(Listen(2.5f, s_hub.ryder));
+
+		Assert.True(s_hub.back.Click());
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "HubScene", "LoadingScene", "TitleScene" }, Host.LoadedScenes);
 		Assert.Empty(Host.Exceptions);
 	}
 }

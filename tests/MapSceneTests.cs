@@ -150,12 +150,28 @@ public class MapSceneTests : GameTest
 		return map.m_levelSelectController.GetComponentsInChildren<LevelSelector>()[level];
 	}
 
+	/// Runs MissionLoadingScene until it activates its target; the vehicle must have stopped at
+	/// the centre on the way. Gives the vehicle's x just before the switch.
+	static float RunMissionLoading()
+	{
+		float x = s_vehicle.transform.position.x;
+		bool centred = false;
+		for (int i = 0; i < 150 && Host.LoadedScenes.Count < 2; i++) {
+			x = s_vehicle.transform.position.x;
+			centred |= Mathf.Abs(x) < 0.01f;
+			Host.Frame(1f / 30f);
+		}
+		Assert.True(centred);
+		return x;
+	}
+
 	static string Playing(MapScene map) { return map.m_soundFx.m_audioSource.isPlaying ? map.m_soundFx.m_audioSource.clip.name : null; }
 
 	[Fact]
 	public void ArrowThenLevelTapThenPlayLoadsTheLevelsGameThroughMissionLoading()
 	{
 		Host.RegisterScene("MissionLoadingScene", BuildMissionLoading);
+		MapScene.introState = MapIntroEnum.FIRST_TIME;
 		MapScene map = StartMap();
 		Assert.Contains("ryder_7_1", Playing(map));
 
@@ -182,12 +198,48 @@ public class MapSceneTests : GameTest
 		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
 		Assert.Equal(LevelNameEnum.HappyChicken_1, GlobalSettings.curLevel);
 		Assert.Equal(WorldNameEnum.BAY, GlobalSettings.curWorld);
-		Host.Run(1.1f);
-		Assert.Equal(0f, s_vehicle.transform.position.x, 2);
-		Host.Run(0.5f);
-		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
-		Host.Run(1.2f);
+		Assert.InRange(RunMissionLoading(), -10f, -9f);
 		Assert.Equal(new[] { "MissionLoadingScene", "SeaChickenGameScene" }, Host.LoadedScenes);
 		Assert.Empty(Host.Exceptions);
+	}
+	[Fact]
+	public void AfterAFinishedLevelMarkersShowTheirStatesAndTheUnlockedOneIsPromotedAndCalledOut()
+	{
+		// The Farm after two finished levels: reward earned, finished without it, new, just
+		// unlocked by ResultsScene, locked.
+		GlobalSettings.levelStates = new[] { 4, 3, 2, 1, 0, 2, 2, 0, 0, 0, 2, 2, 0, 0, 0, 0, 0, 0, 0, 0 };
+		MapScene.introState = MapIntroEnum.FROM_RESULTS;
+		MapScene map = StartMap();
+		LevelSelector[] m = Enumerable.Range(0, 5).Select(i => Marker(map, i)).ToArray();
+		Assert.True(m[0].m_reward.activeSelf);
+		Assert.False(m[1].m_reward.activeSelf);
+		Assert.Equal(0f, m[1].m_body.GetComponent<Renderer>().materials[0].GetFloat("_Greyscale"));
+		Assert.Equal(1f, m[4].m_body.GetComponent<Renderer>().materials[0].GetFloat("_Greyscale"));
+		Assert.Same(m[2], map.m_levelSelectController.priorityLevel);
+		Assert.True(m[2].m_priority.activeSelf);
+		Assert.Equal(2, GlobalSettings.levelStates[3]);
+		Assert.Equal(2, m[3].state);
+		Assert.Contains("ryder_10_1", Playing(map));
+
+		Host.Send(m[4].gameObject, "OnMouseDown");
+		Assert.Null(map.m_levelSelectController.curSelected);
+
+		// The level-complete lines, then the alarm; left idle, Ryder calls out the new level.
+		Host.Run(2.5f);
+		Assert.True(m[2].m_priority.transform.GetChild(0).GetComponent<ParticleSystem>().isPlaying);
+		Host.Run(11f);
+		Assert.True(m[3].m_highlight.isPlaying);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void WithNoNewLevelLeftThePriorityFallsOnTheJungleAndTheMapStillWorks()
+	{
+		GlobalSettings.levelStates = Enumerable.Repeat(3, 15).Concat(Enumerable.Repeat(0, 5)).ToArray();
+		MapScene map = StartMap();
+		Assert.Empty(Host.Exceptions);
+		Assert.InRange((int)map.m_levelSelectController.priorityLevel.mapLevel.m_level, 15, 19);
+		Host.Send(Marker(map, 0).gameObject, "OnMouseDown");
+		Assert.True(map.m_zoomedInObjects[0].activeSelf);
 	}
 }

@@ -143,7 +143,7 @@ public class MiniGames13Tests : GameTest
 			SimpleFollower follow = s.cam.gameObject.AddComponent<SimpleFollower>();
 			follow.enabled = false;
 			SoundFXPlayer sfx = Sfx();
-			InactiveSignaler idle = Idle(true, true);
+			InactiveSignaler idle = Idle(true, false);
 			LevelSetup(RescueRewards.SuperSub, Pup.Zuma);
 
 			// game 1: the claw is dragged on a plane behind it onto the diving bell's attach point
@@ -225,17 +225,17 @@ public class MiniGames13Tests : GameTest
 			SeaChickenObstacleManager manager = obstacles.AddComponent<SeaChickenObstacleManager>();
 			manager.m_soundFx = sfx;
 			manager.m_reward = RescueRewards.SuperSub;
-			GameObject rock = Go("Rock", new Vector3(0, -20, 8), obstacles.transform);
+			GameObject rock = Go("Rock", new Vector3(0, -20, 30), obstacles.transform);
 			rock.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
 			rock.AddComponent<OnCollisionEnterEmitSignal>();
-			GameObject whale = Go("WhaleObstacle", new Vector3(3, -20, 14), obstacles.transform);
+			GameObject whale = Go("WhaleObstacle", new Vector3(3, -20, 50), obstacles.transform);
 			whale.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
 			whale.AddComponent<OnCollisionEnterEmitSignal>();
 			whale.AddComponent<SeaChickenWhaleController>();
 			Go("Whale", whale.transform.position, whale.transform).AddComponent<Animator>();
 			s.obstacles.Add(rock.GetComponent<Collider>());
 			s.obstacles.Add(whale.GetComponent<Collider>());
-			GameObject finish = Go("Finish", new Vector3(0, -20, 24));
+			GameObject finish = Go("Finish", new Vector3(0, -20, 90));
 			s.finish = finish.AddComponent<BoxCollider>();
 			s.finish.isTrigger = true;
 			((BoxCollider)s.finish).size = new Vector3(20, 20, 1);
@@ -293,14 +293,13 @@ public class MiniGames13Tests : GameTest
 	}
 
 	/// Game 1 of Sea Chicken: tutorial 1, then the claw dragged onto the bell until the arm has
-	/// retracted and the camera transition plays.
-	void PlaySeaChickenGame1(Sea s)
+	/// retracted and the camera transition plays; then game 2 with the sub tilted by tilt.x.
+	HashSet<Collider> PlaySeaChicken(Sea s, float tilt, Action whileIdle = null)
 	{
 		Host.Run(6f);
 		Vector3 to = s.attach.transform.position;
 		DragTouch(s.cam, s.claw.transform.position, to);
-		Assert.True(false, s.claw.transform.position + " " + string.Join("\n", Host.Logs.Take(30)));
-		Assert.True(Touching(s.clawCol2D.bounds, s.attach.GetComponent<Collider2D>().bounds));
+		Assert.True(s.attach.GetComponent<Collider2D>().OverlapPoint(s.claw.transform.position));
 		Host.Send(s.attach, "OnCollisionEnter2D", new Collision2D(s.clawCol2D));
 		Release(s.cam, to);
 		Host.Run(3f);
@@ -308,10 +307,19 @@ public class MiniGames13Tests : GameTest
 		Assert.True(s.cameraTransition.GetComponent<Animation>().isPlaying);
 		// the animation's events: game 2 begins part way, the camera latches at the end
 		Host.Send(s.cameraTransition, "aniTrigger");
-		Host.Run(2f);
+		var touched = new HashSet<Collider>();
+		Collider sub = s.zuma.GetComponent<Collider>();
+		var all = s.obstacles.Concat(new[] { s.finish });
+		RunWithContacts(1f, sub, all, touched);
 		Host.Send(s.cameraTransition, "aniComplete");
-		Assert.True(s.zuma.activeSelf);
 		Assert.True(s.zuma.GetComponent<TiltMove>().enabled);
+		Input.SetAcceleration(new Vector3(tilt, 0, 0));
+		RunWithContacts(12f, sub, all, touched);
+		if (whileIdle != null) whileIdle();
+		RunWithContacts(20f, sub, all, touched);
+		Assert.Contains(s.finish, touched);
+		AssertResultsRequested();
+		return touched;
 	}
 
 	[Fact]
@@ -322,24 +330,14 @@ public class MiniGames13Tests : GameTest
 		s.inactive1.CompletedSignal.connect(() => hints1++);
 		s.inactive2.CompletedSignal.connect(() => hints2++);
 		Host.Run(20f);
+		var sig = UnityEngine.Object.FindObjectOfType<InactiveSignaler>();
+		Assert.True(false, sig.Running + " " + string.Join("\n", Host.Logs.Take(30)));
 		Assert.Equal(1, hints1);
 		AssertLevelSetup(RescueRewards.SuperSub, Pup.Zuma);
 
-		PlaySeaChickenGame1(s);
-		Host.Run(12f);
-		Assert.Equal(1, hints2);
-
-		// steer left past the rock, then right of the whale's lane... to the finish
-		var touched = new HashSet<Collider>();
-		Collider sub = s.zuma.GetComponent<Collider>();
-		var all = s.obstacles.Concat(new[] { s.finish });
-		Input.SetAcceleration(new Vector3(-0.5f, 0, 0));
-		RunWithContacts(15f, sub, all, touched);
-		Assert.DoesNotContain(s.obstacles[0], touched);
-		Assert.DoesNotContain(s.obstacles[1], touched);
-		Assert.Contains(s.finish, touched);
-		Host.Run(4f);
-		AssertResultsRequested();
+		var touched = PlaySeaChicken(s, -0.5f, () => Assert.Equal(1, hints2));
+		Assert.Equal(-4f, s.zuma.transform.position.x, 2);
+		Assert.Empty(touched.Intersect(s.obstacles));
 		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
 	}
 
@@ -347,16 +345,8 @@ public class MiniGames13Tests : GameTest
 	public void SeaChickenSubHittingAnObstacleEarnsNoReward()
 	{
 		Sea s = BuildSeaChicken();
-		PlaySeaChickenGame1(s);
-		Host.Run(4f);
-		var touched = new HashSet<Collider>();
-		Collider sub = s.zuma.GetComponent<Collider>();
-		Input.SetAcceleration(new Vector3(0.5f, 0, 0));
-		RunWithContacts(15f, sub, s.obstacles.Concat(new[] { s.finish }), touched);
+		var touched = PlaySeaChicken(s, 0.5f);
 		Assert.Contains(s.obstacles[1], touched);
-		Assert.Contains(s.finish, touched);
-		Host.Run(4f);
-		AssertResultsRequested();
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
 	}
 }

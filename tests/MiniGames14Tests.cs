@@ -87,12 +87,13 @@ public class MiniGames14Tests : GameTest
 		return Host.LoadedScenes.Contains("LoadingScene") && GlobalSettings.curSceneName == "ResultsScene";
 	}
 
-	/// Waits idle until the signaler fires, and checks the hint that plays.
-	void AssertIdleHintPlays(PlayAndComplete hint)
+	/// Waits idle until the signaler fires (10 s the first time, 20 s later), and checks the hint
+	/// that plays.
+	void AssertIdleHintPlays(PlayAndComplete hint, float wait = 13f)
 	{
 		bool played = false;
 		hint.CompletedSignal.connect(() => played = true).once();
-		Host.Run(12f);
+		Host.Run(wait);
 		Assert.True(played);
 	}
 
@@ -212,8 +213,6 @@ public class MiniGames14Tests : GameTest
 		Assert.Equal(new[] { RescueRewards.AirOinker }, GlobalSettings.activeRewards);
 		Assert.Equal(new[] { Pup.Rubble }, GlobalSettings.activePups);
 		Host.Run(5f);
-		foreach (var e in Host.Exceptions) Console.WriteLine("EXC " + e);
-		foreach (var l in Host.Logs) Console.WriteLine("LOG " + l);
 		Assert.True(t1);
 		AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
 
@@ -229,7 +228,7 @@ public class MiniGames14Tests : GameTest
 		Assert.False(s.claw.gameObject.activeSelf);
 		Host.Run(4f);
 		Assert.True(t2);
-		AssertIdleHintPlays(s.ctl.m_inactiveTutorial2);
+		AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
 
 		foreach (int i in new[] { firstPig, (firstPig + 1) % 3, (firstPig + 2) % 3 }) {
 			Vector3 at = s.pigs[i].transform.position;

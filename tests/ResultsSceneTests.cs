@@ -152,6 +152,18 @@ public class ResultsSceneTests : GameTest
 
 	Vector2 OnScreen(Vector3 world) { return _camera.WorldToScreenPoint(world); }
 
+	/// Drags the treat by touch over the pups, where physics reports the treat's collision.
+	void FeedThePups()
+	{
+		Input.SetTouches(new Touch(0, OnScreen(_treat.transform.position), TouchPhase.Began));
+		Host.Run(0.1f);
+		Input.SetTouches(new Touch(0, OnScreen(_pups.transform.position), TouchPhase.Moved));
+		Host.Run(0.1f);
+		Assert.True(Vector3.Distance(_treat.transform.position, _pups.transform.position) < 0.2f);
+		Host.Send(_pups, "OnCollisionEnter", new Collision(_treat.GetComponent<Collider>()));
+		Input.SetTouches();
+	}
+
 	[Fact]
 	public void WonLevelIsStarredUnlocksTheNextAndFeedingEveryPupLoadsTheMapFromResults()
 	{
@@ -172,18 +184,12 @@ public class ResultsSceneTests : GameTest
 		Assert.Equal(true, GlobalSettings.rewardCongratulatedState[RescueRewards.MasterDigger]);
 
 		// Drag the treat onto the pups: each pup eats and says its line.
-		Input.SetTouches(new Touch(0, OnScreen(_treat.transform.position), TouchPhase.Began));
-		Host.Run(0.1f);
-		Input.SetTouches(new Touch(0, OnScreen(_pups.transform.position), TouchPhase.Moved));
-		Host.Run(0.1f);
-		Assert.True(Vector3.Distance(_treat.transform.position, _pups.transform.position) < 0.2f);
-		Host.Send(_pups, "OnCollisionEnter", new Collision(_treat.GetComponent<Collider>()));
+		FeedThePups();
 		Assert.True(Played("Chase/chase_80_") && Played("Zuma/zuma_80_"));
 		Animator[] pupAnimators = _results.m_pupSelectors.Select(s => s.GetComponentInChildren<Animator>()).ToArray();
 		Assert.All(pupAnimators, a => Assert.True(a.IsTriggerSet("Eat")));
 
 		// The treat's burst ends, then each pup's eat animation ends: on to the map.
-		Input.SetTouches();
 		Host.Run(1.5f);
 		Assert.DoesNotContain("MapScene", Host.LoadedScenes);
 		foreach (Animator a in pupAnimators) a.SetState("Eat", "EmitSignal", 1f);
@@ -219,6 +225,16 @@ public class ResultsSceneTests : GameTest
 		Assert.Equal(true, GlobalSettings.rewardCongratulatedState[RescueRewards.BayComplete]);
 		Assert.Null(GlobalSettings.rewardCongratulatedState[RescueRewards.ToyingAround]);
 
+		// Idle after the tutorial: the drag demonstration for one pup. Feeding cuts it short, and
+		// no idle prompt comes back after the treat is eaten.
+		CanvasGroup hand = _results.m_resultsTutorial.m_tutorialHand.m_canvasGroup;
+		Host.Run(10f);
+		for (int i = 0; i < 600 && hand.alpha < 0.5f; i++) Host.Frame(1f / 30f);
+		Assert.True(Played("ryder_80_11"));
+		FeedThePups();
+		Host.Run(4f);
+		Assert.False(_results.m_inactivitySignaler.Running);
+
 		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.2f);
 		Assert.Equal("HubScene", Host.LoadedScenes.Last());
@@ -243,7 +259,6 @@ public class ResultsSceneTests : GameTest
 
 		// Replay: the world was already done, so no world reward, the map is next, and the
 		// reward already congratulated gets no chime.
-		HubScene.queuedExpeditionCutscene = WorldNameEnum.NONE;
 		GlobalSettings.activeRewards = new[] { RescueRewards.MysteryEgg };
 		EndGame();
 		Assert.Equal(new[] { RescueRewards.MysteryEgg }, GlobalSettings.activeRewards);
