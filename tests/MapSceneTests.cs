@@ -156,7 +156,8 @@ public class MapSceneTests : GameTest
 	{
 		float x = s_vehicle.transform.position.x;
 		bool centred = false;
-		for (int i = 0; i < 150 && Host.LoadedScenes.Count < 2; i++) {
+		int loaded = Host.LoadedScenes.Count;
+		for (int i = 0; i < 150 && Host.LoadedScenes.Count == loaded; i++) {
 			x = s_vehicle.transform.position.x;
 			centred |= Mathf.Abs(x) < 0.01f;
 			Host.Frame(1f / 30f);
@@ -241,5 +242,117 @@ public class MapSceneTests : GameTest
 		Assert.InRange((int)map.m_levelSelectController.priorityLevel.mapLevel.m_level, 15, 19);
 		Host.Send(Marker(map, 0).gameObject, "OnMouseDown");
 		Assert.True(map.m_zoomedInObjects[0].activeSelf);
+	}
+	[Fact]
+	public void QuittingAGameComesBackThroughTheReversedVehicleToTheQuitIntro()
+	{
+		Host.RegisterScene("MissionLoadingScene", BuildMissionLoading);
+		Host.RegisterScene("MapScene", () => MakeMap());
+		MapScene.introState = MapIntroEnum.FIRST_TIME;
+		PauseMenuController pause = null;
+		Host.Build(() => {
+			Transform canvas = Add<Canvas>("Canvas").transform;
+			pause = Add<PauseMenuController>("Pause", canvas);
+			pause.m_pauseButton = Child("PauseButton", canvas);
+			pause.m_pauseMenu = Child("PauseMenu", canvas);
+			pause.m_tint = Child("Tint", canvas);
+			pause.m_audioSource = pause.gameObject.AddComponent<AudioSource>();
+			pause.m_loadType = LoadType.MissionReversed;
+		});
+		Host.Frame(1f / 30f);
+		pause.QuitButtonClickedHandler();
+		Host.Run(2f / 30f);
+		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
+		Assert.Equal(180f, s_vehicle.transform.eulerAngles.y, 1);
+		Assert.InRange(RunMissionLoading(), 9f, 10f);
+		Assert.Equal(new[] { "MissionLoadingScene", "MapScene" }, Host.LoadedScenes);
+		Host.Run(0.1f);
+		Assert.Contains("ryder_10_16", Playing(Object.FindObjectOfType<MapScene>()));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void EscapeAndTheBackButtonReturnToTheHub()
+	{
+		Host.RegisterScene("LoadingScene", Scenes.BuildLoading);
+		Host.RegisterScene("MapScene", () => MakeMap());
+		StartMap();
+		Input.PressKey(KeyCode.Escape);
+		Host.Run(0.2f);
+		Assert.Equal(new[] { "LoadingScene", "HubScene" }, Host.LoadedScenes);
+
+		Application.LoadLevel("MapScene");
+		Host.Run(0.2f);
+		Object.FindObjectOfType<MapScene>().m_backButton.onClick.Invoke();
+		Host.Run(0.5f);
+		Assert.Equal("MapScene", Host.LoadedScenes.Last());
+		Host.Run(1f);
+		Assert.Equal(new[] { "LoadingScene", "HubScene", "MapScene", "LoadingScene", "HubScene" }, Host.LoadedScenes);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static SeaChickenMissionIntroCutscene s_cutscene;
+
+	/// MissionIntroScene: Go and Back, Ryder's lines and the Sea Chicken cutscene (its clips, the
+	/// camera and fish animations that report their ends by animation events).
+	static void BuildMissionIntro()
+	{
+		Transform canvas = Add<Canvas>("Canvas").transform;
+		Button go = Add<Button>("Go", canvas), back = Add<Button>("Back", canvas);
+		go.gameObject.AddComponent<CanvasGroup>();
+		SoundFXPlayer fx = Add<SoundFXPlayer>("SoundFX");
+		fx.m_audioSource = fx.gameObject.AddComponent<AudioSource>();
+		SeaChickenMissionIntroCutscene cut = s_cutscene = Add<SeaChickenMissionIntroCutscene>("Cutscene");
+		cut.m_playAll = cut.gameObject.AddComponent<PlayAll>();
+		cut.m_playAll.m_playOnAwake = false;
+		cut.m_audioClips = new[] { AudioClip.Create("Intro", 2f) };
+		cut.m_camera = new GameObject("CutsceneCamera");
+		cut.m_camera.AddComponent<GenericAnimationComplete>();
+		cut.m_fish = new GameObject("Fish");
+		cut.m_fish.AddComponent<GenericAnimationComplete>();
+		Add<Animator>("SchoolOfFish", cut.m_fish.transform);
+		MissionIntroScene intro = new GameObject("MissionIntroScene").AddComponent<MissionIntroScene>();
+		intro.m_goButton = go.gameObject;
+		intro.m_backButton = back.gameObject;
+		intro.m_cutscene = cut;
+		intro.m_gameScene = "SeaChickenGameScene";
+		intro.m_goButtonFadeTime = 3f;
+		intro.m_soundFx = fx;
+		go.onClick.AddListener(intro.GoButtonClickHandler);
+		back.onClick.AddListener(intro.BackButtonClickHandler);
+	}
+
+	[Fact]
+	public void MissionIntroPlaysItsCutsceneThenGoLoadsTheGameAndBackTheMap()
+	{
+		Host.RegisterScene("MissionIntroScene", BuildMissionIntro);
+		Host.RegisterScene("MissionLoadingScene", BuildMissionLoading);
+		Host.RegisterScene("LoadingScene", Scenes.BuildLoading);
+		SeaChickenMissionIntroCutscene.hasCompleted = false;
+		Application.LoadLevel("MissionIntroScene");
+		Host.Run(0.5f);
+		MissionIntroScene intro = Object.FindObjectOfType<MissionIntroScene>();
+		Assert.Equal("Intro", s_cutscene.GetComponent<AudioSource>().clip.name);
+		Assert.False(intro.m_goButton.activeSelf);
+		Host.Send(s_cutscene.m_fish, "aniComplete");
+		Assert.True(s_cutscene.m_fish.GetComponentInChildren<Animator>().GetBool("scatter"));
+		Host.Send(s_cutscene.m_camera, "aniComplete");
+		Host.Run(2f);
+		Assert.True(SeaChickenMissionIntroCutscene.hasCompleted);
+		Host.Run(1.5f);
+		Assert.True(intro.m_goButton.activeSelf);
+
+		intro.m_goButton.GetComponent<Button>().onClick.Invoke();
+		Host.Run(1.2f);
+		Assert.Equal(new[] { "MissionIntroScene", "MissionLoadingScene" }, Host.LoadedScenes);
+		RunMissionLoading();
+		Assert.Equal("SeaChickenGameScene", Host.LoadedScenes.Last());
+
+		Application.LoadLevel("MissionIntroScene");
+		Host.Run(0.2f);
+		Object.FindObjectOfType<MissionIntroScene>().m_backButton.GetComponent<Button>().onClick.Invoke();
+		Host.Run(0.5f);
+		Assert.Equal(new[] { "LoadingScene", "MapScene" }, Host.LoadedScenes.Skip(4));
+		Assert.Empty(Host.Exceptions);
 	}
 }
