@@ -1095,10 +1095,8 @@ public class MapScene : MonoBehaviour
 							{ 
 						
 						});
-						
-						_amazonStoreKitHandler.GetProductData(new string[] { key });
-						
 					});
+				_amazonStoreKitHandler.GetProductData(new string[] { AmazonIAPHandler.JUNGLE_AMAZON_SKU });
 			}
             // Show banner
             m_iapContainer.OnLockSuccess ();

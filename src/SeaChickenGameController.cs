@@ -95,12 +95,12 @@ public class SeaChickenGameController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Turning the inactivity signaler off and setting _inGame2 makes later idle hints use the game
-	/// 2 tutorial.
+	/// Pausing the inactivity signaler (tutorial 2 resumes it) and setting _inGame2 makes later idle
+	/// hints use the game 2 tutorial.
 	/// </summary>
 	private void TransitionToGame2()
 	{
-		m_inactivitySignaler.enabled = false;
+		m_inactivitySignaler.Running = false;
 		_inGame2 = true;
 
 		m_cameraTransition.Play();

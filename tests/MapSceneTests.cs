@@ -203,6 +203,7 @@ public class MapSceneTests : GameTest
 		Assert.Equal(new[] { "MissionLoadingScene", "SeaChickenGameScene" }, Host.LoadedScenes);
 		Assert.Empty(Host.Exceptions);
 	}
+
 	[Fact]
 	public void AfterAFinishedLevelMarkersShowTheirStatesAndTheUnlockedOneIsPromotedAndCalledOut()
 	{
@@ -236,13 +237,30 @@ public class MapSceneTests : GameTest
 	[Fact]
 	public void WithNoNewLevelLeftThePriorityFallsOnTheJungleAndTheMapStillWorks()
 	{
+		// Every free level finished, the Jungle not bought but left as the current world.
 		GlobalSettings.levelStates = Enumerable.Repeat(3, 15).Concat(Enumerable.Repeat(0, 5)).ToArray();
+		GlobalSettings.curWorld = WorldNameEnum.JUNGLE;
 		MapScene map = StartMap();
 		Assert.Empty(Host.Exceptions);
+		Assert.Equal(0, map.GetComponent<MapCameraMovement>().m_currentMapSectionIndex);
 		Assert.InRange((int)map.m_levelSelectController.priorityLevel.mapLevel.m_level, 15, 19);
 		Host.Send(Marker(map, 0).gameObject, "OnMouseDown");
 		Assert.True(map.m_zoomedInObjects[0].activeSelf);
+		Host.Run(1.5f);
+		Assert.Same(map.m_badgeController.m_badgeGridContainer.transform, map.m_badgeController.m_badges[(int)MapBadgeEnum.Rubble].transform.parent);
+
+		// Zoom out: badges put away, the map's buttons back once the camera is home, taps again.
+		map.m_zoomedInObjects[1].GetComponent<Button>().onClick.Invoke();
+		Assert.NotSame(map.m_badgeController.m_badgeGridContainer.transform, map.m_badgeController.m_badges[(int)MapBadgeEnum.Rubble].transform.parent);
+		Assert.False(map.m_backButton.gameObject.activeSelf);
+		Host.Run(1.1f);
+		Assert.True(map.m_backButton.gameObject.activeSelf);
+		Assert.Equal(Vector3.zero, map.m_camera.position);
+		Host.Send(Marker(map, 1).gameObject, "OnMouseDown");
+		Assert.Same(Marker(map, 1), map.m_levelSelectController.curSelected);
+		Assert.Empty(Host.Exceptions);
 	}
+
 	[Fact]
 	public void QuittingAGameComesBackThroughTheReversedVehicleToTheQuitIntro()
 	{
@@ -260,6 +278,7 @@ public class MapSceneTests : GameTest
 			pause.m_loadType = LoadType.MissionReversed;
 		});
 		Host.Frame(1f / 30f);
+		GlobalSettings.curWorld = WorldNameEnum.TUNDRA;
 		pause.QuitButtonClickedHandler();
 		Host.Run(2f / 30f);
 		Assert.Equal(new[] { "MissionLoadingScene" }, Host.LoadedScenes);
@@ -267,7 +286,11 @@ public class MapSceneTests : GameTest
 		Assert.InRange(RunMissionLoading(), 9f, 10f);
 		Assert.Equal(new[] { "MissionLoadingScene", "MapScene" }, Host.LoadedScenes);
 		Host.Run(0.1f);
-		Assert.Contains("ryder_10_16", Playing(Object.FindObjectOfType<MapScene>()));
+		MapScene map = Object.FindObjectOfType<MapScene>();
+		Assert.Contains("ryder_10_16", Playing(map));
+		// The map opens on the Tundra, centred in front of the camera.
+		Assert.Equal(0f, map.GetComponent<MapCameraMovement>().m_mapSections.Single(t => t.name == "Section2").position.x);
+		Assert.Equal(0f, map.m_camera.position.x);
 		Assert.Empty(Host.Exceptions);
 	}
 

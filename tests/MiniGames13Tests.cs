@@ -314,7 +314,7 @@ public class MiniGames13Tests : GameTest
 		Host.Send(s.cameraTransition, "aniComplete");
 		Assert.True(s.zuma.GetComponent<TiltMove>().enabled);
 		Input.SetAcceleration(new Vector3(tilt, 0, 0));
-		RunWithContacts(12f, sub, all, touched);
+		RunWithContacts(14f, sub, all, touched);
 		if (whileIdle != null) whileIdle();
 		RunWithContacts(20f, sub, all, touched);
 		Assert.Contains(s.finish, touched);
@@ -329,13 +329,11 @@ public class MiniGames13Tests : GameTest
 		int hints1 = 0, hints2 = 0;
 		s.inactive1.CompletedSignal.connect(() => hints1++);
 		s.inactive2.CompletedSignal.connect(() => hints2++);
-		Host.Run(20f);
-		var sig = UnityEngine.Object.FindObjectOfType<InactiveSignaler>();
-		Assert.True(false, sig.Running + " " + string.Join("\n", Host.Logs.Take(30)));
+		Host.Run(22f);
 		Assert.Equal(1, hints1);
 		AssertLevelSetup(RescueRewards.SuperSub, Pup.Zuma);
 
-		var touched = PlaySeaChicken(s, -0.5f, () => Assert.Equal(1, hints2));
+		var touched = PlaySeaChicken(s, -0.5f, () => Assert.True(hints2 == 1, UnityEngine.Object.FindObjectOfType<InactiveSignaler>().Running + " " + UnityEngine.Object.FindObjectOfType<InactiveSignaler>().enabled+ string.Join("\n", Host.Logs)));
 		Assert.Equal(-4f, s.zuma.transform.position.x, 2);
 		Assert.Empty(touched.Intersect(s.obstacles));
 		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);

@@ -61,25 +61,48 @@ public class MiniGames14Tests : GameTest
 
 	Vector2 ScreenOf(Vector3 world) { return _cam.WorldToScreenPoint(world); }
 
+	// Trigger pairs the engine's physics would watch: OnTriggerEnter goes to the trigger's object
+	// when a mover's bounds come to overlap it.
+	readonly List<KeyValuePair<Collider, Collider>> _triggers = new List<KeyValuePair<Collider, Collider>>();
+	readonly HashSet<KeyValuePair<Collider, Collider>> _inside = new HashSet<KeyValuePair<Collider, Collider>>();
+
+	void Watch(Collider mover, Collider trigger) { _triggers.Add(new KeyValuePair<Collider, Collider>(mover, trigger)); }
+
+	void Frame()
+	{
+		Host.Frame(DT);
+		foreach (var pair in _triggers) {
+			bool overlap = pair.Key && pair.Value && pair.Key.enabled && pair.Value.enabled && pair.Key.gameObject.activeInHierarchy
+				&& pair.Value.gameObject.activeInHierarchy && pair.Key.bounds.Intersects(pair.Value.bounds);
+			if (overlap && _inside.Add(pair)) Host.Send(pair.Value.gameObject, "OnTriggerEnter", pair.Key);
+			else if (!overlap) _inside.Remove(pair);
+		}
+	}
+
+	void Run(float seconds)
+	{
+		for (float t = 0; t < seconds; t += DT) Frame();
+	}
+
 	void Tap(Vector3 world)
 	{
 		Input.Tap(ScreenOf(world));
-		Host.Run(0.1f);
+		Run(0.1f);
 	}
 
 	/// Touches down on from, drags to to over a few frames, and lifts.
 	void Flick(Vector3 from, Vector3 to, int frames = 5)
 	{
 		Input.SetTouches(new Touch(0, ScreenOf(from), TouchPhase.Began));
-		Host.Frame(DT);
+		Frame();
 		for (int i = 1; i <= frames; i++) {
 			Input.SetTouches(new Touch(0, ScreenOf(Vector3.Lerp(from, to, i / (float)frames)), TouchPhase.Moved));
-			Host.Frame(DT);
+			Frame();
 		}
 		Input.SetTouches(new Touch(0, ScreenOf(to), TouchPhase.Ended));
-		Host.Frame(DT);
+		Frame();
 		Input.SetTouches();
-		Host.Frame(DT);
+		Frame();
 	}
 
 	static bool ResultsRequested()
@@ -93,7 +116,7 @@ public class MiniGames14Tests : GameTest
 	{
 		bool played = false;
 		hint.CompletedSignal.connect(() => played = true).once();
-		Host.Run(wait);
+		Run(wait);
 		Assert.True(played);
 	}
 
@@ -209,10 +232,10 @@ public class MiniGames14Tests : GameTest
 		s.tutorial1.CompletedSignal.connect(() => t1 = true);
 		s.tutorial2.CompletedSignal.connect(() => t2 = true);
 		s.transition.CompletedSignal.connect(() => transition = true);
-		Host.Run(1f);
+		Run(1f);
 		Assert.Equal(new[] { RescueRewards.AirOinker }, GlobalSettings.activeRewards);
 		Assert.Equal(new[] { Pup.Rubble }, GlobalSettings.activePups);
-		Host.Run(5f);
+		Run(5f);
 		Assert.True(t1);
 		AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
 
@@ -220,13 +243,13 @@ public class MiniGames14Tests : GameTest
 		s.claw.SetBool("Idle", false);
 		Tap(s.corn[0]);
 		s.claw.SetBool("Idle", true);
-		Host.Run(1f);
+		Run(1f);
 		Assert.False(transition);
 		foreach (Vector3 corn in s.corn) Tap(corn);
-		Host.Run(3f);
+		Run(3f);
 		Assert.True(transition);
 		Assert.False(s.claw.gameObject.activeSelf);
-		Host.Run(4f);
+		Run(4f);
 		Assert.True(t2);
 		AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
 
@@ -235,7 +258,7 @@ public class MiniGames14Tests : GameTest
 			Flick(at, at + new Vector3(3, 0, 0));
 			Assert.False(s.pigs[i].enabled);
 		}
-		Host.Run(6f);
+		Run(6f);
 		Assert.True(ResultsRequested());
 		Assert.Empty(Host.Exceptions);
 	}
@@ -252,5 +275,313 @@ public class MiniGames14Tests : GameTest
 	{
 		PlayPigs(BuildPigs(), 1);
 		Assert.NotEqual(true, GlobalSettings.rewardEarnedState[RescueRewards.AirOinker]);
+	}
+
+	// ---- Lost Penguins ----
+
+	class Penguins
+	{
+		public LostPenguinsGameController ctl;
+		public Collider hook, iceberg;
+		public Rigidbody[] penguins;
+		public GameObject slideSound;
+		public PlayAndComplete outro;
+	}
+
+	Penguins BuildPenguins()
+	{
+		var s = new Penguins();
+		Host.Build(() => {
+			Common();
+			var ground = Add<BoxCollider>("Ground", new Vector3(0, 0, 5));
+			ground.size = new Vector3(40, 40, 1);
+			ground.gameObject.layer = 8;
+			s.hook = Add<BoxCollider>("Hook", new Vector3(-4, 3, 0));
+			s.hook.gameObject.layer = 9;
+			s.iceberg = Add<BoxCollider>("Iceberg", new Vector3(4, 3, 0));
+			var hooked = s.iceberg.gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+			hooked.m_colliders.Add(s.hook);
+			var onHooked = s.iceberg.gameObject.AddComponent<PlayOnTriggerEnterSignal>();
+			onHooked.m_emitter = hooked;
+			onHooked.m_playAndComplete = Step<DelayComplete>("Hooked");
+			Watch(s.hook, s.iceberg);
+			var drag1 = Add<SelectAndDrag>("Drag1");
+			drag1.m_camera = _cam; drag1.m_layerMask = 1 << 8; drag1.m_dragZ = false; drag1.m_resetPositionOnDeselect = false;
+			drag1.target = s.hook;
+
+			var target = Add<BoxCollider>("Target", new Vector3(5, -3, 0));
+			target.size = new Vector3(1, 10, 1);
+			var reached = target.gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+			var drag2 = Add<SelectAndDrag>("Drag2");
+			drag2.m_camera = _cam; drag2.m_layerMask = 1 << 8; drag2.m_dragZ = false;
+			var swapper = Add<LostPenguinsFlickSwapper>("Swapper");
+			swapper.m_selectAndDrag = drag2;
+			var fail = Add<LostPenguinsFailHandler>("Fail");
+			fail.m_soundFX = _sound;
+			fail.m_flickTarget = reached;
+			s.slideSound = new GameObject("SlideSound");
+			s.slideSound.SetActive(false);
+			var slide = Add<LostPenguinsSlideSoundController>("Slide");
+			slide.m_audioSource = s.slideSound;
+			s.penguins = new Rigidbody[3];
+			for (int i = 0; i < 3; i++) {
+				var col = Add<BoxCollider>("Penguin" + i, new Vector3(-5, -2 - 1.5f * i, 0));
+				GameObject p = col.gameObject;
+				p.layer = 10;
+				var rb = p.AddComponent<Rigidbody>();
+				rb.drag = 3;
+				var f = p.AddComponent<Flickable>();
+				f.m_target = rb;
+				f.m_tracker = p.AddComponent<MovementTracker>();
+				f.m_velocityMultiplier = new Vector3(15, 0, 0);
+				// The penguin's own home trigger at the target completes its turn.
+				var home = Add<BoxCollider>("Home" + i, target.transform.position);
+				home.size = target.size;
+				var homeSignal = home.gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+				homeSignal.m_colliders.Add(col);
+				var onHome = home.gameObject.AddComponent<PlayOnTriggerEnterSignal>();
+				onHome.m_emitter = homeSignal;
+				onHome.m_playAndComplete = Step<DelayComplete>("Saved" + i, 0.3f);
+				Watch(col, target);
+				Watch(col, home);
+				swapper.m_flickables = swapper.m_flickables.Concat(new[] { f }).ToArray();
+				swapper.m_colliders = swapper.m_colliders.Concat(new Collider[] { col }).ToArray();
+				swapper.m_playAndCompletes = swapper.m_playAndCompletes.Concat(new[] { onHome.m_playAndComplete }).ToArray();
+				swapper.m_aniIns = swapper.m_aniIns.Concat(new[] { Step<DelayComplete>("SlideIn" + i, 0.2f) }).ToArray();
+				fail.m_underVelocity = fail.m_underVelocity.Concat(new[] { p.AddComponent<SignalWhenUnderVelocity>() }).ToArray();
+				s.penguins[i] = rb;
+			}
+			drag2.target = swapper.m_colliders[0];
+			slide.m_flickables = swapper.m_flickables;
+			slide.m_playAndCompletes = swapper.m_playAndCompletes;
+			var follower = Add<LostPenguinsConstrainedFollower>("CameraRig");
+			follower.m_objectToFollow = s.penguins[0].transform;
+			follower.m_minZ = -20;
+
+			var t1 = Add<LostPenguinsGameTutorial1>("Tutorial1");
+			t1.m_soundFx = _sound; t1.m_tutorialHand = _hand; t1.m_inactivitySignaler = _idle;
+			t1.m_selectAndDrag = drag1; t1.m_hook = s.hook.gameObject; t1.m_iceberg = s.iceberg.gameObject;
+			var i1 = Add<LostPenguinsGameInactiveTutorial1>("Inactive1");
+			i1.m_soundFx = _sound; i1.m_tutorialHand = _hand;
+			i1.m_selectAndDrag = drag1; i1.m_hook = s.hook.gameObject; i1.m_iceberg = s.iceberg.gameObject;
+			var t2 = Add<LostPenguinsGameTutorial2>("Tutorial2");
+			t2.m_soundFx = _sound; t2.m_tutorialHand = _hand; t2.m_inactivitySignaler = _idle;
+			t2.m_flickable = swapper.m_flickables[0]; t2.m_flickStart = s.penguins[0].gameObject;
+			var i2 = Add<LostPenguinsGameInactiveTutorial2>("Inactive2");
+			i2.m_soundFx = _sound; i2.m_tutorialHand = _hand;
+			i2.m_flickable = swapper.m_flickables[0]; i2.m_flickStart = s.penguins[0].gameObject;
+
+			s.ctl = Add<LostPenguinsGameController>("Controller");
+			s.ctl.m_soundFx = _sound;
+			s.ctl.m_inactivitySignaler = _idle;
+			s.ctl.m_tutorial1 = t1; s.ctl.m_tutorial2 = t2;
+			s.ctl.m_inactiveTutorial1 = i1; s.ctl.m_inactiveTutorial2 = i2;
+			s.ctl.m_game1InputController = drag1;
+			s.ctl.m_game1Complete = onHooked.m_playAndComplete;
+			s.ctl.m_disableAfterGame1 = new[] { s.hook.gameObject };
+			s.ctl.m_enableAfterGame1 = new GameObject[0];
+			s.ctl.m_game2InputController = drag2;
+			s.ctl.m_game2Controller2 = swapper;
+			s.ctl.m_game2Complete = swapper;
+			s.ctl.m_transition = Step<DelayComplete>("Transition", 1f);
+			s.ctl.m_outro = s.outro = Step<DelayComplete>("Outro", 1f);
+		});
+		return s;
+	}
+
+	/// Drags the hook to the iceberg (after the first idle hint if asked).
+	void PenguinsGame1(Penguins s, bool idle)
+	{
+		Run(4f);
+		if (idle) AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
+		Flick(s.hook.transform.position, s.iceberg.transform.position, 10);
+		Run(6f);
+		Assert.False(s.hook.gameObject.activeSelf);
+	}
+
+	/// Flicks every penguin home, one by one, to the outro and the ResultsScene request.
+	void PenguinsGame2(Penguins s)
+	{
+		foreach (Rigidbody p in s.penguins) {
+			Run(0.5f);
+			Flick(p.position, p.position + new Vector3(3, 0, 0));
+			Assert.True(s.slideSound.activeSelf);
+			Run(1f);
+			Assert.True(p.isKinematic);
+		}
+		Assert.NotEqual(0f, UnityEngine.Object.FindObjectOfType<LostPenguinsConstrainedFollower>().transform.position.z);
+		bool outro = false;
+		s.outro.CompletedSignal.connect(() => outro = true);
+		Run(3f);
+		Assert.True(outro);
+		Assert.True(ResultsRequested());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void LostPenguinsHooksTheIcebergAndFlicksPenguinsHomeInTimeForTheReward()
+	{
+		Penguins s = BuildPenguins();
+		PenguinsGame1(s, false);
+		PenguinsGame2(s);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.IcySliders]);
+	}
+
+	[Fact]
+	public void LostPenguinsShortFlickPlaysTheFailLineAndLateFinishEarnsNoReward()
+	{
+		Penguins s = BuildPenguins();
+		s.ctl.m_rewardTime = 30f;
+		PenguinsGame1(s, true);
+		Rigidbody p = s.penguins[0];
+		Flick(p.position, p.position + new Vector3(0.5f, 0, 0));
+		Run(4f);
+		Assert.False(p.isKinematic);
+		Assert.Contains(Host.Logs, l => l.EndsWith("plays English/Chase/chase_30_7"));
+		AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
+		PenguinsGame2(s);
+		Assert.NotEqual(true, GlobalSettings.rewardEarnedState[RescueRewards.IcySliders]);
+	}
+
+	// ---- Oh Deer ----
+
+	class Deer
+	{
+		public OhDeerGameController ctl;
+		public Vector3[] ice;
+		public Animator jackhammer;
+		public Rigidbody sled;
+		public PlayAndComplete[] outs;
+	}
+
+	Deer BuildDeer()
+	{
+		var s = new Deer();
+		Host.Build(() => {
+			Common();
+			var breakFx = new GameObject("IceBreak");
+			s.ice = new[] { new Vector3(-3, 2, 0), new Vector3(3, 2, 0) };
+			var trackers = new List<RapidTapTracker>();
+			var counters = new List<SignalOnTapCount>();
+			var clicks = new List<OnMouseDownSignal>();
+			foreach (Vector3 p in s.ice) {
+				var col = Add<BoxCollider>("Ice", p);
+				var tracker = col.gameObject.AddComponent<RapidTapTracker>();
+				tracker.enabled = false;
+				clicks.Add(col.gameObject.AddComponent<OnMouseDownSignal>());
+				var count = col.gameObject.AddComponent<SignalOnTapCount>();
+				count.m_taps = 3;
+				count.m_tapTrackers = new[] { tracker };
+				var ice = col.gameObject.AddComponent<OhDeerIce>();
+				ice.m_emitter = count; ice.m_destroyPrefab = breakFx; ice.m_instantiatePosition = col.transform;
+				trackers.Add(tracker);
+				counters.Add(count);
+			}
+			var all = Add<SignalOnTapCount>("AllIce");
+			all.m_taps = 6;
+			all.m_tapTrackers = trackers.ToArray();
+			var reward = Add<RewardOnTapCompleteOrder>("Reward");
+			reward.m_reward = RescueRewards.TapHammer;
+			reward.m_emitters = counters.ToArray();
+			var rubble = Add<OhDeerJackhammer>("Rubble", new Vector3(0, -1, 0));
+			rubble.m_rubble = rubble.gameObject.AddComponent<Animator>();
+			rubble.m_jackhammer = s.jackhammer = Add<Animator>("Jackhammer");
+			rubble.m_ice = clicks.ToArray();
+
+			var ground = Add<BoxCollider>("Ground", new Vector3(0, 0, 5));
+			ground.size = new Vector3(40, 40, 1);
+			ground.gameObject.layer = 8;
+			var sledCol = Add<BoxCollider>("Sled", new Vector3(-5, -3, 0));
+			sledCol.gameObject.layer = 10;
+			s.sled = sledCol.gameObject.AddComponent<Rigidbody>();
+			s.sled.drag = 3;
+			var flick = sledCol.gameObject.AddComponent<Flickable>();
+			flick.m_target = s.sled;
+			flick.m_tracker = sledCol.gameObject.AddComponent<MovementTracker>();
+			flick.m_velocityMultiplier = new Vector3(15, 0, 0);
+			var slow = sledCol.gameObject.AddComponent<SignalWhenUnderVelocity>();
+			var snap = sledCol.gameObject.AddComponent<SnapBackToStart>();
+			snap.m_target = sledCol.gameObject;
+			var far = Add<BoxCollider>("FarEnough", new Vector3(3, -3, 0));
+			var farSignal = far.gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+			Watch(sledCol, far);
+			var drag = Add<SelectAndDrag>("Drag");
+			drag.m_camera = _cam; drag.m_layerMask = 1 << 8; drag.m_dragZ = false;
+			drag.target = sledCol;
+			var fc = Add<OhDeerFlickController>("FlickController");
+			fc.m_soundFXPlayer = _sound; fc.m_sledVelocitySignal = slow; fc.m_flickable = flick; fc.m_snapBackToStart = snap;
+			fc.m_rigidbody = s.sled; fc.m_flickedFarEnoughSignal = farSignal; fc.m_selectAndDrag = drag;
+			var done = Add<OhDearFlickCompleteHandler>("FlickComplete");
+			done.m_selectAndDrag = drag; done.m_flickController = fc; done.m_sled = snap; done.m_endCollider = far;
+			done.m_setup = Step<DelayComplete>("Setup", 0.2f);
+			done.m_inAnimations = new PlayAndComplete[] { Step<DelayComplete>("DeerIn0"), Step<DelayComplete>("DeerIn1") };
+			done.m_outAnimations = s.outs = new PlayAndComplete[] { Step<DelayComplete>("DeerOut0"), Step<DelayComplete>("DeerOut1") };
+
+			var t1 = Add<OhDeerGameTutorial1>("Tutorial1");
+			t1.m_soundFx = _sound; t1.m_tutorialHand = _hand; t1.m_inactivitySignaler = _idle; t1.m_tapTrackers = trackers.ToArray();
+			var i1 = Add<OhDeerGameInactiveTutorial1>("Inactive1");
+			i1.m_soundFx = _sound; i1.m_tutorialHand = _hand; i1.m_tapTrackers = trackers.ToArray(); i1.m_completeEmitters = counters;
+			var t2 = Add<OhDeerGameTutorial2>("Tutorial2");
+			t2.m_soundFx = _sound; t2.m_tutorialHand = _hand; t2.m_inactivitySignaler = _idle; t2.m_flickable = flick;
+			var i2 = Add<OhDeerGameInactiveTutorial2>("Inactive2");
+			i2.m_soundFx = _sound; i2.m_tutorialHand = _hand; i2.m_flickable = flick;
+
+			s.ctl = Add<OhDeerGameController>("Controller");
+			s.ctl.m_soundFx = _sound;
+			s.ctl.m_inactivitySignaler = _idle;
+			s.ctl.m_tutorial1 = t1; s.ctl.m_tutorial2 = t2;
+			s.ctl.m_inactiveTutorial1 = i1; s.ctl.m_inactiveTutorial2 = i2;
+			s.ctl.m_game1InputControllers = trackers.ToArray();
+			s.ctl.m_game1Complete = all;
+			s.ctl.m_disableAfterGame1 = new[] { rubble.gameObject };
+			s.ctl.m_enableAfterGame1 = new GameObject[0];
+			s.ctl.m_game2InputController = drag;
+			s.ctl.m_game2Complete = done;
+			s.ctl.m_transition = Step<DelayComplete>("Transition", 1f);
+		});
+		return s;
+	}
+
+	/// Taps the ice blocks free in the given order, then flicks the sled far once per deer.
+	void PlayDeer(Deer s, int[] order, bool idle)
+	{
+		Run(4f);
+		if (idle) AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
+		foreach (int i in order) {
+			Tap(s.ice[i]);
+			Run(1.5f);
+			Assert.True(s.jackhammer.GetBool("Jackhammer"));
+			Tap(s.ice[i]);
+			Tap(s.ice[i]);
+			Run(0.5f);
+			Assert.Empty(UnityEngine.Object.FindObjectsOfType<OhDeerIce>().Where(ice => ice.transform.position == s.ice[i]));
+		}
+		Run(4f);
+		if (idle) AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
+		foreach (PlayAndComplete deerOut in s.outs) {
+			bool saved = false;
+			deerOut.CompletedSignal.connect(() => saved = true);
+			Flick(s.sled.position, s.sled.position + new Vector3(3, 0, 0));
+			Run(6f);
+			Assert.True(saved);
+		}
+		Run(2f);
+		Assert.True(ResultsRequested());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void OhDeerTapsTheIceFreeAndFlicksTheSledPerDeerToResultsWithReward()
+	{
+		PlayDeer(BuildDeer(), new[] { 0, 1 }, false);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.TapHammer]);
+	}
+
+	[Fact]
+	public void OhDeerShortFlickSnapsBackAndIceOutOfOrderEarnsNoReward()
+	{
+		Deer s = BuildDeer();
+		PlayDeer(s, new[] { 1, 0 }, true);
+		Assert.NotEqual(true, GlobalSettings.rewardEarnedState[RescueRewards.TapHammer]);
 	}
 }

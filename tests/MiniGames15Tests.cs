@@ -131,6 +131,41 @@ public class MiniGames15Tests : GameTest
 		Step();
 	}
 
+	/// A line to trace: a handle (layer 8) dragged by SelectAndDrag over a plane (layer 9) from the
+	/// line's start to its end trigger; the line draw starts inactive.
+	RaycastLineDraw Line(Transform parent, Vector3 from, Vector3 to)
+	{
+		GameObject plane = Go("DragPlane", new Vector3(0, 0, 1), parent);
+		plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+		plane.layer = 9;
+		GameObject root = Go("LineDraw", Vector3.zero, parent);
+		RaycastLineDraw line = root.AddComponent<RaycastLineDraw>();
+		GameObject handle = Go("Handle", from + (to - from).normalized * 0.5f, parent);
+		handle.layer = 8;
+		BoxCollider col = handle.AddComponent<BoxCollider>();
+		col.size = new Vector3(0.5f, 0.5f, 0.5f);
+		SelectAndDrag drag = Go("Drag", Vector3.zero, root.transform).AddComponent<SelectAndDrag>();
+		drag.m_camera = _cam;
+		drag.m_layerMask = 1 << 9;
+		drag.m_dragZ = false;
+		drag.target = col;
+		line.m_lineStart = Go("LineStart", from, parent).transform;
+		line.m_lineEnd = Box<OnCollisionEnterEmitSignal>("LineEnd", to, Vector3.one, parent).transform;
+		line.m_draggableObject = handle.transform;
+		root.SetActive(false);
+		Watch(col, new[] { line.m_lineEnd.GetComponent<Collider>() });
+		return line;
+	}
+
+	/// The handle dragged along the line into its end trigger and released.
+	void Trace(RaycastLineDraw line)
+	{
+		Collider end = line.m_lineEnd.GetComponent<Collider>();
+		Drag(line.m_draggableObject.position, end.transform.position);
+		Assert.Contains(end, _touched);
+		Release();
+	}
+
 	static void AssertResultsRequested()
 	{
 		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
@@ -150,7 +185,7 @@ public class MiniGames15Tests : GameTest
 	{
 		public GameObject pup, handle, buoy, ropeTarget, listener;
 		public Button tap;
-		public Collider lineEnd;
+		public RaycastLineDraw line;
 		public List<Collider> weeds = new List<Collider>();
 		public TutorialHand hand2;
 	}
@@ -198,25 +233,9 @@ public class MiniGames15Tests : GameTest
 			// game 2: a rope handle dragged up the line from Zuma's launcher to the buoy's target
 			UnsinkTheCapnGame2 g2 = Add<UnsinkTheCapnGame2>("Game2");
 			Idle(g2.gameObject);
-			GameObject plane = Go("DragPlane", new Vector3(0, 0, 1));
-			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
-			plane.layer = 9;
-			GameObject lineRoot = Go("LineDraw");
-			RaycastLineDraw line = lineRoot.AddComponent<RaycastLineDraw>();
-			s.handle = Go("Handle", new Vector3(0, -2.5f, 0));
-			s.handle.layer = 8;
-			s.handle.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
-			SelectAndDrag drag = Go("Drag", Vector3.zero, lineRoot.transform).AddComponent<SelectAndDrag>();
-			drag.m_camera = _cam;
-			drag.m_layerMask = 1 << 9;
-			drag.m_dragZ = false;
-			drag.target = s.handle.GetComponent<Collider>();
-			line.m_lineStart = Go("LineStart", new Vector3(0, -3, 0)).transform;
-			s.lineEnd = Box<OnCollisionEnterEmitSignal>("LineEnd", new Vector3(0, 3, 0), Vector3.one).GetComponent<Collider>();
-			line.m_lineEnd = s.lineEnd.transform;
-			line.m_draggableObject = s.handle.transform;
-			lineRoot.SetActive(false);
-			Watch(s.handle.GetComponent<Collider>(), new[] { s.lineEnd });
+			RaycastLineDraw line = Line(null, new Vector3(0, -3, 0), new Vector3(0, 3, 0));
+			s.handle = line.m_draggableObject.gameObject;
+			s.line = line;
 			s.buoy = Go("Buoy", new Vector3(0, -3.5f, 0));
 			StretchBetweenTransforms rope = Add<StretchBetweenTransforms>("Rope");
 			rope.m_target = Go("RopeMesh").transform;
@@ -259,21 +278,17 @@ public class MiniGames15Tests : GameTest
 	}
 
 	/// A tap on the screen beside Zuma (dx world units across), through the full-screen tap listener.
-	void TapBeside(Unsink s, float dx)
+	void TapBeside(GameObject pup, Button listener, float dx)
 	{
-		Vector2 at = ScreenOf(s.pup.transform.position + new Vector3(dx, 0, 0));
-		Input.Click(at);
-		Assert.True(s.tap.Click());
+		Input.Click(ScreenOf(pup.transform.position + new Vector3(dx, 0, 0)));
+		Assert.True(listener.Click());
 		Step();
 	}
 
 	/// Game 2: the rope handle dragged up the line to the buoy's target; the rope and the climb follow.
 	void DrawRope(Unsink s)
 	{
-		Vector3 start = s.handle.transform.position;
-		Drag(start, s.lineEnd.transform.position);
-		Assert.Contains(s.lineEnd, _touched);
-		Release();
+		Trace(s.line);
 		Steps(2f);
 		Assert.Equal(s.ropeTarget.transform, s.buoy.transform.parent);
 		Steps(6f);
@@ -287,11 +302,11 @@ public class MiniGames15Tests : GameTest
 		AssertLevelSetup(RescueRewards.ZoominZuma, Pup.Zuma);
 		Assert.True(s.listener.activeSelf);
 		StepUntil(() => s.pup.transform.position.z > 5);
-		TapBeside(s, 3);
+		TapBeside(s.pup, s.tap, 3);
 		StepUntil(() => s.pup.transform.position.z > 20);
 		Assert.Equal(2f, s.pup.transform.position.x);
-		TapBeside(s, -3);
-		TapBeside(s, 0.01f);	// inside the dead zone: ignored
+		TapBeside(s.pup, s.tap, -3);
+		TapBeside(s.pup, s.tap, 0.01f);	// inside the dead zone: ignored
 		StepUntil(() => !s.listener.activeSelf);
 		Assert.Equal(-2f, s.pup.transform.position.x);
 		Assert.Empty(_touched.Intersect(s.weeds));
@@ -320,5 +335,315 @@ public class MiniGames15Tests : GameTest
 		DrawRope(s);
 		AssertResultsRequested();
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.ZoominZuma]);
+	}
+
+	// ---- Water Kitty ----
+
+	class Kitty
+	{
+		public GameObject skye, marshall, listener;
+		public Button tap;
+		public List<Collider> clouds = new List<Collider>();
+		public Collider end;
+		public TutorialHand hand2;
+		public int steps;
+	}
+
+	Kitty BuildWaterKitty()
+	{
+		var s = new Kitty();
+		Host.Build(() => {
+			Common(RescueRewards.SilverLining, Pup.Skye);
+			SimpleFollower follow = _cam.gameObject.AddComponent<SimpleFollower>();
+			follow.m_followY = false;
+
+			// game 1: Skye flies right, the camera following; taps above or below her change lane
+			GameObject game1 = Go("Game1");
+			Idle(game1);
+			WaterKittyGame1 g1 = game1.AddComponent<WaterKittyGame1>();
+			WaterKittyTutorial1 t1 = game1.AddComponent<WaterKittyTutorial1>();
+			s.skye = Go("Skye", new Vector3(0, -2, 0));
+			s.skye.AddComponent<Rigidbody>().useGravity = false;
+			Collider skyeCol = s.skye.AddComponent<BoxCollider>();
+			g1.m_skyeForceMove = s.skye.AddComponent<ForceMove>();
+			g1.m_skyeForceMove.m_direction = Vector3.right;
+			follow.m_objectToFollow = s.skye.transform;
+			g1.m_game1Container = Go("Game1Container");
+			g1.m_obstacleContainer = Go("Clouds", Vector3.zero, g1.m_game1Container.transform);
+			s.clouds.Add(Box<OnTriggerEnterEmitSignal>("Cloud1", new Vector3(15, -2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
+			s.clouds.Add(Box<OnTriggerEnterEmitSignal>("Cloud2", new Vector3(30, 2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
+			g1.m_encourageEmitters = new[] { 20f, 35f }.Select(x => Box<OnTriggerEnterEmitSignal>("Cheer", new Vector3(x, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform)).ToArray();
+			g1.m_endLevel = Box<OnTriggerEnterEmitSignal>("End", new Vector3(50, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform);
+			s.end = g1.m_endLevel.GetComponent<Collider>();
+			Watch(skyeCol, g1.m_game1Container.GetComponentsInChildren<Collider>());
+			s.listener = new GameObject("TapListener", typeof(RectTransform));
+			s.tap = s.listener.AddComponent<Button>();
+			s.tap.onClick.AddListener(g1.HandleScreenClick);
+			s.listener.SetActive(false);
+			g1.m_screenClickObj = s.listener;
+			g1.m_soundFx = _sfx;
+			g1.m_skye = s.skye;
+			g1.m_buffer = 20;
+			g1.m_topLaneY = 2;
+			g1.m_botLaneY = -2;
+			g1.m_laneChangeSpeed = 4;
+			g1.m_pupEndPos = Go("SkyeEnd", new Vector3(100, 2, 0)).transform;
+			g1.m_cameraEndPos = Go("CameraEnd", new Vector3(100, 0, -10)).transform;
+			g1.m_skyeMask = Go("Mask");
+			g1.m_skyeMustache = Go("Mustache");
+			g1.m_skyeMask.SetActive(false);
+			g1.m_skyeMustache.SetActive(false);
+			g1.m_skyeAnimator = Go("SkyeModel", Vector3.zero, s.skye.transform).AddComponent<Animator>();
+			g1.m_backpackAnimator = Go("Backpack", Vector3.zero, s.skye.transform).AddComponent<Animator>();
+			g1.m_tutorialHand = t1.m_tutorialHand = Hand();
+			g1.m_cameraTransition = Add<CameraTransitionIn>("TransitionIn");
+			g1.m_laneChangeClip = AudioClip.Create("whoosh", 0.3f);
+			g1.m_skyeCloudParticles = Go("CloudParticles").AddComponent<ParticleSystem>();
+			g1.m_skyePoofParticles = Go("Poof").AddComponent<ParticleSystem>();
+			g1.m_poofDelay = 0.5f;
+			g1.m_skyeSmokeTrails = new[] { Go("Trail") };
+			t1.m_soundFx = _sfx;
+			t1.m_pup = s.skye;
+
+			// game 2: Marshall, at the camera's end spot, is tapped for the three exam steps
+			GameObject game2 = Go("Game2");
+			Idle(game2);
+			WaterKittyGame2 g2 = game2.AddComponent<WaterKittyGame2>();
+			WaterKittyTutorial2 t2 = game2.AddComponent<WaterKittyTutorial2>();
+			GameObject container2 = Go("Game2Container");
+			s.marshall = Box<OnMouseDownSignal>("Marshall", new Vector3(100, 0, 0), new Vector3(2, 2, 1), container2.transform, false).gameObject;
+			container2.SetActive(false);
+			g2.m_marshallClicked = s.marshall.GetComponent<OnMouseDownSignal>();
+			g2.m_marshallClicked.ClickedSignal.connect(() => s.steps++);
+			g2.m_caliAnimator = Go("Cali").AddComponent<Animator>();
+			g2.m_marshallAnimator = Go("MarshallModel").AddComponent<Animator>();
+			g2.m_backpackAnimator = Go("MarshallBackpack").AddComponent<Animator>();
+			g2.m_blanketAnimator = Go("Blanket").AddComponent<Animator>();
+			g2.m_blanketAnimator.gameObject.SetActive(false);
+			g2.m_soundFx = t2.m_soundFx = _sfx;
+			g2.m_tutorialHand = t2.m_tutorialHand = s.hand2 = Hand();
+			g2.m_xRayMat = new Material("xray");
+			g2.m_xRayScreenMat = new Material("xrayScreen");
+			g2.m_backpack = Go("Bag");
+			g2.m_deploySounds = new[] { "thermometer", "xray", "blanket" }.Select(n => AudioClip.Create(n, 0.5f)).ToArray();
+			g2.m_successParticles = Go("Sparkle").AddComponent<ParticleSystem>();
+			g2.m_caliPurrSource = Go("Purr").AddComponent<AudioSource>();
+			g2.m_caliPurrSource.clip = AudioClip.Create("purr", 1f);
+			g2.m_backpackSource = Go("BagSound").AddComponent<AudioSource>();
+			t2.m_game1Container = g1.m_game1Container;
+			t2.m_game2Container = container2;
+			t2.m_marshall = s.marshall;
+			t2.m_camera = _cam;
+			t2.m_cameraTransition = Add<CameraTransitionOut>("TransitionOut");
+
+			WaterKittyGameController ctl = Add<WaterKittyGameController>("WaterKittyGameController");
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_game1 = g1;
+			ctl.m_game2 = g2;
+		});
+		return s;
+	}
+
+	void TapAbove(GameObject pup, Button listener, float dy)
+	{
+		Input.Click(ScreenOf(pup.transform.position + new Vector3(0, dy, 0)));
+		Assert.True(listener.Click());
+		Step();
+	}
+
+	/// Game 2 of Water Kitty: Marshall tapped once a step (a tap during a step is ignored).
+	void ExamCali(Kitty s)
+	{
+		for (int i = 0; i < 3; i++) {
+			Input.Click(ScreenOf(s.marshall.transform.position));
+			Steps(0.2f);
+			Input.Click(ScreenOf(s.marshall.transform.position));
+			Steps(1.8f);
+		}
+		Assert.Equal(6, s.steps);
+		Steps(7f);
+	}
+
+	[Fact]
+	public void WaterKittySteeringPastCloudsThenThreeExamStepsEarnsTheReward()
+	{
+		Kitty s = BuildWaterKitty();
+		Steps(0.5f);
+		AssertLevelSetup(RescueRewards.SilverLining, Pup.Skye);
+		Assert.True(s.listener.activeSelf);
+		StepUntil(() => s.skye.transform.position.x > 5);
+		TapAbove(s.skye, s.tap, -3);	// already in the bottom lane: stays
+		TapAbove(s.skye, s.tap, 3);
+		StepUntil(() => s.skye.transform.position.x > 22);
+		Assert.Equal(2f, s.skye.transform.position.y);
+		TapAbove(s.skye, s.tap, -3);
+		StepUntil(() => _touched.Contains(s.end));
+		Assert.Empty(_touched.Intersect(s.clouds));
+		Assert.False(s.listener.activeSelf);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SilverLining]);
+		Steps(4f);
+		Assert.True(s.marshall.activeInHierarchy);
+		Assert.Equal(new Vector3(100, 0, -10), _cam.transform.position);
+
+		// idle in game 2: the hint hand taps on Marshall
+		Steps(15f);
+		Assert.True(s.hand2.m_canvasGroup.alpha > 0.5f);
+		ExamCali(s);
+		AssertResultsRequested();
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SilverLining]);
+	}
+
+	[Fact]
+	public void WaterKittyHittingACloudEarnsNoReward()
+	{
+		Kitty s = BuildWaterKitty();
+		StepUntil(() => _touched.Contains(s.end));
+		Assert.Contains(s.clouds[0], _touched);
+		Steps(4f);
+		ExamCali(s);
+		AssertResultsRequested();
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SilverLining]);
+	}
+
+	// ---- Monkey Business ----
+
+	class Monkey
+	{
+		public GameObject chase, game2, game1Objects;
+		public Button tap;
+		public List<Collider> obstacles = new List<Collider>();
+		public Collider final;
+		public RaycastLineDraw line;
+		public MonkeyBusinessGame2 g2;
+		public TutorialHand hand2;
+	}
+
+	Monkey BuildMonkeyBusiness()
+	{
+		var s = new Monkey();
+		Host.Build(() => {
+			Common(RescueRewards.SpiderPup, Pup.Chase);
+			MonkeyBusinessGameController ctl = Add<MonkeyBusinessGameController>("MonkeyBusinessGameController");
+			ctl.m_game1Objects = s.game1Objects = Go("Game1Objects");
+			ctl.m_game2Objects = Go("Game2Objects");
+			Transform g1root = s.game1Objects.transform, g2root = ctl.m_game2Objects.transform;
+
+			// game 1: Chase runs forward (into the screen) on two pillar rows, jumping lanes
+			GameObject game1 = Go("Game1", Vector3.zero, g1root);
+			Idle(game1);
+			MonkeyBusinessGame1 g1 = ctl.m_game1 = game1.AddComponent<MonkeyBusinessGame1>();
+			MonkeyBusinessTutorial1 t1 = game1.AddComponent<MonkeyBusinessTutorial1>();
+			ctl.m_tutorial1 = t1;
+			s.chase = Go("Chase", new Vector3(-2, 0, 0), g1root);
+			s.chase.AddComponent<Rigidbody>().useGravity = false;
+			Collider chaseCol = s.chase.AddComponent<BoxCollider>();
+			s.chase.AddComponent<ForceMove>().m_direction = Vector3.forward;
+			g1.m_obstacleContainer = Go("Obstacles", Vector3.zero, g1root);
+			foreach (Vector3 at in new[] { new Vector3(-2, 0, 15), new Vector3(2, 0, 30) }) {
+				GameObject pivot = Go("Pivot", at, g1.m_obstacleContainer.transform);
+				s.obstacles.Add(Box<OnTriggerEnterEmitSignal>("Monkey", at, new Vector3(1.5f, 1, 1), pivot.transform).GetComponent<Collider>());
+			}
+			g1.m_encourageContainer = Go("Encourage", Vector3.zero, g1root);
+			Box<OnTriggerEnterEmitSignal>("Cheer1", new Vector3(0, 0, 20), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
+			Box<OnTriggerEnterEmitSignal>("Cheer2", new Vector3(0, 0, 35), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
+			g1.m_endUserInputTrigger = Box<OnTriggerEnterEmitSignal>("EndInput", new Vector3(0, 0, 40), new Vector3(10, 1, 1), g1root);
+			g1.m_forceRightLanePositionTrigger = Box<OnTriggerEnterEmitSignal>("ForceRight", new Vector3(0, 0, 42), new Vector3(10, 1, 1), g1root);
+			g1.m_finalAniTrigger = Box<OnTriggerEnterEmitSignal>("Final", new Vector3(0, 0, 50), new Vector3(10, 1, 1), g1root);
+			s.final = g1.m_finalAniTrigger.GetComponent<Collider>();
+			Watch(chaseCol, g1root.GetComponentsInChildren<Collider>().Where(c => c != chaseCol));
+			GameObject listener = new GameObject("TapListener", typeof(RectTransform));
+			s.tap = listener.AddComponent<Button>();
+			s.tap.onClick.AddListener(g1.HandleClick);
+			listener.SetActive(false);
+			g1.m_clickButton = listener;
+			g1.m_pup = s.chase;
+			g1.m_clickBuffer = 20;
+			g1.m_leftLaneX = -2;
+			g1.m_rightLaneX = 2;
+			g1.m_pupAnimator = Go("ChaseModel", Vector3.zero, s.chase.transform).AddComponent<Animator>();
+			g1.m_soundFx = t1.m_soundFx = _sfx;
+			g1.m_tutorialHand = t1.m_tutorialHand = Hand();
+			g1.m_laneChangeSFX = AudioClip.Create("jump", 0.3f);
+			g1.m_walkingSFX = Go("Walking").AddComponent<AudioSource>();
+			t1.m_laneLocationObjects = new[] { Go("LaneLeft", new Vector3(-2, -1, 5)), Go("LaneRight", new Vector3(2, -1, 5)) };
+
+			// game 2: the zipline traced from the pillar to the temple
+			s.game2 = Go("Game2", Vector3.zero, g2root);
+			Idle(s.game2);
+			MonkeyBusinessGame2 g2 = ctl.m_game2 = s.g2 = s.game2.AddComponent<MonkeyBusinessGame2>();
+			MonkeyBusinessTutorial2 t2 = s.game2.AddComponent<MonkeyBusinessTutorial2>();
+			ctl.m_tutorial2 = t2;
+			g2.m_templeSceneAnimator = s.game2.AddComponent<Animator>();
+			s.line = g2.m_lineDrawSetup = Line(g2root, new Vector3(-3, -2, 0), new Vector3(3, 2, 0));
+			g2.m_outroCameraPath1 = Go("CameraPath1", Vector3.zero, g2root).AddComponent<CameraPathAnimator>();
+			g2.m_outroCameraPath1.gameObject.SetActive(false);
+			g2.m_outroCameraPath2 = Go("CameraPath2", Vector3.zero, g2root).AddComponent<CameraPathAnimator>();
+			g2.m_cameraScene1 = _cam;
+			g2.m_cameraScene2 = Go("Camera2").AddComponent<Camera>();
+			g2.m_cameraScene3 = Go("Camera3").AddComponent<Camera>();
+			g2.m_cameraScene2.gameObject.SetActive(false);
+			g2.m_cameraScene3.gameObject.SetActive(false);
+			g2.m_soundFx = t2.m_soundFx = _sfx;
+			g2.m_launchSFX = g2.m_attachedSFX = g2.m_mandyJumpSFX = g2.m_mandyThrowNecklaceSFX = g2.m_necklaceLandOnIdolSFX = t2.m_mandyScreechSFX = AudioClip.Create("sfx", 0.5f);
+			g2.m_ziplineAudioSource = Go("Zipline").AddComponent<AudioSource>();
+			g2.m_successParticles = Go("Success").AddComponent<ParticleSystem>();
+			g2.m_necklaceParticles = Go("Necklace").AddComponent<ParticleSystem>();
+			g2.m_tutorialArrow = t2.m_tutorialArrow = Go("Arrow", Vector3.zero, g2root);
+			g2.m_tutorialArrow.AddComponent<CanvasGroup>().alpha = 0;
+			t2.m_tutorialHand = s.hand2 = Hand();
+			t2.m_tutorialHandPositionTargets = new[] { Go("HandFrom", new Vector3(-3, -2, 0)), Go("HandTo", new Vector3(3, 2, 0)) };
+		});
+		return s;
+	}
+
+	/// The zipline traced; the temple animation's events start the outro camera paths.
+	void Zipline(Monkey s)
+	{
+		Trace(s.line);
+		Host.Send(s.game2, "JumpAndZip");
+		Steps(4f);
+		Assert.True(s.g2.m_outroCameraPath1.isPlaying);
+		Assert.True(s.g2.m_cameraScene2.gameObject.activeSelf);
+		Host.Send(s.game2, "ShowCamera3");
+		Assert.True(s.g2.m_outroCameraPath2.isPlaying);
+		Steps(3f);
+	}
+
+	[Fact]
+	public void MonkeyBusinessJumpingPastMonkeysThenTracingTheZiplineEarnsTheReward()
+	{
+		Monkey s = BuildMonkeyBusiness();
+		Steps(0.5f);
+		AssertLevelSetup(RescueRewards.SpiderPup, Pup.Chase);
+		StepUntil(() => s.chase.transform.position.z > 5);
+		TapBeside(s.chase, s.tap, 3);
+		StepUntil(() => s.chase.transform.position.z > 20);
+		Assert.Equal(2f, s.chase.transform.position.x);
+		TapBeside(s.chase, s.tap, -3);
+		StepUntil(() => !s.game1Objects.activeSelf);
+		Assert.Empty(_touched.Intersect(s.obstacles));
+		Assert.Contains(s.final, _touched);
+		Assert.Equal(2f, s.chase.transform.position.x);	// moved to the right lane for the ending
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SpiderPup]);
+
+		// idle before tracing: the hint hand shows the drag
+		Steps(17f);
+		Assert.True(s.hand2.m_canvasGroup.alpha > 0.5f);
+		Zipline(s);
+		AssertResultsRequested();
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SpiderPup]);
+	}
+
+	[Fact]
+	public void MonkeyBusinessHittingAMonkeyEarnsNoReward()
+	{
+		Monkey s = BuildMonkeyBusiness();
+		StepUntil(() => !s.game1Objects.activeSelf);
+		Assert.Contains(s.obstacles[0], _touched);
+		Steps(5f);
+		Zipline(s);
+		AssertResultsRequested();
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SpiderPup]);
 	}
 }
