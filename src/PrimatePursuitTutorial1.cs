@@ -130,7 +130,8 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 	}
 
 	/// <summary>
-	/// With this chain and the end of the main sequence, a first play calls Complete twice.
+	/// Ends the hand hint only: this sequence is also game 1's idle hint, so it must not complete
+	/// the tutorial (that would start game 1 again).
 	/// </summary>
 	protected void RotateHandThirdHalf()
 	{
@@ -147,8 +148,7 @@ public class PrimatePursuitTutorial1 : PlayAndComplete
 						new Sequence(
 							new Delay(0.25f),
 							new CallFunction(m_tutorialHand.Hide),
-							new Delay(m_tutorialHand.fadeDuration),
-							new CallFunction(Complete)
+							new Delay(m_tutorialHand.fadeDuration)
 						)
 					)));
 	}

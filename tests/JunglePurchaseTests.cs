@@ -192,6 +192,12 @@ public class JunglePurchaseTests : GameTest, IDisposable
 	public void UnpaidPurchaseLeavesTheJungleLockedAndTakesTheBannerAway(bool amazon)
 	{
 		MapScene map = JunglePage(amazon);
+		Host.internetReachable = false;
+		Tap(map.m_iapContainer.m_lockCanvasGroup);
+		Host.Run(0.6f);
+		Assert.False(map.m_iapContainer.m_iapBannerCanvasGroup.gameObject.activeSelf);
+		Assert.Contains(Host.Logs, l => l.Contains("No Network Connection"));
+		Host.internetReachable = true;
 		BuyThroughTheGate(map);
 		Assert.False(map.m_iapContainer.m_iapBannerCanvasGroup.gameObject.activeSelf);
 		Host.Run(0.6f);
@@ -230,6 +236,7 @@ public class JunglePurchaseTests : GameTest, IDisposable
 		gate.NumberButtonClick((code[1] + 1) % 10);
 		Assert.Equal("Incorrect", gate.m_expectedValuesText.text);
 		gate.NumberButtonClick(code[1]);
+		Assert.Equal(code[0] + ", ", gate.m_inputText.text);
 		Host.Run(0.9f);
 		Assert.Equal("Incorrect", gate.m_expectedValuesText.text);
 		Host.Run(0.2f);

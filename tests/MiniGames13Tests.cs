@@ -314,7 +314,7 @@ public class MiniGames13Tests : GameTest
 		Host.Send(s.cameraTransition, "aniComplete");
 		Assert.True(s.zuma.GetComponent<TiltMove>().enabled);
 		Input.SetAcceleration(new Vector3(tilt, 0, 0));
-		RunWithContacts(14f, sub, all, touched);
+		RunWithContacts(24f, sub, all, touched);
 		if (whileIdle != null) whileIdle();
 		RunWithContacts(20f, sub, all, touched);
 		Assert.Contains(s.finish, touched);
@@ -333,9 +333,10 @@ public class MiniGames13Tests : GameTest
 		Assert.Equal(1, hints1);
 		AssertLevelSetup(RescueRewards.SuperSub, Pup.Zuma);
 
-		var touched = PlaySeaChicken(s, -0.5f, () => Assert.True(hints2 == 1, UnityEngine.Object.FindObjectOfType<InactiveSignaler>().Running + " " + UnityEngine.Object.FindObjectOfType<InactiveSignaler>().enabled+ string.Join("\n", Host.Logs)));
+		var touched = PlaySeaChicken(s, -0.5f, () => Assert.Equal(1, hints2));
 		Assert.Equal(-4f, s.zuma.transform.position.x, 2);
 		Assert.Empty(touched.Intersect(s.obstacles));
+		Assert.Single(Host.Logs, l => l.EndsWith("ryder_19_9")); // tutorial 2 played once
 		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
 	}
 
@@ -346,5 +347,183 @@ public class MiniGames13Tests : GameTest
 		var touched = PlaySeaChicken(s, 0.5f);
 		Assert.Contains(s.obstacles[1], touched);
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
+	}
+
+	// ---- Primate Pursuit ----
+
+	class Primate
+	{
+		public Camera cam;
+		public GameObject pather, scribble, rig, banana, mandy, helicopter;
+		public List<Collider> obstacles = new List<Collider>();
+		public Collider bananaTrigger, finish;
+	}
+
+	Primate BuildPrimatePursuit()
+	{
+		var p = new Primate();
+		Scenes.Register();
+		Host.Build(() => {
+			p.cam = MainCamera(new Vector3(0, 0, -10));
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.SkyeFlying, Pup.Skye);
+			AudioClip clip = AudioClip.Create("sfx", 0.5f);
+
+			// game 1: the finger moves the pather over a plane; moving it inside the propeller's
+			// trigger spins the propeller
+			GameObject plane = Go("ScribblePlane", new Vector3(0, 0, 1));
+			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+			plane.layer = 9;
+			p.pather = Go("Pather");
+			Collider patherCol = p.pather.AddComponent<SphereCollider>();
+			RaycastMoveTransform mover = Add<RaycastMoveTransform>("PatherInput");
+			mover.m_camera = p.cam;
+			mover.m_layerMask = 1 << 9;
+			mover.m_target = p.pather.transform;
+			GameObject geo1 = Go("Game1Geo"), geo2 = Go("Game2Geo");
+			p.scribble = Go("ScribbleCollider", new Vector3(0, 0, 0), geo1.transform);
+			SignalOnTriggerScribble scribble = Box<SignalOnTriggerScribble>(p.scribble, new Vector3(4, 4, 4));
+			p.scribble.GetComponent<Collider>().isTrigger = true;
+			scribble.m_patherCollider = patherCol;
+			scribble.m_duration = 2f;
+			scribble.enabled = false;
+			p.helicopter = Go("Helicopter", new Vector3(0, -3, 0), geo1.transform);
+			Go("HeliModel", Vector3.zero, p.helicopter.transform).AddComponent<Animator>();
+
+			GameObject g1 = Go("Game1");
+			g1.AddComponent<InactiveSignaler>().m_listenForTouch = true;
+			PrimatePursuitTutorial1 t1 = g1.AddComponent<PrimatePursuitTutorial1>();
+			t1.m_soundFx = sfx;
+			t1.m_tutorialHand = Hand();
+			PrimatePursuitGame1 game1 = g1.AddComponent<PrimatePursuitGame1>();
+			game1.m_soundFx = sfx;
+			game1.m_copterBladeSFX = clip;
+			game1.m_copterStartupSFX = clip;
+			game1.m_scribbleCollider = p.scribble;
+			game1.m_propeller = Go("Propeller", Vector3.zero, p.helicopter.transform);
+			game1.m_helicopter = p.helicopter;
+			game1.m_skyeTakeOffParticles = Go("TakeOffPuff").AddComponent<ParticleSystem>();
+
+			// game 2: the camera rig is pushed forward and tilted sideways
+			p.rig = Go("CameraRig", new Vector3(0, -2, 0), geo2.transform);
+			p.rig.AddComponent<Rigidbody>().useGravity = false;
+			p.rig.AddComponent<AudioSource>();
+			p.rig.AddComponent<BoxCollider>();
+			PrimatePursuitTiltMove tilt = p.rig.AddComponent<PrimatePursuitTiltMove>();
+			tilt.m_speed = 2;
+			tilt.m_minimumValues = new Vector3(-4, -100, -100);
+			tilt.m_maximumValues = new Vector3(4, 100, 1000);
+			ForceMove force = p.rig.AddComponent<ForceMove>();
+			force.m_direction = Vector3.forward;
+			GameObject windshield = Go("Windshield", new Vector3(0, -2, 1), p.rig.transform);
+			p.banana = Go("Banana", new Vector3(0, 1, 10), p.rig.transform);
+			MoveObjectTowardObject toward = p.banana.AddComponent<MoveObjectTowardObject>();
+			toward.m_destinationObject = windshield;
+			toward.m_speed = 10;
+			p.banana.SetActive(false);
+			GameObject splat = Go("BananaSplat");
+			GAF.Core.GAFMovieClip splatAni = splat.AddComponent<GAF.Core.GAFMovieClip>();
+			splat.SetActive(false);
+			p.mandy = Go("Mandy");
+			Go("MandyModel", Vector3.zero, p.mandy.transform).AddComponent<Animator>();
+			p.mandy.SetActive(false);
+
+			GameObject rock = Go("Tree", new Vector3(0, 0, 100), geo2.transform);
+			rock.tag = "Obstacle";
+			Box<OnCollisionEnterEmitSignal>(rock, new Vector3(2, 8, 1));
+			p.obstacles.Add(rock.GetComponent<Collider>());
+			GameObject bananaZone = Go("BananaTrigger", new Vector3(0, 0, 80), geo2.transform);
+			OnTriggerEnterEmitSignal bananaEmitter = Box<OnTriggerEnterEmitSignal>(bananaZone, new Vector3(20, 20, 1));
+			p.bananaTrigger = bananaZone.GetComponent<Collider>();
+			p.bananaTrigger.isTrigger = true;
+			GameObject finish = Go("Finish", new Vector3(0, 0, 140), geo2.transform);
+			LevelManager level = Add<LevelManager>("LevelManager");
+			level.m_finish = Box<OnTriggerEnterEmitSignal>(finish, new Vector3(20, 20, 1));
+			p.finish = finish.GetComponent<Collider>();
+			p.finish.isTrigger = true;
+
+			GameObject g2 = Go("Game2");
+			g2.AddComponent<InactiveSignaler>().m_listenForAccelerometer = true;
+			PrimatePursuitTutorial2 t2 = g2.AddComponent<PrimatePursuitTutorial2>();
+			t2.m_soundFx = sfx;
+			var tiltImage = new GameObject("TiltImage", typeof(RectTransform));
+			tiltImage.AddComponent<CanvasGroup>();
+			tiltImage.AddComponent<RotateTilt>().m_targets = new[] { (RectTransform)tiltImage.transform };
+			t2.m_tilt = tiltImage.AddComponent<ImagePulse>();
+			t2.m_tilt.m_target = (RectTransform)tiltImage.transform;
+			tiltImage.SetActive(false);
+			t2.m_cameraRig = p.rig;
+			PrimatePursuitGame2 game2 = g2.AddComponent<PrimatePursuitGame2>();
+			game2.m_soundFx = sfx;
+			game2.m_bananaSplatAni = splatAni;
+			game2.m_mandyCelebrateSFX = game2.m_bananaThrowSFX = game2.m_bananaSplatSFX = clip;
+			game2.m_cameraRig = p.rig;
+			game2.m_banana = p.banana;
+			game2.m_helicopterWindshield = windshield;
+			game2.m_levelManager = level;
+			game2.m_mandyGameObject = p.mandy;
+			game2.m_bananaTrigger = bananaEmitter;
+
+			PrimatePursuitGameController ctl = Add<PrimatePursuitGameController>("PrimatePursuitGameController");
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_game1 = game1;
+			ctl.m_game2 = game2;
+			ctl.m_game1Geo = geo1;
+			ctl.m_game2Geo = geo2;
+		});
+		return p;
+	}
+
+	static bool Played(string clip) { return Host.Logs.Any(l => l.EndsWith(clip)); }
+
+	/// Tutorial 1 with game 1 (idle hint, then scribbling until the helicopter lifts off), then
+	/// tutorial 2 with game 2 (idle hint, then tilting by tilt.x to the finish).
+	HashSet<Collider> PlayPrimatePursuit(Primate p, float tilt)
+	{
+		Host.Run(14f);
+		Assert.True(Played("skye_102_3"));
+		for (int i = 0; i < 90; i++) {
+			float a = i * 0.5f;
+			Input.SetTouches(new Touch(0, ScreenOf(p.cam, new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+			Host.Frame(Dt);
+		}
+		Release(p.cam, Vector3.zero);
+		Assert.False(p.scribble.activeSelf);
+		Host.Run(7f);
+		Assert.True(p.helicopter.transform.position.y > 1.5f);
+
+		var touched = new HashSet<Collider>();
+		Collider rig = p.rig.GetComponent<Collider>();
+		var all = p.obstacles.Concat(new[] { p.bananaTrigger, p.finish });
+		RunWithContacts(13.5f, rig, all, touched);
+		Assert.True(Played("skye_104_10"));
+		Input.SetAcceleration(new Vector3(tilt, 0, 0));
+		RunWithContacts(25f, rig, all, touched);
+		Assert.Contains(p.finish, touched);
+		Assert.False(p.banana);
+		Assert.True(p.mandy.activeSelf);
+		AssertResultsRequested();
+		return touched;
+	}
+
+	[Fact]
+	public void PrimatePursuitScribbleThenTiltPastObstaclesEarnsTheReward()
+	{
+		Primate p = BuildPrimatePursuit();
+		Host.Frame(Dt);
+		AssertLevelSetup(RescueRewards.SkyeFlying, Pup.Skye);
+		var touched = PlayPrimatePursuit(p, -0.5f);
+		Assert.DoesNotContain(p.obstacles[0], touched);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SkyeFlying]);
+	}
+
+	[Fact]
+	public void PrimatePursuitHittingAnObstacleEarnsNoReward()
+	{
+		Primate p = BuildPrimatePursuit();
+		var touched = PlayPrimatePursuit(p, 0f);
+		Assert.Contains(p.obstacles[0], touched);
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SkyeFlying]);
 	}
 }

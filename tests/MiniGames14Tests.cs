@@ -542,11 +542,12 @@ public class MiniGames14Tests : GameTest
 		return s;
 	}
 
-	/// Taps the ice blocks free in the given order, then flicks the sled far once per deer.
-	void PlayDeer(Deer s, int[] order, bool idle)
+	/// Taps the ice blocks free in the given order, then flicks the sled far once per deer; the
+	/// failing path waits for the idle hints and first flicks the sled short.
+	void PlayDeer(Deer s, int[] order, bool failing)
 	{
 		Run(4f);
-		if (idle) AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
+		if (failing) AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
 		foreach (int i in order) {
 			Tap(s.ice[i]);
 			Run(1.5f);
@@ -554,10 +555,17 @@ public class MiniGames14Tests : GameTest
 			Tap(s.ice[i]);
 			Tap(s.ice[i]);
 			Run(0.5f);
-			Assert.Empty(UnityEngine.Object.FindObjectsOfType<OhDeerIce>().Where(ice => ice.transform.position == s.ice[i]));
+			Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<OhDeerIce>(), ice => ice.transform.position == s.ice[i]);
 		}
 		Run(4f);
-		if (idle) AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
+		if (failing) {
+			AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 23f);
+			Vector3 start = s.sled.position;
+			Flick(start, start + new Vector3(0.5f, 0, 0));
+			Run(5f);
+			Assert.Contains(Host.Logs, l => l.EndsWith("plays English/Everest/everest_44_9"));
+			Assert.Equal(start, s.sled.position);
+		}
 		foreach (PlayAndComplete deerOut in s.outs) {
 			bool saved = false;
 			deerOut.CompletedSignal.connect(() => saved = true);
@@ -583,5 +591,143 @@ public class MiniGames14Tests : GameTest
 		Deer s = BuildDeer();
 		PlayDeer(s, new[] { 1, 0 }, true);
 		Assert.NotEqual(true, GlobalSettings.rewardEarnedState[RescueRewards.TapHammer]);
+	}
+
+	// ---- C'mon Cali ----
+
+	class Cali
+	{
+		public CmonCaliGameController ctl;
+		public GameObject intro, reel, penguin;
+		public Rigidbody buoy;
+		public Vector3 buoyStart;
+	}
+
+	Cali BuildCali()
+	{
+		var s = new Cali();
+		Host.Build(() => {
+			Common();
+			AudioClip sfx = AudioClip.Create("sfx", 0.2f);
+			s.intro = new GameObject("CameraIntro");
+			s.intro.AddComponent<GenericAnimationComplete>();
+			var ground = Add<BoxCollider>("Sea", new Vector3(0, 0, 5));
+			ground.size = new Vector3(40, 40, 1);
+			ground.gameObject.layer = 8;
+			var buoyCol = Add<BoxCollider>("Buoy", s.buoyStart = new Vector3(-5, -3, 0));
+			buoyCol.gameObject.layer = 10;
+			s.buoy = buoyCol.gameObject.AddComponent<Rigidbody>();
+			s.buoy.drag = 6;
+			var flick = buoyCol.gameObject.AddComponent<Flickable>();
+			flick.m_target = s.buoy;
+			flick.m_tracker = buoyCol.gameObject.AddComponent<MovementTracker>();
+			flick.m_velocityMultiplier = new Vector3(15, 0, 0);
+			var slow = buoyCol.gameObject.AddComponent<SignalWhenUnderVelocity>();
+			slow.m_underVelocity = 0.3f;
+			var snap = buoyCol.gameObject.AddComponent<SnapBackToStart>();
+			snap.m_target = buoyCol.gameObject;
+			snap.m_duration = 0.5f;
+			var far = Add<BoxCollider>("FarEnough", new Vector3(0, -3, 0));
+			var farSignal = far.gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+			Watch(buoyCol, far);
+			var drag = Add<SelectAndDrag>("Drag");
+			drag.m_camera = _cam; drag.m_layerMask = 1 << 8; drag.m_dragZ = false;
+			drag.target = buoyCol;
+			var fc = Add<CmonCaliFlickController>("FlickController");
+			fc.enabled = false;
+			fc.m_soundFXPlayer = fc.m_soundFX = _sound; fc.m_buoyFlickSFX = fc.m_buoyImpactSFX = sfx;
+			fc.m_buoyVelocitySignal = slow; fc.m_buoy = buoyCol.gameObject; fc.m_flickedFarEnoughSignal = farSignal; fc.m_selectAndDrag = drag;
+			s.reel = Add<BoxCollider>("Reel", new Vector3(4, 3, 0)).gameObject;
+			s.reel.SetActive(false);
+			var pull = Add<CmonCaliBuoyPullIn>("PullIn");
+			pull.enabled = false;
+			pull.m_soundFXPlayer = _sound; pull.m_buoyReelSFX = sfx; pull.m_buoy = buoyCol.gameObject;
+			pull.m_buoyDestination = new GameObject("Boat");
+			pull.m_buoyDestination.transform.position = s.buoyStart;
+			pull.m_tapTracker = s.reel.AddComponent<RapidTapTracker>();
+			var objects = Add<CmonCaliBuoyObjectManager>("BuoyObjects");
+			objects.m_soundFXPlayer = _sound; objects.m_characterSplashSFX = sfx;
+			objects.m_splashParticles = Add<ParticleSystem>("Splash");
+			var kitty = Step<DelayComplete>("SnowKitty").gameObject;
+			s.penguin = new GameObject("Penguin");
+			s.penguin.AddComponent<Animator>();
+			s.penguin.AddComponent<GenericAnimationComplete>();
+			var cali = new GameObject("Cali");
+			Add<Animator>("CaliModel").transform.parent = cali.transform;
+			objects.m_objectsInBuoy = new[] { kitty, s.penguin, cali };
+
+			var t1 = Add<CmonCaliGameTutorial1>("Tutorial1");
+			t1.m_soundFx = _sound; t1.m_tutorialHand = _hand; t1.m_inactivitySignaler = _idle; t1.m_flickable = flick; t1.m_tutorialHandFlickDestination = far.gameObject;
+			var i1 = Add<CmonCaliGameInactiveTutorial1>("Inactive1");
+			i1.m_soundFx = _sound; i1.m_tutorialHand = _hand; i1.m_flickable = flick;
+			var t2 = Add<CmonCaliGameTutorial2>("Tutorial2");
+			t2.m_soundFx = _sound; t2.m_tutorialHand = _hand; t2.m_inactivitySignaler = _idle; t2.m_rapidTapTracker = pull.m_tapTracker; t2.m_tapTarget = s.reel;
+			var i2 = Add<CmonCaliGameInactiveTutorial2>("Inactive2");
+			i2.m_soundFx = _sound; i2.m_tutorialHand = _hand; i2.m_rapidTapTracker = pull.m_tapTracker; i2.m_tapTarget = s.reel;
+
+			s.ctl = Add<CmonCaliGameController>("Controller");
+			s.ctl.m_soundFx = _sound;
+			s.ctl.m_inactivitySignaler = _idle;
+			s.ctl.m_tutorial1 = t1; s.ctl.m_tutorial2 = t2;
+			s.ctl.m_inactiveTutorial1 = i1; s.ctl.m_inactiveTutorial2 = i2;
+			s.ctl.m_flickController = fc; s.ctl.m_buoyPullIn = pull; s.ctl.m_buoyObjectManager = objects;
+			s.ctl.m_cameraIntroAni = s.intro.AddComponent<Animator>();
+			s.ctl.m_ZumaAnimator = Add<Animator>("Zuma");
+			s.ctl.m_everestAnimator = Add<Animator>("Everest");
+			s.ctl.m_caliIntroView = new GameObject("CaliIntro");
+			s.ctl.m_camera = _cam;
+		});
+		return s;
+	}
+
+	/// Flicks the buoy out and reels it in three times (the failing path waits for the idle hints
+	/// and first flicks short).
+	void PlayCali(Cali s, bool failing)
+	{
+		Run(1f);
+		Host.Send(s.intro, "aniComplete");
+		Run(1.5f);
+		Assert.False(s.ctl.m_caliIntroView);
+		for (int round = 0; round < 3; round++) {
+			if (failing && round == 0) {
+				Run(3f);
+				AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
+				Flick(s.buoyStart, s.buoyStart + new Vector3(0.5f, 0, 0));
+				Run(2f);
+				Assert.Contains(Host.Logs, l => l.EndsWith("plays English/Ryder/ryder_56_3"));
+				Assert.Equal(s.buoyStart, s.buoy.position);
+			}
+			Flick(s.buoyStart, s.buoyStart + new Vector3(3, 0, 0));
+			Run(1f);
+			Assert.True(s.reel.activeSelf);
+			if (failing && round == 0) AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 28f);
+			for (int tap = 0; tap < 21; tap++) {
+				Input.Tap(ScreenOf(s.reel.transform.position));
+				Frame();
+				Frame();
+			}
+			Assert.False(s.reel.activeSelf);
+			Run(0.3f);
+			Assert.Equal(s.buoyStart, s.buoy.position);
+			if (round == 1) Host.Send(s.penguin, "aniComplete");
+			Run(0.7f);
+		}
+		Run(2f);
+		Assert.True(ResultsRequested());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void CmonCaliFlicksAndReelsInTheBuoyThreeTimesInTimeForTheReward()
+	{
+		PlayCali(BuildCali(), false);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.ReelHerIn]);
+	}
+
+	[Fact]
+	public void CmonCaliShortFlickSnapsBackAndSlowGameEarnsNoReward()
+	{
+		PlayCali(BuildCali(), true);
+		Assert.NotEqual(true, GlobalSettings.rewardEarnedState[RescueRewards.ReelHerIn]);
 	}
 }

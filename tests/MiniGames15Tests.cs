@@ -116,6 +116,11 @@ public class MiniGames15Tests : GameTest
 	{
 		Input.SetTouches(new Touch(0, ScreenOf(from), TouchPhase.Began));
 		Step();
+		DragOn(from, through);
+	}
+
+	void DragOn(Vector3 from, params Vector3[] through)
+	{
 		foreach (Vector3 to in through) {
 			for (int i = 1; i <= 8; i++) {
 				Input.SetTouches(new Touch(0, ScreenOf(Vector3.Lerp(from, to, i / 8f)), TouchPhase.Moved));
@@ -645,5 +650,157 @@ public class MiniGames15Tests : GameTest
 		Zipline(s);
 		AssertResultsRequested();
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SpiderPup]);
+	}
+
+	// ---- Sleepy Bees ----
+
+	class Bees
+	{
+		public GameObject smoker;
+		public List<Collider> bees = new List<Collider>();
+		public RaycastLineDraw line;
+		public TutorialHand idleHand1, idleHand2;
+		public TutorialHand[] dashes;
+	}
+
+	Bees BuildSleepyBees()
+	{
+		var s = new Bees();
+		Host.Build(() => {
+			Common(RescueRewards.BeeSleeper, Pup.Skye);
+			InactiveSignaler idle = Idle(Go("Inactivity"));
+			SleepyBeesGameController ctl = Add<SleepyBeesGameController>("SleepyBeesGameController");
+			GameObject game1 = Go("Game1"), game2 = Go("Game2");
+
+			// game 1: the smoker dragged through three bees; each falls asleep as the smoke reaches it
+			GameObject plane = Go("DragPlane", new Vector3(0, 0, 1), game1.transform);
+			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+			plane.layer = 9;
+			s.smoker = Go("Smoker", new Vector3(-5, -3, 0), game1.transform);
+			s.smoker.layer = 10;
+			BoxCollider smokerCol = s.smoker.AddComponent<BoxCollider>();
+			smokerCol.size = new Vector3(0.5f, 0.5f, 0.5f);
+			SelectAndDrag drag1 = Add<SelectAndDrag>("SmokerInput");
+			drag1.m_camera = _cam;
+			drag1.m_layerMask = 1 << 9;
+			drag1.m_dragZ = false;
+			drag1.target = smokerCol;
+			var emitters = new List<OnTriggerEnterEmitSignal>();
+			var sleeps = new List<PlayAndComplete>();
+			foreach (Vector3 at in new[] { new Vector3(-3, 0, 0), new Vector3(0, 2, 0), new Vector3(3, 0, 0) }) {
+				OnTriggerEnterEmitSignal bee = Box<OnTriggerEnterEmitSignal>("Bee", at, Vector3.one, game1.transform);
+				TriggerAniOnPlay sleep = bee.gameObject.AddComponent<TriggerAniOnPlay>();
+				sleep.m_target = Go("BeeModel", at, bee.transform).AddComponent<Animator>();
+				sleep.m_trigger = "Sleep";
+				PlayOnTriggerEnterSignal play = bee.gameObject.AddComponent<PlayOnTriggerEnterSignal>();
+				play.m_emitter = bee;
+				play.m_playAndComplete = sleep;
+				emitters.Add(bee);
+				sleeps.Add(sleep);
+				s.bees.Add(bee.GetComponent<Collider>());
+			}
+			Watch(smokerCol, s.bees);
+			RewardIfFirstTriggerEntered reward = Add<RewardIfFirstTriggerEntered>("Reward");
+			reward.m_target = emitters[0];
+			reward.m_others = emitters.Skip(1).ToArray();
+
+			// game 2: the smoke traced along the path to the hive
+			s.line = Line(game2.transform, new Vector3(-4, -3, 0), new Vector3(4, -3, 0));
+			s.line.gameObject.SetActive(true);
+			GameObject arrow = Go("Arrow", Vector3.zero, game2.transform);
+			RaycastLineDrawArrow dashes = arrow.AddComponent<RaycastLineDrawArrow>();
+			dashes.m_lineDraw = s.line;
+			dashes.m_dashes = s.dashes = Enumerable.Range(0, 4).Select(i => Hand()).ToArray();
+			game2.SetActive(false);
+
+			var outline = new GameObject("Outline", typeof(RectTransform));
+			ImagePulse pulse = outline.AddComponent<ImagePulse>();
+			pulse.m_target = (RectTransform)outline.transform;
+			SleepyBeesGameTutorial1 t1 = Add<SleepyBeesGameTutorial1>("Tutorial1");
+			SleepyBeesGameInactiveTutorial1 i1 = Add<SleepyBeesGameInactiveTutorial1>("InactiveTutorial1");
+			t1.m_soundFx = i1.m_soundFx = _sfx;
+			t1.m_tutorialHand = Hand();
+			i1.m_tutorialHand = s.idleHand1 = Hand();
+			t1.m_beeColliders = emitters.ToArray();
+			i1.m_beeColliders = emitters;
+			t1.m_smoke = i1.m_smoke = s.smoker;
+			t1.m_outline = i1.m_outline = pulse;
+			t1.m_firstTutorialTarget = i1.m_firstTutorialTarget = emitters[0].gameObject;
+			t1.m_secondTutorialTarget = i1.m_secondTutorialTarget = emitters[1].gameObject;
+			t1.m_thirdTutorialTarget = i1.m_thirdTutorialTarget = emitters[2].gameObject;
+			t1.m_inactivitySignaler = idle;
+			SleepyBeesGameTutorial2 t2 = Add<SleepyBeesGameTutorial2>("Tutorial2");
+			SleepyBeesGameInactiveTutorial2 i2 = Add<SleepyBeesGameInactiveTutorial2>("InactiveTutorial2");
+			t2.m_soundFx = i2.m_soundFx = _sfx;
+			t2.m_tutorialHand = Hand();
+			i2.m_tutorialHand = s.idleHand2 = Hand();
+			t2.m_arrow = Hand();
+			t2.m_lineDraw = i2.m_lineDraw = s.line;
+			t2.m_pathStart = i2.m_pathStart = s.line.m_lineStart.gameObject;
+			t2.m_pathEnd = i2.m_pathEnd = s.line.m_lineEnd.gameObject;
+			t2.m_inactivitySignaler = idle;
+
+			ctl.m_game1InputController = drag1;
+			ctl.m_game1Complete = sleeps.ToArray();
+			ctl.m_disableAfterGame1 = new[] { game1 };
+			ctl.m_enableAfterGame1 = new[] { game2 };
+			ctl.m_game2InputController = s.line.GetComponentInChildren<SelectAndDrag>(true);
+			ctl.m_game2Complete = s.line;
+			ctl.m_transition = Add<DelayComplete>("Transition");
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_outro = Add<DelayComplete>("Outro");
+			((DelayComplete)ctl.m_outro).m_delay = 3;
+			ctl.m_soundFx = _sfx;
+			ctl.m_inactiveTutorial1 = i1;
+			ctl.m_inactiveTutorial2 = i2;
+			ctl.m_inactivitySignaler = idle;
+		});
+		return s;
+	}
+
+	/// The smoke traced along the path: the arrow's dashes follow the progress, then the outro.
+	void TraceSmoke(Bees s)
+	{
+		Vector3 from = s.line.m_draggableObject.position, mid = new Vector3(-1, -3, 0);
+		Drag(from, mid);
+		Assert.True(s.dashes[0].m_canvasGroup.alpha > 0);
+		Assert.Equal(0, s.dashes[3].m_canvasGroup.alpha);
+		DragOn(mid, s.line.m_lineEnd.position);
+		Release();
+		Steps(4f);
+	}
+
+	[Fact]
+	public void SleepyBeesSmokingTheBeesInOrderThenTracingThePathEarnsTheReward()
+	{
+		Bees s = BuildSleepyBees();
+		Steps(17.5f);
+		AssertLevelSetup(RescueRewards.BeeSleeper, Pup.Skye);
+		Assert.True(s.idleHand1.m_canvasGroup.alpha > 0.5f);
+		Drag(s.smoker.transform.position, s.bees.Select(b => b.transform.position).ToArray());
+		Release();
+		Assert.Equal(3, _touched.Count);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.BeeSleeper]);
+		Steps(25f);	// later hints come after 20 s
+		Assert.True(s.line.gameObject.activeInHierarchy);
+		Assert.True(s.idleHand2.m_canvasGroup.alpha > 0.5f);
+		TraceSmoke(s);
+		AssertResultsRequested();
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.BeeSleeper]);
+	}
+
+	[Fact]
+	public void SleepyBeesSmokingAnotherBeeFirstEarnsNoReward()
+	{
+		Bees s = BuildSleepyBees();
+		Steps(1f);
+		Drag(s.smoker.transform.position, new Vector3(3, -3, 0), s.bees[2].transform.position, s.bees[1].transform.position, s.bees[0].transform.position);
+		Release();
+		Assert.Equal(3, _touched.Count);
+		Steps(7f);
+		TraceSmoke(s);
+		AssertResultsRequested();
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.BeeSleeper]);
 	}
 }

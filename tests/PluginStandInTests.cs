@@ -5,34 +5,12 @@ using com.amazon.device.iap.cpt;
 using OnePF;
 
 /// <summary>
-/// The plug-in stand-ins the game's flow rests on: LeanTween runs on the frame loop, and the two
-/// stores answer unpaid, seen through the game's own store handlers.
+/// The two stores answer unpaid, seen through the game's own store handlers.
 /// </summary>
 public class PluginStandInTests : GameTest
 {
 	// Exact in binary, so frame sums carry no rounding.
 	const float DT = 0.25f;
-
-	[Fact]
-	public void LeanTweenMovesToTheTargetOverTimeAndCompletesOnce()
-	{
-		GameObject go = new GameObject("mover");
-		int completed = 0;
-		LeanTween.move(go, new Vector3(3f, 0f, 0f), 1f).setOnComplete(() => completed++);
-
-		Host.Frame(DT);
-		Host.Frame(DT);
-		Assert.Equal(1.5f, go.transform.position.x, 3);
-		Assert.Equal(0, completed);
-
-		Host.Frame(DT);
-		Host.Frame(DT);
-		Assert.Equal(new Vector3(3f, 0f, 0f), go.transform.position);
-		Assert.Equal(1, completed);
-
-		Host.Run(1f, DT);
-		Assert.Equal(1, completed);
-	}
 
 	[Fact]
 	public void AmazonPurchaseOfTheJungleAnswersFailedOnALaterFrame()

@@ -3,7 +3,7 @@
 // GetButtonDown only during the frame after they happen. As on a phone, touches also drive the
 // mouse (simulateMouseWithTouches): the first touch moves mousePosition and holds button 0.
 // On a press of mouse button 0 the frame raycasts from Camera.main through the mouse position and
-// sends OnMouseDown to the GameObject of the collider hit; on release OnMouseUp goes to the same
+// sends OnMouseDown to the GameObject of the collider hit (a 3D one first, else a 2D one); on release OnMouseUp goes to the same
 // object (and OnMouseUpAsButton when the pointer is still over it), as Unity does.
 // The members marked "host entry" are not Unity API; Host.Frame calls BeginFrame and EndFrame.
 using System;
@@ -330,8 +330,15 @@ namespace UnityEngine
             Camera cam = Camera.main;
             if (cam == null) return null;
             RaycastHit hit;
-            if (Physics.Raycast(cam.ScreenPointToRay(s_mousePosition), out hit, Mathf.Infinity, Physics.DefaultRaycastLayers))
+            Ray ray = cam.ScreenPointToRay(s_mousePosition);
+            if (Physics.Raycast(ray, out hit, Mathf.Infinity, Physics.DefaultRaycastLayers))
                 return hit.collider.gameObject;
+            // As in Unity, 2D colliders get the pointer too: one under the ray at its own depth.
+            foreach (Collider2D c in Object.FindObjectsOfType<Collider2D>())
+            {
+                if (!c.enabled || !c.gameObject.activeInHierarchy || ray.direction.z == 0f) continue;
+                if (c.OverlapPoint(ray.GetPoint((c.transform.position.z - ray.origin.z) / ray.direction.z))) return c.gameObject;
+            }
             return null;
         }
     }

@@ -1,0 +1,481 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// Issue 16: Stranded Dolphin, Give a Dog a Bone, Popcorn Chicken and Into the Cave, each played
+/// from its controller's Start to the ResultsScene request, with the scene's objects wired as the
+/// scene would and input given through the stand-in's device.
+public class MiniGames16Tests : GameTest
+{
+	const float Dt = 1f / 30f;
+
+	// ---- shared scene helpers ----
+
+	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent);
+		go.transform.position = pos;
+		return go;
+	}
+
+	static T Add<T>(string name, Vector3 pos = default(Vector3), Transform parent = null) where T : Component
+	{
+		return Go(name, pos, parent).AddComponent<T>();
+	}
+
+	static SoundFXPlayer Sfx()
+	{
+		var go = Go("SoundFX");
+		go.AddComponent<AudioSource>();
+		return go.AddComponent<SoundFXPlayer>();
+	}
+
+	static Camera MainCamera()
+	{
+		var go = Go("MainCamera", new Vector3(0, 0, -10));
+		go.tag = "MainCamera";
+		Camera cam = go.AddComponent<Camera>();
+		cam.orthographic = true;
+		return cam;
+	}
+
+	static TutorialHand Hand()
+	{
+		var go = new GameObject("Hand", typeof(RectTransform));
+		TutorialHand hand = go.AddComponent<TutorialHand>();
+		hand.m_target = (RectTransform)go.transform;
+		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
+		return hand;
+	}
+
+	static InactiveSignaler Idle(GameObject go)
+	{
+		InactiveSignaler idle = go.AddComponent<InactiveSignaler>();
+		idle.m_listenForTouch = true;
+		return idle;
+	}
+
+	static void LevelSetup(RescueRewards reward, params Pup[] pups)
+	{
+		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
+		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
+	}
+
+	static void AssertLevelSetup(RescueRewards reward, params Pup[] pups)
+	{
+		Assert.Equal(new[] { reward }, GlobalSettings.activeRewards);
+		Assert.Equal(pups, GlobalSettings.activePups);
+	}
+
+	static void AssertResultsRequested()
+	{
+		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
+		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static bool? Earned(RescueRewards r)
+	{
+		bool? v;
+		return GlobalSettings.rewardEarnedState.TryGetValue(r, out v) ? v : null;
+	}
+
+	static Vector2 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+	static void Touch(Vector3 world, TouchPhase phase)
+	{
+		Input.SetTouches(new Touch(0, Screen(world), phase));
+	}
+
+	/// Runs frames and, as physics would, sends OnTriggerEnter to each enabled trigger the mover's
+	/// collider comes to touch (again after it has left).
+	static void Frames(float seconds, Collider mover = null, IEnumerable<Collider> triggers = null)
+	{
+		for (int i = 0; i < Mathf.CeilToInt(seconds / Dt); i++) {
+			Host.Frame(Dt);
+			if (mover == null) continue;
+			foreach (Collider c in triggers.ToArray()) {
+				bool inside = c && c.enabled && c.gameObject.activeInHierarchy && mover.bounds.Intersects(c.bounds);
+				if (inside && !s_inside.Contains(c)) { s_inside.Add(c); Host.Send(c.gameObject, "OnTriggerEnter", mover); }
+				else if (!inside && s_inside.Remove(c) && c) Host.Send(c.gameObject, "OnTriggerExit", mover);
+			}
+		}
+	}
+	static readonly HashSet<Collider> s_inside = new HashSet<Collider>();
+
+	/// One finger dragged through the world points, held at the last (not released).
+	static void Drag(Vector3[] points, Collider mover = null, IEnumerable<Collider> triggers = null, bool begin = true)
+	{
+		if (begin) { Touch(points[0], TouchPhase.Began); Frames(Dt, mover, triggers); }
+		for (int p = 1; p < points.Length; p++)
+			for (int i = 1; i <= 5; i++) {
+				Touch(Vector3.Lerp(points[p - 1], points[p], i / 5f), TouchPhase.Moved);
+				Frames(Dt, mover, triggers);
+			}
+	}
+
+	static void Release(Vector3 at)
+	{
+		Touch(at, TouchPhase.Ended);
+		Host.Frame(Dt);
+		Input.SetTouches();
+		Host.Frame(Dt);
+	}
+
+	/// A wipe plane (a 10 x 10 quad facing the camera, 100 texels a side) with a circle section at
+	/// each of the given world points.
+	static WipeTexture WipePlane(Vector3[] sectionsAt)
+	{
+		WipeTexture wipe = Add<WipeTexture>("WipePlane", new Vector3(0, 0, 2));
+		wipe.transform.localScale = new Vector3(10, 10, 1);
+		wipe.m_textureWidth = wipe.m_textureHeight = 100;
+		wipe.m_wipeSections = sectionsAt.Select((p, i) => {
+			CircleWipeSection s = Add<CircleWipeSection>("Section" + i, p, wipe.transform);
+			s.m_textureX = Mathf.RoundToInt((p.x + 5) * 10);
+			s.m_textureY = Mathf.RoundToInt((p.y + 5) * 10);
+			s.m_wipeRadius = 8;
+			return (WipeSection)s;
+		}).ToArray();
+		return wipe;
+	}
+
+	static Collider Ground(int layer)
+	{
+		GameObject g = Go("Ground", new Vector3(0, 0, 1));
+		g.layer = layer;
+		BoxCollider box = g.AddComponent<BoxCollider>();
+		box.size = new Vector3(40, 40, 0.1f);
+		return box;
+	}
+
+	// ---- Stranded Dolphin ----
+
+	class Dolphin
+	{
+		public StrandedDolphinGameController ctl;
+		public StrandedDolphinGame1 game1;
+		public StrandedDolphinGame2 game2;
+		public WipeTexture wipe;
+		public Collider finger;
+		public Collider[] markers;
+		public Animator dolphinAnimator;
+	}
+
+	static readonly Vector3[] SandAt = { new Vector3(-3, 0, 2), new Vector3(0, 1, 2), new Vector3(3, 0, 2) };
+
+	Dolphin BuildDolphin()
+	{
+		var d = new Dolphin();
+		Scenes.Register();
+		Host.Build(() => {
+			Camera cam = MainCamera();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.ToyingAround, Pup.Zuma, Pup.Rubble);
+			Ground(9);
+
+			GameObject objects1 = Go("Game1"), objects2 = Go("Game2");
+			objects2.SetActive(false);
+
+			// game 1: Rubble digs the sand away over the wipe plane
+			d.wipe = WipePlane(SandAt);
+			d.wipe.transform.SetParent(objects1.transform);
+			GameObject g1 = Go("Game1Logic", Vector3.zero, objects1.transform);
+			Idle(g1);
+			d.game1 = g1.AddComponent<StrandedDolphinGame1>();
+			StrandedDolphinTutorial1 tut1 = g1.AddComponent<StrandedDolphinTutorial1>();
+			tut1.m_soundFx = sfx;
+			tut1.m_tutorialHand = Hand();
+			tut1.m_pathLocationObjects = SandAt.Select(p => Go("HandPoint", p)).ToArray();
+			d.game1.m_soundFx = sfx;
+			d.game1.m_wipeSections = d.wipe.m_wipeSections;
+			d.game1.m_wipeParticles = Go("WipeParticles");
+			d.game1.m_wipeTexture = d.wipe;
+			GameObject dirt = Go("DirtParticles");
+			dirt.AddComponent<ParticleSystem>();
+			d.game1.m_moveParticleSystem = dirt.AddComponent<RaycastMoveParticleSystem>();
+			d.game1.m_moveParticleSystem.m_camera = cam;
+			d.game1.m_moveParticleSystem.m_layerMask = 1 << 9;
+			d.game1.m_rubbleAnimator = Add<Animator>("Rubble");
+			d.game1.m_rubbleShovelAnimator = Add<Animator>("Shovel");
+
+			// game 2: the finger drags Zuma's toy along the path markers, the dolphin follows
+			GameObject fingerGo = Go("Finger", Vector3.zero, objects2.transform);
+			d.finger = fingerGo.AddComponent<BoxCollider>();
+			RaycastMoveTransform move = fingerGo.AddComponent<RaycastMoveTransform>();
+			move.m_camera = cam;
+			move.m_layerMask = 1 << 9;
+			move.m_target = fingerGo.transform;
+			GameObject path = Go("PathPoints", Vector3.zero, objects2.transform);
+			ChainTrigger[] chain = Enumerable.Range(0, 10).Select(i => {
+				GameObject m = Go("Marker" + i, new Vector3(i - 4.5f, -2, 1), path.transform);
+				m.AddComponent<MeshRenderer>();
+				m.AddComponent<BoxCollider>().isTrigger = true;
+				return m.AddComponent<ChainTrigger>();
+			}).ToArray();
+			for (int i = 0; i < 9; i++) chain[i].m_next = chain[i + 1];
+			d.markers = chain.Select(c => c.GetComponent<Collider>()).ToArray();
+			GameObject toy = Go("Toy", new Vector3(-5, -3, 1), objects2.transform);
+			GameObject dolphin = Go("Dolphin", new Vector3(-6, -3, 1), objects2.transform);
+			d.dolphinAnimator = dolphin.AddComponent<Animator>();
+			AudioClip[] swim = { AudioClip.Create("Swim", 0.5f) };
+			var dolphinFollow = dolphin.AddComponent<DolphinSegmentFollower>();
+			dolphinFollow.m_pathSegments = Enumerable.Range(0, 10).Select(i => Go("DSeg" + i, new Vector3(i - 5, -3, 1), objects2.transform)).ToArray();
+			dolphinFollow.m_objectToAnimate = dolphin;
+			dolphinFollow.m_swimSFX = swim;
+			dolphinFollow.m_soundFx = sfx;
+			dolphinFollow.m_dolphinAnimator = d.dolphinAnimator;
+			dolphinFollow.m_goalSegment = 5;
+			var toyFollow = toy.AddComponent<DolphinToySegmentFollower>();
+			toyFollow.m_pathSegments = Enumerable.Range(0, 10).Select(i => Go("TSeg" + i, new Vector3(i - 4.5f, -3, 1), objects2.transform)).ToArray();
+			toyFollow.m_objectToAnimate = toy;
+			toyFollow.m_swimSFX = swim;
+			toyFollow.m_soundFx = sfx;
+			toyFollow.m_dolphinSegmentFollower = dolphinFollow;
+
+			GameObject g2 = Go("Game2Logic", Vector3.zero, objects2.transform);
+			Idle(g2);
+			d.game2 = g2.AddComponent<StrandedDolphinGame2>();
+			StrandedDolphinTutorial2 tut2 = g2.AddComponent<StrandedDolphinTutorial2>();
+			tut2.m_soundFx = sfx;
+			tut2.m_tutorialHand = tut1.m_tutorialHand;
+			tut2.m_pathLocationObjects = chain.Select(c => c.gameObject).ToArray();
+			d.game2.m_soundFx = sfx;
+			d.game2.m_pathPoints = path;
+			d.game2.m_dolphin = dolphin;
+			d.game2.m_dolphinRescuedPosition = Go("Rescued", new Vector3(0, -8, 1)).transform;
+			d.game2.m_waterParticlesDolphinToy = Add<ParticleSystem>("ToySplash");
+			d.game2.m_waterParticlesDolphin = Add<ParticleSystem>("DolphinSplash");
+			d.game2.m_dolphinPathSegmentFollower = dolphinFollow;
+			d.game2.m_dolphinToyPathSegmentFollower = toyFollow;
+			d.game2.m_tutorialLine = Go("TutorialLine");
+			d.game2.m_zumaAnimator = Add<Animator>("Zuma");
+			d.game2.m_dolphinAnimator = d.dolphinAnimator;
+			d.game2.m_dolphinSFX = AudioClip.Create("DolphinSqueak", 0.5f);
+			// the dive animation's tagged end calls PlayOutro2
+			var callOnDive = dolphin.AddComponent<CallFunctionOnMecanimTag>();
+			callOnDive.m_targetFunctions = new UnityEngine.Events.UnityEvent();
+			callOnDive.m_targetFunctions.AddListener(d.game2.PlayOutro2);
+
+			d.ctl = Add<StrandedDolphinGameController>("Controller");
+			d.ctl.m_tutorial1 = tut1;
+			d.ctl.m_tutorial2 = tut2;
+			d.ctl.m_game1 = d.game1;
+			d.ctl.m_game2 = d.game2;
+			d.ctl.m_game1Objects = objects1;
+			d.ctl.m_game2Objects = objects2;
+			d.ctl.m_shovel = Go("Shovel");
+		});
+		return d;
+	}
+
+	/// Game 1 played: the sand is wiped in one stroke; then game 2 begins with its objects shown.
+	void PlayDolphinGame1(Dolphin d, bool idle = false)
+	{
+		Frames(1f);
+		AssertLevelSetup(RescueRewards.ToyingAround, Pup.Zuma, Pup.Rubble);
+		if (idle) {
+			// the tutorial's hand shows once; ten idle seconds later the hint shows it again
+			Frames(14f);
+			Assert.Equal(2, Host.Logs.Count(l => l.Contains("StrandedDolphinTutorial1::ShowHandGraphicSequence")));
+		}
+		Drag(SandAt);
+		Release(SandAt[2]);
+		Assert.All(d.wipe.m_wipeSections, s => Assert.True(s.wiped));
+		Frames(2f);
+		Assert.False(d.ctl.m_game1Objects.activeSelf);
+		Assert.True(d.ctl.m_game2Objects.activeSelf);
+	}
+
+	Vector3[] PathPoints(Dolphin d, int from, int to)
+	{
+		return d.markers.Skip(from).Take(to - from + 1).Select(m => m.transform.position).ToArray();
+	}
+
+	void FinishDolphinGame2(Dolphin d)
+	{
+		Frames(1f);
+		Assert.True(d.dolphinAnimator.IsTriggerSet("Dive"));
+		d.dolphinAnimator.DefineState("Dive", "ExecuteFunction", 1f, false);
+		d.dolphinAnimator.Play("Dive");
+		Frames(2f);
+		AssertResultsRequested();
+	}
+
+	[Fact]
+	public void StrandedDolphinWipedThenToyLedInOneTouchEarnsToyingAround()
+	{
+		Dolphin d = BuildDolphin();
+		PlayDolphinGame1(d, idle: true);
+		Drag(PathPoints(d, 0, 9), d.finger, d.markers);
+		FinishDolphinGame2(d);
+		Assert.True(Earned(RescueRewards.ToyingAround));
+	}
+
+	[Fact]
+	public void StrandedDolphinSecondTouchLeadsTheToyButMissesTheReward()
+	{
+		Dolphin d = BuildDolphin();
+		PlayDolphinGame1(d);
+		Drag(PathPoints(d, 0, 4), d.finger, d.markers);
+		Release(d.markers[4].transform.position);
+		Drag(PathPoints(d, 4, 9), d.finger, d.markers);
+		FinishDolphinGame2(d);
+		Assert.Null(Earned(RescueRewards.ToyingAround));
+	}
+
+	// ---- Give a Dog a Bone ----
+
+	class Dog
+	{
+		public GiveADogABoneGameController ctl;
+		public WipeTexture wipe;
+		public GameObject tracker, claw, bone, game2;
+		public GiveADogABoneGameInactiveTutorial2 inactive2;
+	}
+
+	static readonly Vector3[] DirtAt = { new Vector3(-3, 2, 2), new Vector3(0, 2, 2), new Vector3(3, 2, 2), new Vector3(3, -3, 2) };
+
+	static GiveADogABonePullInSection PullSection(string name, SoundFXPlayer sfx, Dog d, Vector3 to)
+	{
+		var s = Add<GiveADogABonePullInSection>(name, Vector3.zero, d.game2.transform);
+		s.m_soundFXPlayer = sfx;
+		s.m_bonePullInSFX = AudioClip.Create("Pull", 0.2f);
+		s.m_bone = d.claw;
+		s.m_boneDestination = Go(name + "Destination", to, d.game2.transform);
+		s.m_tapTracker = d.tracker.GetComponent<RapidTapTracker>();
+		return s;
+	}
+
+	static DelayComplete Delay(string name, float seconds)
+	{
+		DelayComplete c = Add<DelayComplete>(name);
+		c.m_delay = seconds;
+		return c;
+	}
+
+	Dog BuildDog()
+	{
+		var d = new Dog();
+		Scenes.Register();
+		Host.Build(() => {
+			MainCamera();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.MasterDigger, Pup.Rubble);
+			InactiveSignaler idle = Idle(Go("Inactivity"));
+			d.wipe = WipePlane(DirtAt);
+			// digging every patch, not only the three over the bone, earns MasterDigger
+			Add<RewardOnWipeAll>("Reward").m_wipeSections = d.wipe.m_wipeSections;
+			WipeSection[] overBone = d.wipe.m_wipeSections.Take(3).ToArray();
+
+			d.game2 = Go("Game2");
+			d.game2.SetActive(false);
+			d.tracker = Go("TapArea", new Vector3(0, 0, 0), d.game2.transform);
+			d.tracker.AddComponent<BoxCollider>().size = new Vector3(4, 4, 1);
+			d.tracker.AddComponent<RapidTapTracker>();
+			d.tracker.SetActive(false);
+			d.claw = Go("Claw", new Vector3(0, 4, 0), d.game2.transform);
+			d.bone = Go("Bone", new Vector3(0, -4, 0), d.game2.transform);
+			GiveADogABonePullIn pull = Add<GiveADogABonePullIn>("PullIn", Vector3.zero, d.game2.transform);
+			pull.m_lower = PullSection("Lower", sfx, d, new Vector3(0, -4, 0));
+			pull.m_raise = PullSection("Raise", sfx, d, new Vector3(0, 4, 0));
+			pull.m_raise.enabled = false;
+			pull.m_bone = d.bone;
+			pull.m_soundFX = sfx;
+			pull.m_claw = Delay("ClawGrab", 0.3f);
+
+			var tut1 = Add<GiveADogABoneGameTutorial1>("Tutorial1");
+			var in1 = Add<GiveADogABoneGameInactiveTutorial1>("InactiveTutorial1");
+			var tut2 = Add<GiveADogABoneGameTutorial2>("Tutorial2");
+			d.inactive2 = Add<GiveADogABoneGameInactiveTutorial2>("InactiveTutorial2");
+			foreach (var t in new PlayAndComplete[] { tut1, in1 }) {
+				dynamic w = t;
+				w.m_soundFx = sfx;
+				w.m_tutorialHand = Hand();
+				w.m_wipeSections = overBone;
+				w.m_wipeStart = Go("WipeStart", DirtAt[0]);
+				w.m_wipeEnd1 = Go("WipeEnd1", DirtAt[1]);
+				w.m_wipeEnd2 = Go("WipeEnd2", DirtAt[2]);
+				w.m_wipeEnd3 = Go("WipeEnd3", DirtAt[0]);
+			}
+			foreach (var t in new PlayAndComplete[] { tut2, d.inactive2 }) {
+				dynamic w = t;
+				w.m_soundFx = sfx;
+				w.m_tutorialHand = Hand();
+				w.m_rapidTapTracker = d.tracker.GetComponent<RapidTapTracker>();
+				w.m_tapTarget = d.tracker;
+			}
+			tut1.m_inactivitySignaler = tut2.m_inactivitySignaler = idle;
+
+			d.ctl = Add<GiveADogABoneGameController>("Controller");
+			d.ctl.m_intro = Delay("Intro", 2f);
+			d.ctl.m_game1InputController = d.wipe;
+			d.ctl.m_game1Complete = overBone;
+			d.ctl.m_disableAfterGame1 = new[] { d.wipe.gameObject };
+			d.ctl.m_enableAfterGame1 = new[] { d.game2 };
+			d.ctl.m_game2InputController = d.ctl.m_game2Complete = pull;
+			d.ctl.m_transition = Delay("Transition", 1f);
+			d.ctl.m_tutorial1 = tut1;
+			d.ctl.m_tutorial2 = tut2;
+			d.ctl.m_outro = Delay("Outro", 2f);
+			d.ctl.m_soundFx = sfx;
+			d.ctl.m_inactiveTutorial1 = in1;
+			d.ctl.m_inactiveTutorial2 = d.inactive2;
+			d.ctl.m_inactivitySignaler = idle;
+		});
+		return d;
+	}
+
+	static void Taps(Vector3 at, int count)
+	{
+		for (int i = 0; i < count; i++) {
+			Input.Tap(Screen(at));
+			Frames(3 * Dt);
+		}
+	}
+
+	void PlayDog(Dog d, Vector3[] dig)
+	{
+		// digging during the intro does nothing
+		Frames(0.5f);
+		Drag(DirtAt);
+		Release(DirtAt[0]);
+		Assert.DoesNotContain(d.wipe.m_wipeSections, s => s.wiped);
+		Frames(2f);
+		AssertLevelSetup(RescueRewards.MasterDigger, Pup.Rubble);
+		Drag(dig);
+		Release(dig[dig.Length - 1]);
+		Assert.False(d.wipe.gameObject.activeSelf);
+		Frames(1.5f);
+		Assert.True(d.tracker.activeSelf);
+		// once the tap tutorial is over, ten idle seconds bring the tap hint
+		Frames(15f);
+		Assert.Contains("rubble_54_4", d.inactive2.GetComponent<AudioSource>().clip.name);
+		Taps(Vector3.zero, 21);
+		Frames(0.5f);
+		Assert.Equal(new Vector3(0, -4, 0), d.claw.transform.position);
+		Assert.True(d.bone.activeSelf);
+		Taps(Vector3.zero, 21);
+		Frames(3.5f);
+		Assert.Equal(new Vector3(0, 4, 0), d.claw.transform.position);
+		AssertResultsRequested();
+	}
+
+	[Fact]
+	public void GiveADogABoneDugAndTappedEarnsMasterDiggerWhenAllIsDug()
+	{
+		Dog d = BuildDog();
+		PlayDog(d, DirtAt.Reverse().ToArray());
+		Assert.True(Earned(RescueRewards.MasterDigger));
+	}
+
+	[Fact]
+	public void GiveADogABoneDugOnlyOverTheBoneMissesMasterDigger()
+	{
+		Dog d = BuildDog();
+		PlayDog(d, DirtAt.Take(3).ToArray());
+		Assert.Null(Earned(RescueRewards.MasterDigger));
+	}
+}

@@ -1,0 +1,445 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// Issue 17: Baby Bird, Up Pup and Away, Spot the Cap'n and Pig Pen Pickle, each played from its
+/// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
+/// would and input given through the stand-in's device.
+public class MiniGames17Tests : GameTest
+{
+	const float Dt = 1f / 30f;
+
+	// ---- shared scene helpers ----
+
+	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
+	{
+		var go = new GameObject(name);
+		if (parent != null) go.transform.SetParent(parent);
+		go.transform.position = pos;
+		return go;
+	}
+
+	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
+	{
+		return Go(name, pos).AddComponent<T>();
+	}
+
+	static SoundFXPlayer Sfx()
+	{
+		var go = Go("SoundFX");
+		go.AddComponent<AudioSource>();
+		return go.AddComponent<SoundFXPlayer>();
+	}
+
+	static Camera MainCamera()
+	{
+		var go = Go("MainCamera", new Vector3(0, 0, -10));
+		go.tag = "MainCamera";
+		Camera cam = go.AddComponent<Camera>();
+		cam.orthographic = true;
+		return cam;
+	}
+
+	static TutorialHand Hand()
+	{
+		var go = new GameObject("Hand", typeof(RectTransform));
+		TutorialHand hand = go.AddComponent<TutorialHand>();
+		hand.m_target = (RectTransform)go.transform;
+		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
+		return hand;
+	}
+
+	static InactiveSignaler Idle(GameObject go)
+	{
+		InactiveSignaler idle = go.AddComponent<InactiveSignaler>();
+		idle.m_listenForTouch = true;
+		return idle;
+	}
+
+	static GameObject Box(string name, Vector3 pos, Vector3 size)
+	{
+		GameObject go = Go(name, pos);
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+
+	static AudioClip Clip(string name) { return AudioClip.Create(name, 0.5f); }
+
+	static Vector2 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+	static void TapAt(Vector3 world)
+	{
+		Input.Tap(Screen(world));
+		Host.Run(0.2f);
+	}
+
+	/// A one-finger drag between two screen points, then released.
+	static void DragScreen(Vector2 from, Vector2 to, int steps = 10)
+	{
+		Input.SetTouches(new Touch(0, from, TouchPhase.Began));
+		Host.Frame(Dt);
+		for (int i = 1; i <= steps; i++) {
+			Input.SetTouches(new Touch(0, Vector2.Lerp(from, to, i / (float)steps), TouchPhase.Moved));
+			Host.Frame(Dt);
+		}
+		Input.SetTouches(new Touch(0, to, TouchPhase.Ended));
+		Host.Frame(Dt);
+	}
+
+	static string Playing(GameObject go)
+	{
+		AudioSource src = go.GetComponent<AudioSource>();
+		return src != null && src.isPlaying && src.clip != null ? src.clip.name : "";
+	}
+
+	/// Runs frames until the condition holds (true) or the time is up (false).
+	static bool Within(float seconds, Func<bool> cond)
+	{
+		for (float t = 0; t < seconds; t += Dt) {
+			if (cond()) return true;
+			Host.Frame(Dt);
+		}
+		return cond();
+	}
+
+	static void AssertResultsRequested()
+	{
+		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
+		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	static void LevelSetup(RescueRewards reward, params Pup[] pups)
+	{
+		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
+		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
+	}
+
+	static bool? Earned(RescueRewards r)
+	{
+		bool? v;
+		GlobalSettings.rewardEarnedState.TryGetValue(r, out v);
+		return v;
+	}
+
+	// ---- Baby Bird ----
+
+	class Bird
+	{
+		public BabyBirdGameController ctl;
+		public GameObject game1, game2, joint;
+		public Animator rocky;
+		public GameObject[] eggs, characters;
+	}
+
+	Bird BuildBabyBird()
+	{
+		var b = new Bird();
+		Scenes.Register();
+		Host.Build(() => {
+			MainCamera();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.MysteryEgg, Pup.Rocky, Pup.Marshall);
+
+			b.game1 = Go("Game1");
+			Idle(b.game1);
+			BabyBirdGame1 g1 = b.game1.AddComponent<BabyBirdGame1>();
+			BabyBirdTutorial1 t1 = b.game1.AddComponent<BabyBirdTutorial1>();
+			t1.m_soundFx = sfx;
+			t1.m_tutorialHand = Hand();
+			t1.m_ladderStartPos = Go("LadderStart", new Vector3(0, -3, 0));
+			t1.m_ladderEndPos = Go("LadderEnd", new Vector3(0, 3, 0));
+			g1.m_soundFx = sfx;
+			g1.m_marshallAnimator = Add<Animator>("Marshall");
+			b.rocky = Add<Animator>("Rocky");
+			foreach (string tag in new[] { "Jump", "Climb", "ClimbComplete", "PatchNestComplete" })
+				b.rocky.gameObject.AddComponent<EmitSignalOnMecanimTag>().m_tagName = tag;
+			g1.m_rockyAnimator = b.rocky;
+			g1.m_rockyClawAnimator = Add<Animator>("RockyClaw");
+			g1.m_rockyBlobShadow = Go("BlobShadow");
+			g1.m_awardChimeSFX = Clip("chime");
+			g1.m_ladderSFX = Clip("ladder");
+			g1.m_newspaperSFX = Clip("newspaper");
+			g1.m_ladderView = Go("Ladder");
+			g1.m_ladderViewLowerHalf = Go("LadderLower");
+			GameObject holder = Go("LadderHolder");
+			b.joint = Go("LadderJoint", Vector3.zero, holder.transform);
+			g1.m_ladderJoint = b.joint;
+			g1.m_ladderHolder = holder;
+			GameObject tracker = Box("DragArea", Vector3.zero, new Vector3(20, 20, 1));
+			g1._mouseMoveDistanceTracker = tracker.AddComponent<MouseMoveDistanceTracker>();
+			tracker.SetActive(false);
+			g1.m_introCameraAnimator = Add<CameraPathAnimator>("IntroPath");
+			g1.m_transitionCameraAnimator = Add<CameraPathAnimator>("TransitionPath");
+			g1.m_nestPatchClawArm = Go("ClawArm");
+			g1.m_nestPatch = Go("NestPatch");
+			g1.m_nestPatch.SetActive(false);
+			g1.m_goalParticles = Add<ParticleSystem>("GoalParticles");
+
+			b.game2 = Go("Game2");
+			Idle(b.game2);
+			BabyBirdGame2 g2 = b.game2.AddComponent<BabyBirdGame2>();
+			BabyBirdTutorial2 t2 = b.game2.AddComponent<BabyBirdTutorial2>();
+			t2.m_soundFx = sfx;
+			t2.m_tutorialHand = Hand();
+			g2.m_soundFx = sfx;
+			b.eggs = new GameObject[3];
+			b.characters = new GameObject[6];
+			for (int i = 0; i < 3; i++) {
+				b.eggs[i] = Box("Egg" + i, new Vector3(i * 3 - 3, 0, 0), Vector3.one);
+				b.eggs[i].AddComponent<MeshRenderer>();
+				for (int k = 0; k < 2; k++) {
+					GameObject c = Go((k == 0 ? "Parrot" : "Turtle") + i);
+					c.AddComponent<Animator>();
+					c.AddComponent<EmitSignalOnMecanimTag>();
+					b.characters[i * 2 + k] = c;
+				}
+			}
+			t2.m_eggTapCollider = b.eggs[0];
+			g2.m_eggs = b.eggs;
+			g2.m_eggCharacters = b.characters;
+			g2.m_rapidTapTrackers = b.eggs.Select(e => e.AddComponent<RapidTapTracker>()).ToArray();
+			g2.m_eggMaterials = new[] { new Material((Shader)null), new Material((Shader)null), new Material((Shader)null) };
+			g2.m_eggParticleBurst = b.eggs.Select(e => Add<ParticleSystem>("Burst")).ToArray();
+			g2.m_awardChimeSFX = Clip("chime");
+			g2.m_eggTapSFX = Clip("tap");
+			g2.m_eggOpenSFX = Clip("open");
+			g2.m_parrotHatchSFX = Clip("parrot");
+			g2.m_turtleHatchSFX = Clip("turtle");
+			g2.m_eggCharacterHatchSFX = new AudioClip[3];
+
+			b.ctl = Add<BabyBirdGameController>("BabyBirdGameController");
+			b.ctl.m_cameraAnimator = Add<CameraPathAnimator>("CameraPath");
+			b.ctl.m_soundFx = sfx;
+			b.ctl.m_tutorial1 = t1;
+			b.ctl.m_tutorial2 = t2;
+			b.ctl.m_game1 = g1;
+			b.ctl.m_game2 = g2;
+		});
+		return b;
+	}
+
+	/// Plays Baby Bird through: the camera intro's events, the ladder drag, Rocky's climb (his
+	/// animator's tagged states as the state machine would reach them), then the eggs tapped in
+	/// the given order, each hatch animation ending with its tagged state.
+	void PlayBabyBird(Bird b, bool turtleFirst)
+	{
+		Host.Run(1f);
+		Assert.True(b.ctl.m_cameraAnimator.isPlaying);
+		Host.Send(b.ctl.gameObject, "PlayTutorial1");
+		Host.Send(b.ctl.gameObject, "CameraIntroComplete");
+		Assert.True(b.ctl.m_cameraAnimator.isPaused);
+		Host.Run(2f);
+		// waiting idle: Marshall's hint line plays
+		Assert.True(Within(12f, () => Playing(b.game1).Contains("marshall_72_4")));
+		DragScreen(new Vector2(512, 150), new Vector2(512, 650));
+		Assert.Equal(-1.05f, b.joint.transform.localPosition.z, 3);
+		foreach (string tag in new[] { "Jump", "Climb", "ClimbComplete" }) {
+			b.rocky.SetState(tag, tag, 0f);
+			Host.Run(0.1f);
+		}
+		Host.Run(2f);
+		Assert.True(b.game1.GetComponent<BabyBirdGame1>().m_nestPatch.activeSelf);
+
+		int turtle = Enumerable.Range(0, 3).First(i => b.characters[i * 2 + 1].activeSelf);
+		var order = Enumerable.Range(0, 3).OrderBy(i => (i == turtle) == turtleFirst ? 0 : 1).ToArray();
+		foreach (int egg in order) {
+			for (int t = 0; t < 3; t++) TapAt(b.eggs[egg].transform.position);
+			Assert.False(b.eggs[egg].activeSelf);
+			b.characters[egg * 2 + (egg == turtle ? 1 : 0)].GetComponent<Animator>().SetState("Hatched", "EmitSignal", 0f);
+			Host.Run(0.2f);
+		}
+		Host.Run(4f);
+		AssertResultsRequested();
+	}
+
+	[Fact]
+	public void BabyBirdLadderThenEggsEarnsTheRewardWhenTheTurtleHatchesFirst()
+	{
+		Bird b = BuildBabyBird();
+		PlayBabyBird(b, true);
+		Assert.Equal(new[] { RescueRewards.MysteryEgg }, GlobalSettings.activeRewards);
+		Assert.Equal(new[] { Pup.Rocky, Pup.Marshall }, GlobalSettings.activePups);
+		Assert.True(Earned(RescueRewards.MysteryEgg) == true);
+	}
+
+	[Fact]
+	public void BabyBirdParrotHatchedFirstEarnsNoReward()
+	{
+		PlayBabyBird(BuildBabyBird(), false);
+		Assert.False(Earned(RescueRewards.MysteryEgg) == true);
+	}
+
+	// ---- Up Pup and Away ----
+
+	class Pup2
+	{
+		public UpPupAndAwayGameController ctl;
+		public Camera cam;
+		public GameObject tappable, skye, chaseShoot, chaseReload;
+		public GameObject[] targets;
+		public SoundFXPlayer sfx;
+	}
+
+	/// Chase in one pose: his base and his launcher with its base, as the camera events switch them.
+	static GameObject ChasePose(string name)
+	{
+		GameObject pose = Go(name);
+		pose.AddComponent<AudioSource>();
+		Go("Chase_Base", Vector3.zero, pose.transform);
+		GameObject launcher = Go("ChaseLauncher", Vector3.zero, pose.transform);
+		launcher.AddComponent<Animator>();
+		Go("Launcher_Base", Vector3.zero, launcher.transform).SetActive(false);
+		return pose;
+	}
+
+	Pup2 BuildUpPupAndAway()
+	{
+		var u = new Pup2();
+		Scenes.Register();
+		// the tennis ball asset: the ball, its pop effect and its sound
+		GameObject ball = Go("TennisBall_Projectile");
+		ball.AddComponent<AudioSource>();
+		ball.AddComponent<TennisBallProjectile>();
+		Go("TennisBall_Main", Vector3.zero, ball.transform);
+		Go("Pop_Particle", Vector3.zero, ball.transform).AddComponent<ParticleSystem>();
+		Host.RegisterPrefab("TennisBall_Projectile", ball);
+		Host.Build(() => {
+			u.cam = MainCamera();
+			u.cam.gameObject.AddComponent<Animator>();
+			u.cam.gameObject.AddComponent<GenericAnimationComplete>();
+			u.sfx = Sfx();
+			LevelSetup(RescueRewards.HighFlyingFetch, Pup.Chase, Pup.Skye);
+			u.chaseShoot = ChasePose("ChaseShoot");
+			u.chaseReload = ChasePose("ChaseReload");
+			var camCtl = u.cam.gameObject.AddComponent<UpPupAndAwayCameraAnimatorController>();
+			camCtl.m_chasePoseShoot = u.chaseShoot;
+			camCtl.m_chasePoseReload = u.chaseReload;
+
+			// reloading: the finger moves the pather over a plane (both left out of pointer hits) and
+			// moving it inside the scribble area reloads
+			GameObject plane = Box("ScribblePlane", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f));
+			plane.layer = 2;
+			GameObject pather = Go("Pather");
+			pather.layer = 2;
+			Collider patherCol = pather.AddComponent<SphereCollider>();
+			RaycastMoveTransform mover = Add<RaycastMoveTransform>("PatherInput");
+			mover.m_camera = u.cam;
+			mover.m_layerMask = 1 << 2;
+			mover.m_target = pather.transform;
+			GameObject scribbler = Box("Scribbler", new Vector3(-3, 0, 0), new Vector3(4, 4, 4));
+			scribbler.GetComponent<Collider>().isTrigger = true;
+			scribbler.AddComponent<AudioSource>();
+			scribbler.AddComponent<SignalOnTriggerScribble>().m_patherCollider = patherCol;
+
+			// shooting: a tap area, the targets on the float, and Skye flying in
+			u.tappable = Go("TapArea", new Vector3(3, -2, 0));
+			u.tappable.AddComponent<BoxCollider2D>().size = new Vector2(3, 3);
+			u.tappable.AddComponent<RapidTapTracker>();
+			GameObject floatOrigin = Go("FloatOrigin", new Vector3(3, 3, 5));
+			Go("Float", Vector3.zero, floatOrigin.transform).AddComponent<Animator>();
+			u.targets = Enumerable.Range(0, 8).Select(i => Go("Target" + i, new Vector3(i, 3, 5), floatOrigin.transform)).ToArray();
+			foreach (GameObject t in u.targets) t.AddComponent<SkinnedMeshRenderer>();
+			u.skye = Go("SkyePose", new Vector3(-2, 3, 0));
+			u.skye.AddComponent<Animator>();
+			u.skye.AddComponent<AudioSource>();
+			GameObject skyeTap = Go("SkyeTappable", u.skye.transform.position, u.skye.transform);
+			skyeTap.AddComponent<BoxCollider>().size = new Vector3(2, 2, 1);
+			skyeTap.AddComponent<RapidTapTracker>();
+
+			var t1 = Add<UpPupAndAwayGameTutorial1>("Tutorial1");
+			t1.m_tutorialHand = Hand();
+			t1.m_scribbleTarget = scribbler;
+			var t2 = Add<UpPupAndAwayGameTutorial2>("Tutorial2");
+			t2.m_tutorialHand = Hand();
+			t2.m_tapTarget = u.tappable;
+
+			GameObject c = Go("UpPupAndAwayGameController");
+			Idle(c);
+			Idle(c);
+			c.AddComponent<AudioSource>();
+			u.ctl = c.AddComponent<UpPupAndAwayGameController>();
+			u.ctl.m_soundFx = u.sfx;
+			u.ctl.m_tutorial1 = t1;
+			u.ctl.m_tutorial2 = t2;
+			u.ctl.m_game2Targets = u.targets;
+			u.ctl.m_scribbler = scribbler;
+			u.ctl.m_trailCircular = new GameObject("Trail", typeof(RectTransform)).AddComponent<Image>();
+			u.ctl.m_chasePoseShoot = u.chaseShoot;
+			u.ctl.m_chasePoseReload = u.chaseReload;
+			u.ctl.m_skyePose = u.skye;
+			u.ctl.m_game2Tappable = u.tappable;
+			u.ctl.m_floatOrigin = floatOrigin;
+			u.ctl.m_skyeBall = Go("SkyeBall");
+			u.ctl.m_skyeBall.SetActive(false);
+			u.ctl.m_chickaletta = Add<Animator>("Chickaletta").gameObject;
+		});
+		return u;
+	}
+
+	/// Scribbles over the reload area until the launcher reloads, as the camera's event then
+	/// switches Chase to his shooting pose.
+	static void Reload(Pup2 u)
+	{
+		Assert.True(Within(5f, () => u.ctl.m_scribbler.GetComponent<SignalOnTriggerScribble>().enabled));
+		Input.SetTouches(new Touch(0, Screen(new Vector3(-3, 0, 0)), TouchPhase.Began));
+		for (int i = 0; i < 60; i++) {
+			Host.Frame(Dt);
+			Input.SetTouches(new Touch(0, Screen(new Vector3(-3 + Mathf.Cos(i * 0.5f), Mathf.Sin(i * 0.5f), 0)), TouchPhase.Moved));
+		}
+		Input.SetTouches();
+		Host.Run(1.5f);
+		Host.Send(u.cam.gameObject, "TransitionToShoot");
+		Assert.True(u.chaseShoot.transform.FindChild("Chase_Base").gameObject.activeSelf);
+	}
+
+	static void Shoot(Pup2 u, int shots)
+	{
+		for (int i = 0; i < shots; i++) {
+			Assert.True(u.tappable.GetComponent<BoxCollider2D>().enabled);
+			TapAt(u.tappable.transform.position);
+			Host.Run(1.5f);
+		}
+	}
+
+	void PlayUpPupAndAway(bool tapSkye)
+	{
+		Pup2 u = BuildUpPupAndAway();
+		Host.Run(0.5f);
+		Host.Send(u.cam.gameObject, "aniComplete");
+		// waiting idle at the reload: Chase's hint line
+		Assert.True(Within(13f, () => Playing(u.sfx.gameObject).Contains("chase_67_7")));
+		for (int round = 0; round < 3; round++) {
+			Reload(u);
+			Assert.Equal(round == 2, u.skye.activeSelf);
+			if (round == 2 && tapSkye) {
+				TapAt(u.skye.transform.position);
+				Host.Run(1.5f);
+				Assert.True(u.ctl.m_skyeBall.activeSelf);
+			}
+			Shoot(u, round < 2 ? 3 : 2);
+			if (round < 2) Host.Send(u.cam.gameObject, "TransitionToReload");
+		}
+		Assert.All(u.targets, t => Assert.False(t.GetComponent<SkinnedMeshRenderer>().enabled));
+		Assert.False(u.tappable.GetComponent<BoxCollider2D>().enabled);
+		Host.Run(4f);
+		AssertResultsRequested();
+		Assert.Equal(tapSkye, Earned(RescueRewards.HighFlyingFetch) == true);
+	}
+
+	[Fact]
+	public void UpPupAndAwayReloadShootRoundsHitAllTargetsAndSkyeEarnsTheReward()
+	{
+		PlayUpPupAndAway(true);
+		Assert.Equal(new[] { RescueRewards.HighFlyingFetch }, GlobalSettings.activeRewards);
+	}
+
+	[Fact]
+	public void UpPupAndAwaySkyeLeftUntappedEarnsNoReward()
+	{
+		PlayUpPupAndAway(false);
+	}
+}
