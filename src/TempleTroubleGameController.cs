@@ -119,7 +119,8 @@ public class TempleTroubleGameController : MonoBehaviour
 			new CallFunction(()=>
 			                 {
 				// Assumes an AudioFader component sits on the same object as m_soundFx.
-				m_soundFx.GetComponent<AudioFader>().FadeAudio(boogieMusicAudioSource, 1, AudioFader.FadeType.Out);
+				AudioFader fader = m_soundFx.GetComponent<AudioFader>();
+				fader.StartCoroutine(fader.FadeAudio(boogieMusicAudioSource, 1, AudioFader.FadeType.Out));
 			                 }),
 			
 			// end the level

@@ -483,6 +483,7 @@ public class MiniGames13Tests : GameTest
 	{
 		Host.Run(14f);
 		Assert.True(Played("skye_102_3"));
+		Assert.Single(Host.Logs, l => l == "GAME 1 START");
 		for (int i = 0; i < 90; i++) {
 			float a = i * 0.5f;
 			Input.SetTouches(new Touch(0, ScreenOf(p.cam, new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
@@ -525,5 +526,157 @@ public class MiniGames13Tests : GameTest
 		var touched = PlayPrimatePursuit(p, 0f);
 		Assert.Contains(p.obstacles[0], touched);
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SkyeFlying]);
+	}
+
+	// ---- Temple Trouble ----
+
+	class Temple
+	{
+		public Camera cam;
+		public GameObject dozer;
+		public OnTriggerEnterEmitSignal[] edges;
+		public GameObject[] doorTiles, floorTiles;
+		public Material[] materials;
+	}
+
+	Temple BuildTempleTrouble()
+	{
+		var t = new Temple();
+		Scenes.Register();
+		Host.Build(() => {
+			t.cam = MainCamera(new Vector3(0, 0, -10));
+			SoundFXPlayer sfx = Sfx();
+			sfx.gameObject.AddComponent<AudioFader>();
+			LevelSetup(RescueRewards.DanceMaster, Pup.Rubble);
+			AudioClip clip = AudioClip.Create("sfx", 0.5f);
+			Animator rubble = Go("Rubble").AddComponent<Animator>();
+
+			// game 1: the dozer drives along three rows (sideways in x, rows apart in z)
+			t.dozer = Go("Dozer", new Vector3(0, -20, 0));
+			t.dozer.transform.rotation = Quaternion.Euler(0, 90, 0);
+			t.dozer.AddComponent<BoxCollider>();
+			float[] rowZ = { 0, 3, 6 };
+			t.edges = rowZ.Select((z, i) => Box<OnTriggerEnterEmitSignal>(Go("Edge" + i, new Vector3(i % 2 == 0 ? -4 : 4, -20, z)), new Vector3(0.2f, 2, 1))).ToArray();
+			foreach (var e in t.edges) e.GetComponent<Collider>().isTrigger = true;
+
+			GameObject g1 = Go("Game1");
+			g1.AddComponent<InactiveSignaler>().m_listenForAccelerometer = true;
+			TempleTroubleTutorial1 t1 = g1.AddComponent<TempleTroubleTutorial1>();
+			t1.m_soundFx = sfx;
+			var tiltImage = new GameObject("TiltImage", typeof(RectTransform));
+			tiltImage.AddComponent<CanvasGroup>();
+			tiltImage.AddComponent<RotateTilt>().m_targets = new[] { (RectTransform)tiltImage.transform };
+			t1.m_tilt = tiltImage.AddComponent<ImagePulse>();
+			t1.m_tilt.m_target = (RectTransform)tiltImage.transform;
+			tiltImage.SetActive(false);
+			TempleTroubleGame1 game1 = g1.AddComponent<TempleTroubleGame1>();
+			game1.m_soundFx = sfx;
+			game1.m_rockClearSFX = game1.m_dozerEngineSFX = game1.m_dozerStartSFX = game1.m_dozerStopSFX = game1.m_tileScrape = clip;
+			game1.m_dozer = t.dozer;
+			game1.m_rubbleAnimator = rubble;
+			game1.m_rockRows = rowZ.Select((z, i) => Go("Rocks" + i, new Vector3(0, -20, z))).ToArray();
+			game1.m_edgeColliders = t.edges;
+			game1.m_rowZCoordinates = rowZ;
+			game1.m_dozerPositionForGame2 = Go("DozerGame2Spot", new Vector3(0, -20, 10));
+			game1.m_floorTiles = Enumerable.Range(0, 6).Select(i => Go("Game1Tile" + i)).ToArray();
+			game1.m_dirtParticles = Go("Dirt").AddComponent<ParticleSystem>();
+
+			// game 2: six door tiles light up in turn; the floor tiles below are tapped
+			t.materials = Enumerable.Range(0, 6).Select(i => new Material(Shader.Find("Standard")) { name = "Glyph" + i }).ToArray();
+			Material plain = new Material(Shader.Find("Standard")) { name = "Plain" };
+			GameObject[] templeDoors = { Go("DoorLeft"), Go("DoorRight") };
+			t.doorTiles = Enumerable.Range(0, 6).Select(i => {
+				GameObject d = Go("DoorTile" + i, new Vector3(i * 2 - 5, 4, 0));
+				d.AddComponent<MeshRenderer>().material = plain;
+				Go("Glow", d.transform.position, d.transform).AddComponent<ParticleSystem>();
+				return d;
+			}).ToArray();
+			t.floorTiles = Enumerable.Range(0, 6).Select(i => {
+				GameObject f = Go("FloorTile" + i, new Vector3(i * 2 - 5, -4, 0));
+				Box<OnTapEmitSignal>(f, new Vector3(1.5f, 1.5f, 0.2f));
+				Go("Sparkle", f.transform.position, f.transform).AddComponent<ParticleSystem>();
+				return f;
+			}).ToArray();
+			GameObject matea = Go("Matea");
+			Go("MateaModel", Vector3.zero, matea.transform).AddComponent<Animator>();
+
+			GameObject g2 = Go("Game2");
+			g2.AddComponent<InactiveSignaler>().m_listenForTouch = true;
+			TempleTroubleTutorial2 t2 = g2.AddComponent<TempleTroubleTutorial2>();
+			t2.m_soundFx = sfx;
+			t2.m_tutorialHand = Hand();
+			TempleTroubleGame2 game2 = g2.AddComponent<TempleTroubleGame2>();
+			game2.m_soundFx = sfx;
+			game2.m_parrotSquakSFX = game2.m_stoneTileTap = game2.m_awardChime = game2.m_tileScrapeSFX = game2.m_templeDoorsScrapeSFX = clip;
+			game2.m_doorTiles = t.doorTiles;
+			game2.m_floorTiles = t.floorTiles;
+			game2.m_templeDoors = templeDoors;
+			game2.m_parrotMatea = matea;
+			game2.m_outroCameraPath = Go("OutroPath").AddComponent<CameraPathAnimator>();
+			game2.m_tileMaterials = t.materials;
+
+			TempleTroubleGameController ctl = Add<TempleTroubleGameController>("TempleTroubleGameController");
+			ctl.m_pupPupBoogieMusic = AudioClip.Create("boogie", 10f);
+			ctl.m_soundFx = sfx;
+			ctl.m_rubbleAnimator = rubble;
+			ctl.m_dozer = t.dozer;
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_game1 = game1;
+			ctl.m_game2 = game2;
+		});
+		return t;
+	}
+
+	/// Game 1 (idle hint, then tilting the dozer along the three rows), tutorial 2 lighting three
+	/// door tiles, then game 2: a wrong tile first if asked, then the floor tiles under the lit ones.
+	void PlayTempleTrouble(Temple t, bool wrongTileFirst)
+	{
+		Host.Run(13.5f);
+		Assert.True(Played("rubble_106_8"));
+		var touched = new HashSet<Collider>();
+		Collider dozer = t.dozer.GetComponent<Collider>();
+		var edges = t.edges.Select(e => e.GetComponent<Collider>()).ToArray();
+		for (int row = 0; row < 3; row++) {
+			Input.SetAcceleration(new Vector3(row % 2 == 0 ? 0.5f : -0.5f, 0, 0));
+			RunWithContacts(8f, dozer, new[] { edges[row] }, touched);
+			Assert.Contains(edges[row], touched);
+		}
+		Input.SetAcceleration(Vector3.zero);
+		Host.Run(5f);
+		Assert.Equal(10f, t.dozer.transform.position.z, 2);
+
+		Host.Run(19f);
+		Assert.True(Played("rubble_108_9"));
+		int[] lit = Enumerable.Range(0, 6).Where(i => t.doorTiles[i].GetComponent<Renderer>().material == t.materials[i]).ToArray();
+		Assert.Equal(3, lit.Length);
+		var taps = lit.Select(i => t.floorTiles[i]).ToList();
+		if (wrongTileFirst) taps.Insert(0, t.floorTiles.First(f => !taps.Contains(f)));
+		foreach (GameObject tile in taps) {
+			Input.Click(ScreenOf(t.cam, tile.transform.position));
+			Host.Run(1f);
+		}
+		Assert.All(lit, i => Assert.False(t.floorTiles[i].GetComponent<Collider>().enabled));
+		Host.Run(10f);
+		Assert.Contains(Host.Logs, l => l.StartsWith("AudioFader::FadeAudio()"));
+		AssertResultsRequested();
+	}
+
+	[Fact]
+	public void TempleTroubleDriveThroughRowsThenMatchTilesEarnsTheReward()
+	{
+		Temple t = BuildTempleTrouble();
+		Host.Frame(Dt);
+		AssertLevelSetup(RescueRewards.DanceMaster, Pup.Rubble);
+		PlayTempleTrouble(t, false);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.DanceMaster]);
+	}
+
+	[Fact]
+	public void TempleTroubleWrongTileEarnsNoReward()
+	{
+		Temple t = BuildTempleTrouble();
+		PlayTempleTrouble(t, true);
+		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.DanceMaster]);
 	}
 }

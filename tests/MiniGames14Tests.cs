@@ -244,7 +244,7 @@ public class MiniGames14Tests : GameTest
 		Tap(s.corn[0]);
 		s.claw.SetBool("Idle", true);
 		Run(1f);
-		Assert.False(transition);
+		Assert.True(s.ctl.m_game1InputController[0].enabled);
 		foreach (Vector3 corn in s.corn) Tap(corn);
 		Run(3f);
 		Assert.True(transition);

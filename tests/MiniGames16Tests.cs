@@ -11,6 +11,8 @@ public class MiniGames16Tests : GameTest
 {
 	const float Dt = 1f / 30f;
 
+	public MiniGames16Tests() { s_inside.Clear(); }
+
 	// ---- shared scene helpers ----
 
 	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
@@ -477,5 +479,153 @@ public class MiniGames16Tests : GameTest
 		Dog d = BuildDog();
 		PlayDog(d, DirtAt.Take(3).ToArray());
 		Assert.Null(Earned(RescueRewards.MasterDigger));
+	}
+
+	// ---- Popcorn Chicken ----
+
+	class Popcorn
+	{
+		public PopcornChickenGame1 game1;
+		public PopcornChickenGame2 game2;
+		public Collider drone;
+		public SoundFXPlayer sfx;
+	}
+
+	Popcorn BuildPopcorn()
+	{
+		var p = new Popcorn();
+		Scenes.Register();
+		Host.Build(() => {
+			Camera cam = MainCamera();
+			p.sfx = Sfx();
+			LevelSetup(RescueRewards.EyeInTheSky, Pup.Chase, Pup.Marshall);
+			GameObject c1 = Go("Game1"), c2 = Go("Game2");
+
+			// game 1: the drone is dragged over the ground onto one of three popcorn piles
+			Ground(9).transform.SetParent(c1.transform);
+			p.drone = Go("Drone", new Vector3(0, -3, 1), c1.transform).AddComponent<BoxCollider>();
+			MoveWithDrag drag = Add<MoveWithDrag>("DroneInput", Vector3.zero, c1.transform);
+			drag.m_camera = cam;
+			drag.m_layerMask = 1 << 9;
+			drag.m_target = p.drone.transform;
+			GameObject g1 = Go("Game1Logic", Vector3.zero, c1.transform);
+			Idle(g1);
+			p.game1 = g1.AddComponent<PopcornChickenGame1>();
+			var tut1 = g1.AddComponent<PopcornChickenTutorial1>();
+			tut1.m_soundFx = p.game1.m_soundFx = p.sfx;
+			tut1.m_tutorialHand = Hand();
+			tut1.m_goggles = Go("Goggles");
+			p.game1.m_piles = Enumerable.Range(0, 3).Select(i => {
+				GameObject pile = Go("Pile" + i, Vector3.zero, c1.transform);
+				pile.AddComponent<BoxCollider>().isTrigger = true;
+				pile.AddComponent<OnTriggerEnterEmitSignal>();
+				return pile;
+			}).ToArray();
+			p.game1.m_pilePositions = Enumerable.Range(0, 3).Select(i => Go("PilePlace" + i, new Vector3(4 * i - 4, 3, 1), c1.transform).transform).ToArray();
+			p.game1.m_cameraTarget = Go("CameraTarget");
+			p.game1.m_dragObject = drag.gameObject;
+			p.game1.m_droneBgSource = g1.AddComponent<AudioSource>();
+			p.game1.m_droneMovePitch = 1.5f;
+
+			// game 2: Marshall wipes the popcorn off what was found
+			GameObject g2 = Go("Game2Logic", Vector3.zero, c2.transform);
+			Idle(g2);
+			p.game2 = g2.AddComponent<PopcornChickenGame2>();
+			var tut2 = g2.AddComponent<PopcornChickenTutorial2>();
+			tut2.m_soundFx = p.game2.m_soundFx = p.sfx;
+			tut2.m_tutorialHand = tut1.m_tutorialHand;
+			tut2.m_wipeImage = Add<CanvasGroup>("WipeImage");
+			GameObject area = Go("WipeArea", new Vector3(0, 0, 1), c2.transform);
+			area.AddComponent<BoxCollider>().size = new Vector3(8, 6, 0.1f);
+			p.game2.m_dragDist = g2.AddComponent<DragDistPercentage>();
+			p.game2.m_dragDist.m_InputArea = area.GetComponent<Collider>();
+			p.game2.m_dragDist.m_ViewCamera = cam;
+			p.game2.m_dragDist.m_goalDistance = 1000;
+			p.game2.m_dragDist.enabled = false;
+			p.game2.m_popcornPileTrans = Go("Popcorn", Vector3.zero, c2.transform).transform;
+			p.game2.m_marshallAnimator = Add<Animator>("Marshall", Vector3.zero, c2.transform);
+			p.game2.m_popcornBurst = Add<ParticleSystem>("Burst", Vector3.zero, c2.transform);
+			p.game2.m_chick = Add<Animator>("Chickaletta", Vector3.zero, c2.transform).gameObject;
+			p.game2.m_pig = Add<Animator>("Pig", Vector3.zero, c2.transform).gameObject;
+			p.game2.m_pileRandomTrigger = p.game2.m_popcornPileTrans.gameObject.AddComponent<SetTriggerRandom>();
+			p.game2.m_pileRandomTrigger.m_animator = p.game2.m_marshallAnimator;
+			p.game2.m_pileRandomTrigger.m_triggerName = "wiggle";
+			p.game2.m_pileRandomTrigger.m_minTime = 2;
+			p.game2.m_pileRandomTrigger.m_maxTime = 4;
+			p.game2.m_victorySource = g2.AddComponent<AudioSource>();
+			p.game2.m_pigSource = g2.AddComponent<AudioSource>();
+			p.game2.m_chickSource = g2.AddComponent<AudioSource>();
+			p.game2.m_popcornWipeSource = g2.AddComponent<AudioSource>();
+
+			var ctl = Add<PopcornChickenGameController>("Controller");
+			ctl.m_tutorial1 = tut1;
+			ctl.m_tutorial2 = tut2;
+			ctl.m_game1 = p.game1;
+			ctl.m_game2 = p.game2;
+			ctl.m_game1Container = c1;
+			ctl.m_game2Container = c2;
+			ctl.m_goggles = tut1.m_goggles;
+		});
+		return p;
+	}
+
+	/// Flies the drone (below the piles, across, then up) onto a pile not yet searched; the second
+	/// search finds the chick when Random.value comes out under one half.
+	void SearchPile(Popcorn p, bool? lowRoll = null)
+	{
+		GameObject pile = p.game1.m_piles.First(x => x.activeSelf);
+		Vector3 from = p.drone.transform.position, to = pile.transform.position;
+		if (lowRoll != null) {
+			int seed = Enumerable.Range(0, 100).First(n => { Random.InitState(n); return (Random.value < 0.5f) == lowRoll; });
+			Random.InitState(seed);
+		}
+		Drag(new[] { from, new Vector3(from.x, -3, 1), new Vector3(to.x, -3, 1), to }, p.drone, p.game1.m_piles.Select(x => x.GetComponent<Collider>()));
+		Release(to);
+		Frames(2f);
+		Assert.False(pile.activeSelf);
+	}
+
+	/// Wipes the popcorn away with strokes over the wipe area and waits for the find to be told.
+	void WipePopcorn(Popcorn p, bool chick)
+	{
+		Assert.Equal(chick, p.game2.m_chick.activeSelf);
+		Assert.NotEqual(chick, p.game2.m_pig.activeSelf);
+		var strokes = Enumerable.Range(0, 8).Select(i => new Vector3(i % 2 == 0 ? -3 : 3, 0, 1)).ToArray();
+		Drag(strokes);
+		Release(strokes.Last());
+		Assert.Equal(-2.6f, p.game2.m_popcornPileTrans.localPosition.y, 3);
+		Frames(3f);
+	}
+
+	[Fact]
+	public void PopcornChickenAllThreePilesSearchedEarnsEyeInTheSky()
+	{
+		Popcorn p = BuildPopcorn();
+		Frames(1f);
+		AssertLevelSetup(RescueRewards.EyeInTheSky, Pup.Chase, Pup.Marshall);
+		// idle over the piles: Ryder's hint
+		Frames(15f);
+		Assert.Contains("ryder_87_8_alt", p.sfx.m_audioSource.clip.name);
+		SearchPile(p);
+		WipePopcorn(p, false);
+		SearchPile(p, lowRoll: false);
+		WipePopcorn(p, false);
+		SearchPile(p);
+		WipePopcorn(p, true);
+		AssertResultsRequested();
+		Assert.True(Earned(RescueRewards.EyeInTheSky));
+	}
+
+	[Fact]
+	public void PopcornChickenChickFoundInTheSecondPileMissesEyeInTheSky()
+	{
+		Popcorn p = BuildPopcorn();
+		Frames(1f);
+		SearchPile(p);
+		WipePopcorn(p, false);
+		SearchPile(p, lowRoll: true);
+		WipePopcorn(p, true);
+		AssertResultsRequested();
+		Assert.Null(Earned(RescueRewards.EyeInTheSky));
 	}
 }

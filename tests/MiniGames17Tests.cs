@@ -442,4 +442,188 @@ public class MiniGames17Tests : GameTest
 	{
 		PlayUpPupAndAway(false);
 	}
+
+	// ---- Spot the Cap'n ----
+
+	class Spot
+	{
+		public Camera cam, inputCam;
+		public Transform target;
+		public GameObject game1, game2, capn, game2Container, area;
+		public Collider goggles;
+		public Collider[] bats;
+		public Light light;
+	}
+
+	static RectTransform Rect(string name, float size)
+	{
+		var rt = (RectTransform)new GameObject(name, typeof(RectTransform)).transform;
+		rt.sizeDelta = new Vector2(size, size);
+		return rt;
+	}
+
+	Spot BuildSpotTheCapn()
+	{
+		var p = new Spot();
+		Scenes.Register();
+		Host.Build(() => {
+			p.cam = MainCamera();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.HideAndSeekChamp, Pup.Chase);
+			AudioClip clip = Clip("sfx");
+
+			// game 1: the finger drags the camera target over a plane; the camera follows it, and
+			// the goggles' trigger on the target finds the bats and the Cap'n
+			GameObject game1Container = Go("Game1Container");
+			p.inputCam = Add<Camera>("InputCamera", new Vector3(0, 0, -10));
+			p.inputCam.orthographic = true;
+			Box("DragPlane", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f)).layer = 9;
+			GameObject.Find("DragPlane").transform.SetParent(game1Container.transform);
+			p.target = Go("CameraTarget").transform;
+			GameObject goggles = Box("GogglesTrigger", Vector3.zero, new Vector3(1, 1, 4));
+			goggles.transform.SetParent(p.target);
+			p.goggles = goggles.GetComponent<Collider>();
+			p.goggles.isTrigger = true;
+			MoveWithDrag drag = Add<MoveWithDrag>("DragInput");
+			drag.m_camera = p.inputCam;
+			drag.m_layerMask = 1 << 9;
+			drag.m_target = p.target;
+			PaddedSmoothFollower follow = p.cam.gameObject.AddComponent<PaddedSmoothFollower>();
+			follow.m_objectToFollow = p.target;
+			follow.m_followZ = false;
+			follow.m_maxSpeed = 100;
+			follow.m_maxPadding = Vector3.one;
+			p.cam.gameObject.AddComponent<SnapBackToStart>().m_target = p.cam.gameObject;
+			MoveToGameObject zoom = p.cam.gameObject.AddComponent<MoveToGameObject>();
+			zoom.m_movementTime = 1f;
+			GameObject bats = Go("Bats", Vector3.zero, game1Container.transform);
+			p.bats = new[] { -4, 4 }.Select(x => {
+				GameObject bat = Box("Bat", new Vector3(x, 3, 0), Vector3.one);
+				bat.transform.SetParent(bats.transform);
+				bat.AddComponent<Animator>();
+				return bat.GetComponent<Collider>();
+			}).ToArray();
+			p.capn = Box("Capn", Vector3.zero, Vector3.one);
+			Go("CapnModel", Vector3.zero, p.capn.transform).AddComponent<Animator>();
+			GameObject places = Go("CapnPositions");
+			Go("Left", new Vector3(-4, -3, 0), places.transform).AddComponent<WaveSide>().m_waveDirection = WaveDirectionEnum.Left;
+			Go("Right", new Vector3(4, -3, 0), places.transform).AddComponent<WaveSide>().m_waveDirection = WaveDirectionEnum.Right;
+			RectTransform goggleCanvas = Rect("GoggleCanvas", 1000);
+			RectTransform goggleContainer = Rect("GoggleContainer", 200);
+			goggleContainer.SetParent(goggleCanvas);
+			CanvasMouseFollower mouseFollow = goggleContainer.gameObject.AddComponent<CanvasMouseFollower>();
+			mouseFollow.m_camera = p.cam;
+			Transform eyes = Go("BatEyes").transform;
+			eyes.gameObject.AddComponent<Animator>();
+
+			p.game1 = Go("Game1");
+			Idle(p.game1);
+			SpotTheCapnGame1 g1 = p.game1.AddComponent<SpotTheCapnGame1>();
+			SpotTheCapnTutorial1 t1 = p.game1.AddComponent<SpotTheCapnTutorial1>();
+			t1.m_soundFx = sfx;
+			t1.m_goggles = goggleCanvas.gameObject;
+			t1.m_tutorialHand = Hand();
+			g1.m_soundFx = sfx;
+			g1.m_obstacleTrigger = goggles.AddComponent<OnTriggerEnterEmitSignal>();
+			g1.m_theCapn = p.capn;
+			g1.m_batContainer = bats;
+			g1.m_cameraZoomer = zoom;
+			g1.m_cameraFollower = follow;
+			g1.m_goggleContainerTrans = goggleContainer;
+			g1.m_goggleTrans = goggleContainer;
+			g1.m_goggleCanvas = goggleCanvas;
+			g1.m_cameraTargetTrans = p.target;
+			g1.m_moveWithDrag = drag;
+			g1.m_game1Container = game1Container;
+			g1.m_capnPositionContainer = places;
+			g1.m_batEyeContainer = Go("BatEyeContainer").transform;
+			g1.m_batEyePrefab = eyes;
+			g1.m_batClip = g1.m_zoomInClip = g1.m_zoomOutClip = g1.m_gogglesPressClip = g1.m_foundCapnClip = clip;
+
+			// game 2: dragging over the input area brightens the spotlight
+			p.game2Container = Go("Game2Container");
+			p.area = Box("DragArea", new Vector3(0, 0, 20), new Vector3(400, 400, 1));
+			p.area.transform.SetParent(p.game2Container.transform);
+			p.game2 = Go("Game2", Vector3.zero, p.game2Container.transform);
+			Idle(p.game2);
+			SpotTheCapnGame2 g2 = p.game2.AddComponent<SpotTheCapnGame2>();
+			SpotTheCapnTutorial2 t2 = p.game2.AddComponent<SpotTheCapnTutorial2>();
+			t2.m_soundFx = sfx;
+			t2.m_tutorialHand = Hand();
+			t2.m_circleImage = Add<CanvasGroup>("Circle");
+			g2.m_soundFx = sfx;
+			p.light = g2.m_spotLight = Add<Light>("Spotlight");
+			g2.m_endLightIntensity = 2;
+			g2.m_dragDistance = p.area.AddComponent<DragDistPercentage>();
+			g2.m_dragDistance.m_InputArea = p.area.GetComponent<Collider>();
+			g2.m_dragDistance.m_ViewCamera = p.cam;
+			g2.m_dragDistance.m_goalDistance = 900;
+			g2.m_goggleGroup = goggleCanvas.gameObject.AddComponent<CanvasGroup>();
+			g2.m_blobShadows = new[] { Go("BlobShadow") };
+			g2.m_circleImage = t2.m_circleImage.gameObject;
+			g2.m_whistleSource = Add<AudioSource>("Whistle");
+			g1.m_game2Container = p.game2Container;
+			p.game2Container.SetActive(false);
+
+			var ctl = Add<SpotTheCapnGameController>("SpotTheCapnGameController");
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_game1 = g1;
+			ctl.m_game2 = g2;
+		});
+		return p;
+	}
+
+	/// Drags the camera target to a world point (through the drag plane) and, as physics would,
+	/// delivers OnTriggerEnter when the goggles' trigger first meets a bat or the Cap'n.
+	static void DragGogglesTo(Spot p, Vector3 to)
+	{
+		var found = new List<Collider>();
+		Vector2 a = p.inputCam.WorldToScreenPoint(Vector3.zero), b = p.inputCam.WorldToScreenPoint(to - p.target.position);
+		Input.SetTouches(new Touch(0, a, TouchPhase.Began));
+		for (int i = 0; i <= 25; i++) {
+			Host.Frame(Dt);
+			foreach (Collider c in p.bats.Concat(new[] { p.capn.GetComponent<Collider>() }))
+				if (c.enabled && c.gameObject.activeInHierarchy && p.goggles.bounds.Intersects(c.bounds) && !found.Contains(c)) {
+					found.Add(c);
+					Host.Send(p.goggles.gameObject, "OnTriggerEnter", c);
+				}
+			Input.SetTouches(new Touch(0, Vector2.Lerp(a, b, Mathf.Min(1, (i + 1) / 20f)), i < 25 ? TouchPhase.Moved : TouchPhase.Ended));
+		}
+		Host.Run(4f);
+	}
+
+	void PlaySpotTheCapn(int bats)
+	{
+		Spot p = BuildSpotTheCapn();
+		Host.Run(3f);
+		// waiting idle: Ryder's hint line
+		Assert.True(Within(12f, () => Playing(GameObject.Find("SoundFX")).Contains("ryder_97_10_alt")));
+		for (int i = 0; i < bats; i++) {
+			DragGogglesTo(p, p.bats[i].transform.position);
+			Assert.False(p.bats[i].enabled);
+		}
+		// the camera zoomed back out to the goggles and follows the drag again
+		Assert.True(p.cam.GetComponent<PaddedSmoothFollower>().enabled);
+		DragGogglesTo(p, p.capn.transform.position);
+		Assert.True(p.game2Container.activeSelf);
+		DragScreen(new Vector2(100, 100), new Vector2(900, 700), 40);
+		Assert.Equal(2f, p.light.intensity, 3);
+		Host.Run(2f);
+		AssertResultsRequested();
+		Assert.Equal(bats > 1, Earned(RescueRewards.HideAndSeekChamp) == true);
+	}
+
+	[Fact]
+	public void SpotTheCapnGogglesFindTwoBatsAndTheCapnThenSpotlightEarnsTheReward()
+	{
+		PlaySpotTheCapn(2);
+		Assert.Equal(new[] { RescueRewards.HideAndSeekChamp }, GlobalSettings.activeRewards);
+	}
+
+	[Fact]
+	public void SpotTheCapnOneBatFoundEarnsNoReward()
+	{
+		PlaySpotTheCapn(1);
+	}
 }
