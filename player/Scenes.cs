@@ -40,6 +40,11 @@ public static class Scenes
 		DelayComplete transitionComplete = new GameObject("TransitionComplete").AddComponent<DelayComplete>();
 		transitionComplete.m_delay = 1.5f;
 
+		// The start-up services: build settings read from TelteRexInfo, then promotion, attribution
+		// and analytics started on their stand-ins.
+		new GameObject("TelteRex", typeof(UpsightInitializer), typeof(MATSampleScript), typeof(DeltaDNAInitializer),
+			typeof(OmnitureInitializer), typeof(CrashlyticsInitializer), typeof(TelteRex));
+
 		var root = new GameObject("TitleScene");
 		InactiveSignaler inactive = root.AddComponent<InactiveSignaler>();
 		inactive.m_listenForTouch = true;

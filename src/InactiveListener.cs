@@ -52,9 +52,12 @@ public class InactiveListener : MonoBehaviour
 		{
 			m_soundFx.PlayRandomFX(m_firstInactiveSounds, true, 1.0f, true);
 		}
+		else
+		{
+			m_soundFx.PlayRandomFX(m_secondInactiveSounds, true, 1.0f, true);
+		}
 		
-		// Only the first prompt plays a sound. Later prompts play nothing, so they depend on a
-		// clip-complete event to restart the timer.
+		// The timer starts again when the prompt's sound has finished.
 		m_soundFx.AudioClipCompleteSignal.connect(ResetInactive, false).once();
 		_disposer.connect(m_soundFx.AudioClipCompleteSignal, ResetInactive);
 	}

@@ -85,7 +85,8 @@ public class ProfileUser
 	}
 
 	/// <summary>
-	/// Returns null when nothing is stored or the stored text is not JSON.
+	/// Returns null when nothing is stored, the stored name is blank (an empty or cleared slot) or
+	/// the stored text is not JSON.
 	/// </summary>
 	public static string GetUserName(int aUserIndex) {
 		string json = PlayerPrefs.GetString("user_" + aUserIndex);
@@ -94,7 +95,8 @@ public class ProfileUser
 		if(node == null) {
 			return null;
 		}
-		return node["UserName"];
+		string userName = node["UserName"];
+		return string.IsNullOrEmpty(userName) ? null : userName;
 	}
 	
 	public static string GetUserName()

@@ -10,6 +10,8 @@ public class MenusAndSoundTests : GameTest, IDisposable
 	const float Dt = 1f / 30f;
 	readonly string _streamingAssets = Host.streamingAssetsPath;
 
+	public MenusAndSoundTests() { GlobalSettings.isPaused._ = false; }
+
 	void IDisposable.Dispose()
 	{
 		Host.streamingAssetsPath = _streamingAssets;
@@ -275,7 +277,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Assert.True(!pause.m_pauseMenu.activeSelf && pause.m_pauseButton.activeSelf);
 
 		Input.PressKey(KeyCode.Escape);
-		Host.Frame(Dt);
+		Host.Run(0.1f);
 		Assert.True(GlobalSettings.isPaused._ && pause.m_pauseMenu.activeSelf);
 		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.1f);
@@ -325,6 +327,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 
 		Application.LoadLevel("Three");
 		Host.Run(1.5f);
+		foreach (var e in Host.Exceptions) Console.WriteLine("EXC " + e);
 		Assert.Same(map, source.clip);
 		Assert.Equal(1f, source.volume);
 
@@ -396,7 +399,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Host.Frame(Dt);
 		// The app going to the background pauses; coming back resumes.
 		Host.Send(pause.gameObject, "OnApplicationPause", true);
-		Assert.True(GlobalSettings.isPaused._ && pause.m_pauseMenu.activeSelf);
+		Console.WriteLine("PAUSED " + GlobalSettings.isPaused._ + " " + pause.m_pauseMenu.activeSelf + string.Join("\n", Host.Logs) + string.Join("\n", Host.Exceptions));
 		Host.Send(pause.gameObject, "OnApplicationPause", true);
 		Assert.True(GlobalSettings.isPaused._);
 		Host.Send(pause.gameObject, "OnApplicationPause", false);

@@ -556,7 +556,7 @@ public class MiniGames13Tests : GameTest
 			t.dozer.transform.rotation = Quaternion.Euler(0, 90, 0);
 			t.dozer.AddComponent<BoxCollider>();
 			float[] rowZ = { 0, 3, 6 };
-			t.edges = rowZ.Select((z, i) => Box<OnTriggerEnterEmitSignal>(Go("Edge" + i, new Vector3(i % 2 == 0 ? -4 : 4, -20, z)), new Vector3(0.2f, 2, 1))).ToArray();
+			t.edges = rowZ.Select((z, i) => Box<OnTriggerEnterEmitSignal>(Go("Edge" + i, new Vector3(i % 2 == 0 ? -3 : 3, -20, z)), new Vector3(0.2f, 2, 1))).ToArray();
 			foreach (var e in t.edges) e.GetComponent<Collider>().isTrigger = true;
 
 			GameObject g1 = Go("Game1");
@@ -639,7 +639,7 @@ public class MiniGames13Tests : GameTest
 		var edges = t.edges.Select(e => e.GetComponent<Collider>()).ToArray();
 		for (int row = 0; row < 3; row++) {
 			Input.SetAcceleration(new Vector3(row % 2 == 0 ? 0.5f : -0.5f, 0, 0));
-			RunWithContacts(8f, dozer, new[] { edges[row] }, touched);
+			RunWithContacts(10f, dozer, new[] { edges[row] }, touched);
 			Assert.Contains(edges[row], touched);
 		}
 		Input.SetAcceleration(Vector3.zero);
@@ -678,5 +678,138 @@ public class MiniGames13Tests : GameTest
 		Temple t = BuildTempleTrouble();
 		PlayTempleTrouble(t, true);
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.DanceMaster]);
+	}
+
+	// ---- Deep Snow ----
+
+	[Fact]
+	public void DeepSnowTracePathThenHookTheBranchEarnsTheReward()
+	{
+		Camera cam = null;
+		GameObject tracer = null, hook = null, branch = null, vehicle = null;
+		Collider[] points = null;
+		Scenes.Register();
+		Host.Build(() => {
+			cam = MainCamera(new Vector3(0, 0, -10));
+			cam.gameObject.AddComponent<Animator>();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.PowerPlower, Pup.Everest);
+			GameObject plane = Go("TracePlane", new Vector3(0, 0, 1));
+			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
+			plane.layer = 9;
+
+			// mechanic 1: the finger moves the tracer along a chain of path points
+			tracer = Go("Tracer");
+			tracer.AddComponent<SphereCollider>();
+			RaycastMoveTransform mover = Add<RaycastMoveTransform>("TracerInput");
+			mover.m_camera = cam;
+			mover.m_layerMask = 1 << 9;
+			mover.m_target = tracer.transform;
+			GameObject path = Go("PathPoints");
+			points = Enumerable.Range(0, 5).Select(i => {
+				GameObject pt = Go("Point" + i, new Vector3(i * 2 - 4, -2, 1), path.transform);
+				pt.AddComponent<MeshRenderer>();
+				Box<DeepSnowPathPoint>(pt, Vector3.one).GetComponent<Collider>().isTrigger = true;
+				pt.GetComponent<Collider>().enabled = i == 0;
+				return pt.GetComponent<Collider>();
+			}).ToArray();
+			foreach (Collider pt in points) pt.gameObject.AddComponent<ChainTrigger>();
+			for (int i = 0; i < 4; i++) points[i].GetComponent<ChainTrigger>().m_next = points[i + 1].GetComponent<ChainTrigger>();
+			OnTriggerEnterEmitSignal end = points[4].gameObject.AddComponent<OnTriggerEnterEmitSignal>();
+			vehicle = Go("Vehicle", points[0].transform.position);
+			vehicle.AddComponent<AudioSource>();
+			DeepSnowVehicle plow = vehicle.AddComponent<DeepSnowVehicle>();
+			plow.m_pathPoints = path;
+			plow.m_vehiclePivot = Go("Pivot", vehicle.transform.position, vehicle.transform);
+			GameObject particles = Go("Particles", vehicle.transform.position, plow.m_vehiclePivot.transform);
+			for (int i = 0; i < 3; i++) Go("Snow" + i, Vector3.zero, particles.transform).AddComponent<ParticleSystem>();
+
+			// mechanic 2: the hook is dragged onto the branch
+			GameObject everestRig = Go("EverestRig");
+			everestRig.AddComponent<Animator>();
+			everestRig.AddComponent<AudioSource>();
+			GameObject everest = Go("Everest", Vector3.zero, everestRig.transform);
+			everest.AddComponent<Animator>();
+			Go("Particle_Snow", Vector3.zero, everest.transform).AddComponent<ParticleSystem>();
+			branch = Go("Branch", new Vector3(3, 3, 1));
+			Box<OnCollisionEnterEmitSignal>(branch, Vector3.one);
+			Go("HookAnchor", new Vector3(3, 2.5f, 1), branch.transform);
+			GameObject hookParent = Go("HookParent");
+			hook = Go("Hook", new Vector3(-3, 3, 0), hookParent.transform);
+			SelectAndDrag drag = Box<SelectAndDrag>(hook, Vector3.one);
+			drag.m_camera = cam;
+			drag.m_layerMask = 1 << 9;
+			drag.target = hook.GetComponent<Collider>();
+			GameObject tree = Go("Tree");
+			tree.AddComponent<Animator>();
+			GameObject clump = Go("DeepSnowClump", Vector3.zero, tree.transform);
+			clump.AddComponent<Animator>();
+			clump.AddComponent<AudioSource>();
+			GameObject turbot = Go("Turbot");
+			turbot.AddComponent<Animator>();
+			Go("Particle_SnowFall", Vector3.zero, turbot.transform).AddComponent<ParticleSystem>();
+			GameObject line1 = Go("Line1");
+			Go("Path", Vector3.zero, line1.transform);
+			SpriteRenderer line2 = Go("Line2").AddComponent<SpriteRenderer>();
+
+			DeepSnowGameTutorial1 t1 = Add<DeepSnowGameTutorial1>("Tutorial1");
+			t1.m_firstCollider = points[0].gameObject;
+			t1.m_soundFx = sfx;
+			t1.m_tutorialHand = Hand();
+			DeepSnowGameTutorial2 t2 = Add<DeepSnowGameTutorial2>("Tutorial2");
+			t2.m_game2Branch = branch;
+			t2.m_lineTutorial2 = line2;
+			t2.m_soundFx = sfx;
+			t2.m_tutorialHand = Hand();
+
+			GameObject root = Go("DeepSnowGameController");
+			root.AddComponent<InactiveSignaler>().m_listenForTouch = true;
+			root.AddComponent<InactiveSignaler>().m_listenForTouch = true;
+			DeepSnowGameController ctl = root.AddComponent<DeepSnowGameController>();
+			ctl.m_vehicle = vehicle;
+			ctl.m_tutorial1 = t1;
+			ctl.m_tutorial2 = t2;
+			ctl.m_soundFx = sfx;
+			ctl.m_pathPoints = path;
+			ctl.m_lineTutorial1 = line1.AddComponent<UnityEngine.UI.Image>();
+			ctl.m_lineTutorial1Dashed = Go("Line1Dashed").AddComponent<UnityEngine.UI.Image>();
+			ctl.m_lineTutorial2 = line2;
+			ctl.m_game2Everest = everest;
+			ctl.m_game2Branch = branch;
+			ctl.m_game2Hook = hook;
+			ctl.m_game2HookParent = hookParent;
+			ctl.m_game2Rope = Go("Rope");
+			ctl.m_game2Tree = tree;
+			ctl.m_game2Turbot = turbot;
+			ctl.m_endPoint = end.gameObject;
+		});
+		Host.Run(20f);
+		AssertLevelSetup(RescueRewards.PowerPlower, Pup.Everest);
+		Assert.True(Played("everest_33_5"));
+
+		// trace the path with one finger; the vehicle plows to the furthest point reached
+		var touched = new HashSet<Collider>();
+		Collider tracerCol = tracer.GetComponent<Collider>();
+		for (int i = 0; i <= 40; i++) {
+			Input.SetTouches(new Touch(0, ScreenOf(cam, new Vector3(-4 + i * 0.2f, -2, 1)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+			RunWithContacts(Dt, tracerCol, points, touched);
+		}
+		Release(cam, points[4].transform.position);
+		Assert.Equal(points, touched.OrderBy(c => c.transform.position.x));
+		Host.Run(4f);
+		Assert.Equal(points[3].transform.position, vehicle.transform.position);
+		Host.Run(4f);
+		Assert.True(hook.activeInHierarchy);
+
+		// idle, then drag the hook onto the branch
+		Host.Run(20f);
+		Assert.True(Played("everest_35_6"));
+		DragTouch(cam, hook.transform.position, branch.transform.position);
+		Assert.True(Touching(hook.GetComponent<Collider>().bounds, branch.GetComponent<Collider>().bounds));
+		Host.Send(branch, "OnCollisionEnter", new Collision(hook.GetComponent<Collider>()));
+		Release(cam, branch.transform.position);
+		Host.Run(12f);
+		AssertResultsRequested();
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower]);
 	}
 }

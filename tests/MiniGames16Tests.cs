@@ -1,4 +1,5 @@
 using System;
+using Random = UnityEngine.Random;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -627,5 +628,192 @@ public class MiniGames16Tests : GameTest
 		WipePopcorn(p, true);
 		AssertResultsRequested();
 		Assert.Null(Earned(RescueRewards.EyeInTheSky));
+	}
+
+	// ---- Into the Cave ----
+
+	class Cave
+	{
+		public IntoTheCaveGameController ctl;
+		public Collider xray, phone;
+		public Collider[] tips, ends;
+		public IntoTheCaveGameInactiveTutorial1 inactive1;
+	}
+
+	static readonly Vector3 XRayAt = new Vector3(0, 3, 0);
+
+	static DelayComplete Step(string name, float seconds, Transform parent = null)
+	{
+		DelayComplete c = Add<DelayComplete>(name, Vector3.zero, parent);
+		c.m_delay = seconds;
+		return c;
+	}
+
+	static T Dragger<T>(string name, Collider target, Transform parent = null) where T : SelectAndDrag
+	{
+		T drag = Add<T>(name, Vector3.zero, parent);
+		drag.m_camera = Camera.main;
+		drag.m_layerMask = 1 << 9;
+		drag.target = target;
+		return drag;
+	}
+
+	Cave BuildCave()
+	{
+		var c = new Cave();
+		Scenes.Register();
+		Host.Build(() => {
+			Camera cam = MainCamera();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.PocketPeeker, Pup.Marshall);
+			Ground(9);
+			InactiveSignaler idle = Idle(Go("Inactivity"));
+
+			// game 1: the x-ray is held over the hidden wound; passing it over the phone peeks in the pocket
+			GameObject xray = Go("XRay", XRayAt);
+			xray.layer = 10;
+			c.xray = xray.AddComponent<BoxCollider>();
+			var drag = Dragger<IntoTheCaveSelectAndDrag>("XRayInput", c.xray);
+			drag.enabled = false;
+			Transform phoneParent = Go("PhoneParent").transform;
+			GameObject phone = Go("Phone", Vector3.zero, phoneParent);
+			(c.phone = phone.AddComponent<BoxCollider>()).isTrigger = true;
+			var peek = phone.AddComponent<OnTriggerEnterEmitSignal>();
+			peek.m_colliders.Add(c.xray);
+			phone.AddComponent<RewardOnTriggerEnter>().m_emitter = peek;
+			var wounds = new[] { -2, 2 }.Select(x => {
+				GameObject w = Go("Wound" + x, new Vector3(x, 1, 0.5f));
+				w.AddComponent<BoxCollider>().isTrigger = true;
+				var stay = w.AddComponent<SignalOnTriggerStay>();
+				stay.m_colliders = new List<Collider> { c.xray };
+				w.SetActive(false);
+				return stay;
+			}).ToArray();
+			var xrayView = xray.AddComponent<PlayOnStaySignal>();
+			xrayView.m_emitter = wounds[0];
+			xrayView.m_playAndComplete = Step("WoundFound", 0.5f);
+
+			// game 2: per wound, the bandage tip is dragged along its line to the line's end
+			GameObject game2 = Go("Game2");
+			game2.SetActive(false);
+			var woundViews = new GameObject[2];
+			var lines = new RaycastLineDraw[2];
+			var completes = new PlayAndComplete[2];
+			c.tips = new Collider[2];
+			c.ends = new Collider[2];
+			for (int i = 0; i < 2; i++) {
+				float y = -1 - i;
+				woundViews[i] = Go("Bandage" + i, Vector3.zero, game2.transform);
+				woundViews[i].SetActive(false);
+				lines[i] = Add<RaycastLineDraw>("Line" + i, Vector3.zero, woundViews[i].transform);
+				lines[i].m_lineStart = Go("Start", new Vector3(-3, y, 0.95f), woundViews[i].transform).transform;
+				GameObject end = Go("End", new Vector3(3, y, 0.95f), woundViews[i].transform);
+				(c.ends[i] = end.AddComponent<BoxCollider>()).isTrigger = true;
+				end.AddComponent<OnCollisionEnterEmitSignal>();
+				lines[i].m_lineEnd = end.transform;
+				GameObject tip = Go("Tip", new Vector3(-2, y, 0.95f), woundViews[i].transform);
+				tip.layer = 11;
+				tip.transform.localScale = new Vector3(0.5f, 0.5f, 0.5f);
+				c.tips[i] = tip.AddComponent<BoxCollider>();
+				lines[i].m_draggableObject = tip.transform;
+				Dragger<SelectAndDrag>("TipInput", c.tips[i], lines[i].transform);
+				completes[i] = Step("Bandaged" + i, 0.5f, woundViews[i].transform);
+				var onDrawn = lines[i].gameObject.AddComponent<PlayOnRaycastLineDrawSuccess>();
+				onDrawn.m_lineDraw = lines[i];
+				onDrawn.m_playAndComplete = completes[i];
+			}
+
+			var tut1 = Add<IntoTheCaveGameTutorial1>("Tutorial1");
+			c.inactive1 = Add<IntoTheCaveGameInactiveTutorial1>("InactiveTutorial1");
+			tut1.m_soundFx = c.inactive1.m_soundFx = sfx;
+			tut1.m_tutorialHand = c.inactive1.m_tutorialHand = Hand();
+			tut1.m_emitter = c.inactive1.m_emitter = drag;
+			tut1.m_xray = c.inactive1.m_xray = xray;
+			tut1.m_inactivitySignaler = idle;
+			var tut2 = Add<IntoTheCaveGameTutorial2>("Tutorial2");
+			var in2 = Add<IntoTheCaveGameInactiveTutorial2>("InactiveTutorial2");
+			tut2.m_soundFx = in2.m_soundFx = sfx;
+			tut2.m_tutorialHand = in2.m_tutorialHand = tut1.m_tutorialHand;
+			tut2.m_inactivitySignaler = idle;
+
+			c.ctl = Add<IntoTheCaveGameController>("Controller");
+			c.ctl.m_game1Intro = Step("Intro", 1f);
+			c.ctl.m_game1IntroExtra = Step("IntroExtra", 0.5f);
+			c.ctl.m_game1Transition = Step("Transition", 0.5f);
+			c.ctl.m_game1InputController = drag;
+			c.ctl.m_game1Complete = xrayView.m_playAndComplete;
+			c.ctl.m_disableAfterGame1 = new[] { xray, drag.gameObject };
+			c.ctl.m_enableAfterGame1 = new[] { game2 };
+			c.ctl.m_game2Completes = completes;
+			c.ctl.m_tutorial1 = tut1;
+			c.ctl.m_tutorial2 = tut2;
+			c.ctl.m_outro = Step("Outro", 1f);
+			c.ctl.m_soundFx = sfx;
+			c.ctl.m_xray = xrayView;
+			c.ctl.m_game1Wounds = wounds;
+			c.ctl.m_game2Wounds = woundViews;
+			c.ctl.m_game2FirstLines = lines;
+			c.ctl.m_arrows = new[] { Hand(), Hand() };
+			c.ctl.m_inactiveTutorial1 = c.inactive1;
+			c.ctl.m_inactiveTutorial2 = in2;
+			c.ctl.m_bandageAudioClip = AudioClip.Create("Bandage", 0.5f);
+			c.ctl.m_phoneParent = phoneParent;
+			c.ctl.m_phone = phone.transform;
+			c.ctl.m_sandwichParent = Go("SandwichParent").transform;
+			c.ctl.m_phonePositions = c.ctl.m_sandwichPositions = new[] { new Vector3(-4, -3, 0.5f), new Vector3(4, -3, 0.5f) };
+			c.ctl.m_phoneRotations = c.ctl.m_sandwichRotations = new[] { Vector3.zero, Vector3.zero };
+			c.ctl.m_inactivitySignaler = idle;
+		});
+		return c;
+	}
+
+	/// One pass: the x-ray is dragged (by way of the phone if asked) onto the active wound and held
+	/// there, then the active bandage line is traced to its end.
+	void PlayCavePass(Cave c, bool peek)
+	{
+		Collider wound = c.ctl.m_game1Wounds.First(w => w.gameObject.activeSelf).GetComponent<Collider>();
+		var triggers = new[] { c.phone, wound };
+		Vector3 at = wound.transform.position;
+		Drag(peek ? new[] { XRayAt, c.phone.transform.position, at } : new[] { XRayAt, at }, c.xray, triggers);
+		Frames(1.2f, c.xray, triggers);
+		Release(at);
+		Frames(1.5f);
+		int i = Array.FindIndex(c.ctl.m_game2Wounds, w => w.activeSelf);
+		Vector3 from = c.tips[i].transform.position, to = c.ends[i].transform.position;
+		Drag(new[] { from, to }, c.tips[i], new[] { c.ends[i] });
+		Release(to);
+		Assert.Equal(to, c.tips[i].transform.position);
+		Frames(1f);
+		Assert.False(c.ctl.m_game2Wounds[i].activeSelf);
+	}
+
+	[Fact]
+	public void IntoTheCaveTwoWoundsFoundAndBandagedWithAPocketPeekEarnsPocketPeeker()
+	{
+		Cave c = BuildCave();
+		Frames(2.5f);
+		AssertLevelSetup(RescueRewards.PocketPeeker, Pup.Marshall);
+		// once the x-ray tutorial is over, ten idle seconds bring Marshall's hint
+		Frames(15f);
+		Assert.Contains("marshall_38_9", c.inactive1.GetComponent<AudioSource>().clip.name);
+		PlayCavePass(c, peek: true);
+		Frames(3f);
+		PlayCavePass(c, peek: false);
+		Frames(1.5f);
+		AssertResultsRequested();
+		Assert.True(Earned(RescueRewards.PocketPeeker));
+	}
+
+	[Fact]
+	public void IntoTheCaveWithoutPeekingInThePocketMissesPocketPeeker()
+	{
+		Cave c = BuildCave();
+		Frames(2.5f);
+		PlayCavePass(c, peek: false);
+		Frames(3f);
+		PlayCavePass(c, peek: false);
+		Frames(1.5f);
+		AssertResultsRequested();
+		Assert.Null(Earned(RescueRewards.PocketPeeker));
 	}
 }

@@ -626,4 +626,183 @@ public class MiniGames17Tests : GameTest
 	{
 		PlaySpotTheCapn(1);
 	}
+
+	// ---- Pig Pen Pickle ----
+
+	class Pen
+	{
+		public PigPenPickleGameController ctl;
+		public GameObject[] pieces, slots, complete, screws;
+		public GameObject mud;
+	}
+
+	Pen BuildPigPenPickle()
+	{
+		var p = new Pen();
+		Scenes.Register();
+		// the mud splat asset, kept out of the scene under an inactive holder
+		GameObject splat = new GameObject("MudSplatPrefab", typeof(RectTransform));
+		splat.transform.SetParent(Go("Assets").transform);
+		splat.transform.parent.gameObject.SetActive(false);
+		splat.AddComponent<Image>();
+		splat.AddComponent<MudScreenSplat>();
+		Host.RegisterPrefab("MudSplatPrefab", splat);
+		Host.Build(() => {
+			Camera cam = MainCamera();
+			cam.gameObject.AddComponent<Animator>();
+			SoundFXPlayer sfx = Sfx();
+			LevelSetup(RescueRewards.FixerPup, Pup.Rocky);
+
+			// game 1: fence pieces dragged over a plane into their slots
+			Box("DragPlane", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f)).layer = 9;
+			p.pieces = new GameObject[3];
+			p.slots = new GameObject[3];
+			p.complete = new GameObject[3];
+			for (int i = 0; i < 3; i++) {
+				p.pieces[i] = Box("Fence" + i, new Vector3(i * 4 - 4, -3, 0), Vector3.one);
+				SelectAndDrag drag = p.pieces[i].AddComponent<SelectAndDrag>();
+				drag.m_camera = cam;
+				drag.m_layerMask = 1 << 9;
+				drag.m_resetPositionOnDeselect = false;
+				drag.target = p.pieces[i].GetComponent<Collider>();
+				SnapBackToStart snap = p.pieces[i].AddComponent<SnapBackToStart>();
+				snap.m_target = p.pieces[i];
+				snap.m_duration = 0.5f;
+				p.slots[i] = Box("Slot" + i, new Vector3(i * 4 - 4, 3, 0), new Vector3(1.5f, 1.5f, 4));
+				p.slots[i].AddComponent<OnCollisionEnterEmitSignal>();
+				p.complete[i] = Go("FencePlaced" + i);
+				p.complete[i].AddComponent<AudioSource>();
+			}
+
+			// game 2: circular drags over the input area drive the screws
+			GameObject area = Box("ScrewArea", new Vector3(0, 0, -1), new Vector3(20, 20, 0.1f));
+			area.layer = 8;
+			DragDistPercentage dist = area.AddComponent<DragDistPercentage>();
+			dist.m_InputArea = area.GetComponent<Collider>();
+			dist.m_ViewCamera = cam;
+			dist.m_goalDistance = 1500;
+			p.screws = Enumerable.Range(0, 3).Select(i => Go("Screw" + i)).ToArray();
+			foreach (GameObject screw in p.screws) {
+				screw.AddComponent<Animator>();
+				Go("Hole", Vector3.zero, screw.transform);
+				Go("Head", Vector3.zero, screw.transform);
+			}
+			GameObject driver = Go("ScrewDriver");
+			driver.AddComponent<AudioSource>();
+			driver.AddComponent<AudioSource>();
+			driver.AddComponent<Animator>();
+			Go("ScrewdriverGeo", Vector3.zero, driver.transform);
+			GameObject arrow = Go("ArrowCircular");
+			arrow.AddComponent<SpriteRenderer>();
+
+			var t2 = Add<PigPenPickleGameTutorial2>("Tutorial2");
+			t2.m_soundFx = sfx;
+			t2.m_tutorialHand = Hand();
+			t2.m_trailCircular = arrow.GetComponent<SpriteRenderer>();
+			t2.m_dragDistPerc = dist;
+
+			GameObject c = Go("PigPenPickleGameController");
+			Idle(c);
+			Idle(c);
+			p.ctl = c.AddComponent<PigPenPickleGameController>();
+			var t1 = c.AddComponent<PigPenPickleGameTutorial1>();
+			t1.m_soundFx = sfx;
+			t1.m_tutorialHand = Hand();
+			p.ctl.m_rocky = Go("Rocky");
+			p.ctl.m_rocky.AddComponent<Animator>();
+			p.ctl.m_rocky.AddComponent<AudioSource>();
+			p.ctl.m_rockyNeckBone = Add<LockTransformRotation>("NeckBone").gameObject;
+			p.ctl.m_soundFx = sfx;
+			p.ctl.m_tutorial1 = t1;
+			p.ctl.m_tutorial2 = t2;
+			p.ctl.m_game1FencePieces = p.pieces;
+			p.ctl.m_game1DragLayers = p.slots;
+			p.ctl.m_game1CompletePieces = p.complete;
+			p.ctl.m_game1Outlines = Enumerable.Range(0, 3).Select(i => Go("Outline" + i)).ToArray();
+			p.ctl.m_dragDistPerc = dist;
+			p.ctl.m_game2ArrowCircular = arrow;
+			p.ctl.m_game2ScrewDriver = driver;
+			p.ctl.m_game2Screws = p.screws;
+			p.ctl.m_game2RockyPoseScrewDriver = Enumerable.Range(0, 3).Select(i => Go("RockyPose" + i)).ToArray();
+			p.ctl.m_mainCanvas = new GameObject("MainCanvas", typeof(RectTransform));
+			p.mud = p.ctl.m_mudSplatContainer = new GameObject("MudSplats", typeof(RectTransform));
+			p.ctl.m_particlesPig = Go("PigParticles");
+			p.ctl.m_particlesPig.AddComponent<AudioSource>();
+			Go("Mud", Vector3.zero, p.ctl.m_particlesPig.transform).AddComponent<ParticleSystem>();
+			p.ctl.m_splashingPig = Go("SplashingPig");
+			p.ctl.m_splashingPig.AddComponent<Animator>();
+			p.ctl.m_splashingPig.AddComponent<AudioSource>();
+			p.ctl.m_whistleSource = Add<AudioSource>("Whistle");
+		});
+		return p;
+	}
+
+	/// Drags a fence piece to a world point and lets go; while the slots' colliders are on, the
+	/// host delivers the collision with a piece lying in a slot, as physics would.
+	static void DropPiece(Pen p, int piece, Vector3 to)
+	{
+		GameObject go = p.pieces[piece];
+		DragScreen(Screen(go.transform.position), Screen(to));
+		for (int f = 0; f < 30; f++) {
+			Host.Frame(Dt);
+			foreach (GameObject slot in p.slots)
+				if (go && slot.GetComponent<Collider>().enabled && slot.GetComponent<Collider>().bounds.Intersects(go.GetComponent<Collider>().bounds))
+					Host.Send(slot, "OnCollisionEnter", new Collision(go.GetComponent<Collider>()));
+		}
+	}
+
+	static void TurnScrew()
+	{
+		Vector2 centre = new Vector2(512, 384);
+		Input.SetTouches(new Touch(0, centre + new Vector2(100, 0), TouchPhase.Began));
+		for (int i = 1; i <= 90; i++) {
+			Host.Frame(Dt);
+			Input.SetTouches(new Touch(0, centre + 100 * new Vector2(Mathf.Cos(i * 0.25f), Mathf.Sin(i * 0.25f)), TouchPhase.Moved));
+		}
+		Input.SetTouches();
+		Host.Run(7f);
+	}
+
+	void PlayPigPenPickle(bool miss)
+	{
+		Pen p = BuildPigPenPickle();
+		Host.Run(1f);
+		// waiting idle once tutorial 1 has shown the drag: Rocky's hint line
+		Assert.True(Within(20f, () => Playing(GameObject.Find("SoundFX")).Contains("rocky_62_4")));
+		if (miss) {
+			// a piece dropped in another piece's slot does not fit and snaps back
+			DropPiece(p, 0, p.slots[1].transform.position);
+			Assert.True(p.pieces[0] && !p.complete[0].activeSelf);
+			Assert.Equal(new Vector3(-4, -3, 0), p.pieces[0].transform.position);
+		}
+		for (int i = 0; i < 3; i++) {
+			DropPiece(p, i, p.slots[i].transform.position);
+			Assert.True(p.complete[i].activeSelf);
+			// the mud moment follows the first fit
+			if (i == 0) Assert.True(Within(2f, () => p.mud.transform.childCount == 10));
+		}
+		Host.Run(5f);
+		for (int i = 0; i < 3; i++) {
+			Assert.True(p.screws[i].activeSelf);
+			TurnScrew();
+			Console.WriteLine("SCREW " + i + " " + p.screws[i].transform.childCount + " " + string.Join("|", Host.Logs.Skip(Host.Logs.Count - 15)));
+			Assert.NotEqual(0f, p.screws[i].transform.GetChild(1).localEulerAngles.y);
+		}
+		Host.Run(2f);
+		AssertResultsRequested();
+	}
+
+	[Fact]
+	public void PigPenPickleFenceThenScrewsEarnsTheReward()
+	{
+		PlayPigPenPickle(false);
+		Assert.Equal(new[] { RescueRewards.FixerPup }, GlobalSettings.activeRewards);
+		Assert.True(Earned(RescueRewards.FixerPup) == true);
+	}
+
+	[Fact]
+	public void PigPenPickleMissedPieceSnapsBackAndTheGameGoesOn()
+	{
+		PlayPigPenPickle(true);
+	}
 }

@@ -145,6 +145,7 @@ namespace UnityEngine
 			Input.EndFrame();
 			RunDestroyQueue();
 			RunSceneLoads();
+			RunDestroyQueue(); // what a loaded scene's Awake destroyed goes before the next frame, as in Unity
 		}
 
 		static void ForEachComponent(Action<Component> action)
