@@ -20,5 +20,6 @@ public class CycleAudioClipsOnPlay : PlayAndComplete
 		// The clip is only swapped; it restarts only if the source was already playing.
 		if(wasPlaying)
 			source.Play();
+		Complete();
 	}
 }

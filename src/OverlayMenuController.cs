@@ -86,15 +86,14 @@ public class OverlayMenuController : MonoBehaviour
 
         if (m_animated)
         {
-            // Slows game time to a tenth while the menu hides; nothing in HideMenuAniComplete puts
-            // it back.
+            // Slows game time to a tenth while the menu hides; HideMenuAniComplete puts it back.
             Time.timeScale = 0.1f;
 
             if (m_tint != null)
             {
-                // In this branch the move uses manual time and the tint fade's completion calls
-                // HideMenuAniComplete, after the 0.25s delay plus 0.5s.
-                LeanTween.moveY(m_Menu, _menuOffScreenLoc.y, 0.5f).setEase(LeanTweenType.easeInBack).setUseManualTime(true);
+                // In this branch the tint fade's completion calls HideMenuAniComplete, after the
+                // 0.25s delay plus 0.5s.
+                LeanTween.moveY(m_Menu, _menuOffScreenLoc.y, 0.5f).setEase(LeanTweenType.easeInBack).setUseEstimatedTime(true);
                 LeanTween.alpha(m_tint.GetComponent<RectTransform>(), 0f, 0.5f).setDelay(0.25f).setOnComplete(HideMenuAniComplete).setUseEstimatedTime(true);
             }
             else
@@ -127,6 +126,7 @@ public class OverlayMenuController : MonoBehaviour
 
         if (m_animated)
         {
+            Time.timeScale = 1f;
             if (m_animateOpenButton)
             {
                 LeanTween.alpha(m_openMenuButton.GetComponent<RectTransform>(), 1, 0.5f).setUseEstimatedTime(true);

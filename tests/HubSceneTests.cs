@@ -284,7 +284,7 @@ public class HubSceneTests : GameTest
 	static readonly string[] Aroos = { "Chase/chase_3_3", "Everest/everest_3_4", "Marshall/marshall_3_5", "Rocky/rocky_3_6", "Rubble/rubble_3_3", "Skye/skye_3_4", "Zuma/zuma_3_5" };
 
 	[Fact]
-	public void IdlePromptsAlternateMapAndRewardsHintsAndEscapeGoesBackToTheTitle()
+	public void IdlePromptsAlternateMapAndRewardsHintsAndBackGoesToTheTitle()
 	{
 		NewLaunch(true);
 		LoadHub();
@@ -308,7 +308,7 @@ public class HubSceneTests : GameTest
 		Assert.Contains(heard[0], MapLines);
 		Assert.Equal(new[] { "Ryder/ryder_5_5" }, Listen(22f, s_hub.ryder, main));
 
-		Input.PressKey(KeyCode.Escape);
+		Assert.True(s_hub.back.Click());
 		Host.Run(0.5f);
 		Assert.Equal(new[] { "HubScene", "LoadingScene", "TitleScene" }, Host.LoadedScenes);
 		Assert.Empty(Host.Exceptions);
@@ -363,7 +363,7 @@ public class HubSceneTests : GameTest
 		GlobalSettings.rewardEarnedState[RescueRewards.AllComplete] = true;
 		Assert.Equal(new[] { "Ryder/ryder_84_3", "Ryder/ryder_10_7" }, new[] { s_hub.left, s_hub.left }.Select(Page));
 
-		// Escape closes the gallery, not the hub; when the frame has gone out, the buttons are back.
+		// Escape closes the gallery, not the hub (and once closed, the hub); when the frame has gone out, the buttons are back.
 		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.5f);
 		Assert.Equal(new[] { "HubScene" }, Host.LoadedScenes);
@@ -382,7 +382,7 @@ public class HubSceneTests : GameTest
 		Assert.True(s_hub.close.Click());
 		Assert.Empty(Listen(2.5f, s_hub.ryder));
 
-		Assert.True(s_hub.back.Click());
+		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.5f);
 		Assert.Equal(new[] { "HubScene", "LoadingScene", "TitleScene" }, Host.LoadedScenes);
 		Assert.Empty(Host.Exceptions);

@@ -327,7 +327,6 @@ public class MenusAndSoundTests : GameTest, IDisposable
 
 		Application.LoadLevel("Three");
 		Host.Run(1.5f);
-		foreach (var e in Host.Exceptions) Console.WriteLine("EXC " + e);
 		Assert.Same(map, source.clip);
 		Assert.Equal(1f, source.volume);
 
@@ -399,7 +398,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Host.Frame(Dt);
 		// The app going to the background pauses; coming back resumes.
 		Host.Send(pause.gameObject, "OnApplicationPause", true);
-		Console.WriteLine("PAUSED " + GlobalSettings.isPaused._ + " " + pause.m_pauseMenu.activeSelf + string.Join("\n", Host.Logs) + string.Join("\n", Host.Exceptions));
+		Assert.True(GlobalSettings.isPaused._ && pause.m_pauseMenu.activeSelf);
 		Host.Send(pause.gameObject, "OnApplicationPause", true);
 		Assert.True(GlobalSettings.isPaused._);
 		Host.Send(pause.gameObject, "OnApplicationPause", false);
@@ -445,6 +444,43 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Assert.Equal(1, secondDone);
 		Assert.Equal(1, firstDone);
 		Assert.False(sfx.IsMainSoundPlaying());
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void DelayedLoopAndRepeaterReplayAfterTheirDelaysAndTheFaderFadesTheSourceOut()
+	{
+		AudioSource loop = null, repeated = null, faded = null;
+		AudioFader fader = null;
+		Host.Build(() => {
+			loop = new GameObject("Loop").AddComponent<DelayedAudioLoop>().GetComponent<AudioSource>();
+			loop.clip = AudioClip.Create("Bark", 1f);
+			var go = new GameObject("Repeater");
+			repeated = go.AddComponent<AudioSource>();
+			SoundRepeater repeater = go.AddComponent<SoundRepeater>();
+			repeater.m_audioClips = new[] { AudioClip.Create("One", 1f), AudioClip.Create("Two", 1f) };
+			repeater.m_initDelay = 0.5f;
+			repeater.m_repeatDelay = 1f;
+			repeater.m_autoPlay = true;
+			faded = new GameObject("Boogie").AddComponent<AudioSource>();
+			fader = faded.gameObject.AddComponent<AudioFader>();
+		});
+		fader.StartCoroutine(fader.FadeAudio(faded, 1f, AudioFader.FadeType.Out));
+		Host.Frame(Dt);
+		Assert.True(loop.isPlaying);
+		Assert.False(repeated.isPlaying);
+		Host.Run(0.6f);
+		Assert.Equal("One", repeated.clip.name);
+		Host.Run(1f);
+		Assert.Equal("Two", repeated.clip.name);
+		Assert.False(loop.isPlaying);
+		Assert.Equal(0f, faded.volume);
+		Host.Run(1.5f);
+		Assert.True(loop.isPlaying);
+		Assert.False(repeated.isPlaying);
+		Host.Run(0.5f);
+		Assert.Equal("One", repeated.clip.name);
+		Assert.True(repeated.isPlaying);
 		Assert.Empty(Host.Exceptions);
 	}
 }

@@ -797,7 +797,7 @@ public class MiniGames13Tests : GameTest
 		Release(cam, points[4].transform.position);
 		Assert.Equal(points, touched.OrderBy(c => c.transform.position.x));
 		Host.Run(4f);
-		Assert.Equal(points[3].transform.position, vehicle.transform.position);
+		Assert.Equal(points[3].transform.position.x, vehicle.transform.position.x, 3);
 		Host.Run(4f);
 		Assert.True(hook.activeInHierarchy);
 

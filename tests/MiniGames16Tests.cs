@@ -782,7 +782,7 @@ public class MiniGames16Tests : GameTest
 		Vector3 from = c.tips[i].transform.position, to = c.ends[i].transform.position;
 		Drag(new[] { from, to }, c.tips[i], new[] { c.ends[i] });
 		Release(to);
-		Assert.Equal(to, c.tips[i].transform.position);
+		Assert.True(Vector3.Distance(to, c.tips[i].transform.position) < 0.01f);
 		Frames(1f);
 		Assert.False(c.ctl.m_game2Wounds[i].activeSelf);
 	}

@@ -751,8 +751,9 @@ public class MiniGames17Tests : GameTest
 		}
 	}
 
-	static void TurnScrew()
+	static void TurnScrew(GameObject screw)
 	{
+		Assert.True(screw.activeSelf);
 		Vector2 centre = new Vector2(512, 384);
 		Input.SetTouches(new Touch(0, centre + new Vector2(100, 0), TouchPhase.Began));
 		for (int i = 1; i <= 90; i++) {
@@ -760,7 +761,9 @@ public class MiniGames17Tests : GameTest
 			Input.SetTouches(new Touch(0, centre + 100 * new Vector2(Mathf.Cos(i * 0.25f), Mathf.Sin(i * 0.25f)), TouchPhase.Moved));
 		}
 		Input.SetTouches();
-		Host.Run(7f);
+		Host.Frame(Dt);
+		Assert.NotEqual(0f, screw.transform.GetChild(1).localEulerAngles.y);
+		Host.Run(8f);
 	}
 
 	void PlayPigPenPickle(bool miss)
@@ -782,13 +785,7 @@ public class MiniGames17Tests : GameTest
 			if (i == 0) Assert.True(Within(2f, () => p.mud.transform.childCount == 10));
 		}
 		Host.Run(5f);
-		for (int i = 0; i < 3; i++) {
-			Assert.True(p.screws[i].activeSelf);
-			TurnScrew();
-			Console.WriteLine("SCREW " + i + " " + p.screws[i].transform.childCount + " " + string.Join("|", Host.Logs.Skip(Host.Logs.Count - 15)));
-			Assert.NotEqual(0f, p.screws[i].transform.GetChild(1).localEulerAngles.y);
-		}
-		Host.Run(2f);
+		foreach (GameObject screw in p.screws) TurnScrew(screw);
 		AssertResultsRequested();
 	}
 
