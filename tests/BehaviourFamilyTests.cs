@@ -26,6 +26,12 @@ public class BehaviourFamilyTests : GameTest
 		return step;
 	}
 
+	/// Sets a serialized (possibly private) field as the inspector would.
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+	}
+
 	int Done(string name) { return _done.Count(n => n == name); }
 
 	[Fact]
@@ -174,6 +180,7 @@ public class BehaviourFamilyTests : GameTest
 		Collider pup = null;
 		Animator ani = null;
 		Rigidbody ball = null;
+		EmitSignalOnMecanimTag tag = null;
 		var once = new List<string> { "Bump", "Click", "Mecanim", "Stay", "Slow" };
 		Host.Build(() => {
 			pup = Add<BoxCollider>("Pup");
@@ -189,11 +196,11 @@ public class BehaviourFamilyTests : GameTest
 
 			button = Add<BoxCollider>("Button").gameObject;
 			var click = button.AddComponent<PlayOnMouseDownSignal>();
-			click.emitter = button.AddComponent<OnMouseDownSignal>();
+			Set(click, "m_emitter", button.AddComponent<OnMouseDownSignal>());
 			click.m_playAndComplete = Step<DelayComplete>("Click");
 
 			ani = Add<Animator>("Chase");
-			var tag = ani.gameObject.AddComponent<EmitSignalOnMecanimTag>();
+			tag = ani.gameObject.AddComponent<EmitSignalOnMecanimTag>();
 			var mecanim = ani.gameObject.AddComponent<PlayOnMecanimSignal>();
 			mecanim.m_emitter = tag;
 			mecanim.m_playAndComplete = Step<DelayComplete>("Mecanim");
@@ -201,6 +208,7 @@ public class BehaviourFamilyTests : GameTest
 			zone = Add<BoxCollider>("Zone").gameObject;
 			var stay = zone.AddComponent<SignalOnTriggerStay>();
 			stay.m_colliders = new List<Collider> { pup };
+			stay.m_duration = 0.5f;
 			var onStay = zone.AddComponent<PlayOnStaySignal>();
 			onStay.m_emitter = stay;
 			onStay.m_playAndComplete = Step<DelayComplete>("Stay");
@@ -210,10 +218,12 @@ public class BehaviourFamilyTests : GameTest
 			ball = slow.GetComponent<Rigidbody>();
 			ball.useGravity = false;
 		});
+		Host.Frame(1 / 30f);
 		for (int i = 0; i < 2; i++) {
 			Host.Send(rock, "OnCollisionEnter", new Collision(pup));
 			Host.Send(button, "OnMouseDown");
 			ani.SetState("Cheer" + i, "EmitSignal");
+			tag.enabled = true; // the emitter rearms; the one-shot player does not
 			Host.Send(zone, "OnTriggerEnter", pup);
 			Host.Run(0.6f);
 			Host.Send(zone, "OnTriggerExit", pup);
@@ -224,6 +234,194 @@ public class BehaviourFamilyTests : GameTest
 		}
 		Assert.Equal(2, Done("EveryBump"));
 		Assert.Equal(once.Select(n => n + 1), once.Select(n => n + Done(n)));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void LineDrawPlaysOnHalfwayOnLeavingItsPathAndOnReachingItsEnd()
+	{
+		Transform handle = null;
+		GameObject end = null;
+		RaycastLineDraw line = null;
+		Host.Build(() => {
+			var cam = Add<Camera>("Main Camera");
+			cam.gameObject.tag = "MainCamera";
+			line = Add<RaycastLineDraw>("Line");
+			var drag = new GameObject("Drag").AddComponent<SelectAndDrag>();
+			drag.transform.SetParent(line.transform);
+			drag.m_camera = cam;
+			var col = Add<BoxCollider>("Handle");
+			col.size = new Vector3(0.5f, 0.5f, 0.5f);
+			col.gameObject.layer = 8;
+			drag.target = col;
+			handle = line.m_draggableObject = col.transform;
+			handle.position = new Vector3(0, -2, 0);
+			line.m_lineStart = new GameObject("Start").transform;
+			line.m_lineStart.position = new Vector3(0, -3, 0);
+			end = Add<BoxCollider>("End").gameObject;
+			end.AddComponent<OnCollisionEnterEmitSignal>();
+			line.m_lineEnd = end.transform;
+			end.transform.position = new Vector3(0, 3, 0);
+			var half = Add<PlayOnRaycastLineDrawPercentage>("OnHalf");
+			half.m_lineDraw = line;
+			half.m_oneShot = true;
+			half.m_playAndComplete = Step<DelayComplete>("Half");
+			var fail = Add<PlayOnRaycastLineDrawFailure>("OnFail");
+			fail.m_lineDraw = line;
+			fail.m_playAndComplete = Step<DelayComplete>("Fail");
+			var win = Add<PlayOnRaycastLineDrawSuccess>("OnWin");
+			win.m_lineDraw = line;
+			win.m_playAndComplete = Step<DelayComplete>("Win");
+		});
+		Host.Frame(1 / 30f);
+		handle.position = new Vector3(0, 0.5f, 0);
+		Host.Run(0.1f);
+		Assert.InRange(line.m_percentComplete, 0.5f, 0.7f);
+		Assert.Equal(new[] { "Half" }, _done.ToArray());
+		handle.position = new Vector3(4, 0.5f, 0);
+		Host.Run(0.1f);
+		// leaving the path drops the handle back at its start, to draw again
+		Assert.Equal(new Vector3(0, -2, 0), handle.position);
+		Assert.Equal(new[] { "Half", "Fail" }, _done.ToArray());
+		handle.position = new Vector3(0, 2.5f, 0);
+		Host.Run(0.1f);
+		Host.Send(end, "OnTriggerEnter", handle.GetComponent<Collider>());
+		Host.Run(0.1f);
+		Assert.Equal(new[] { "Half", "Fail", "Win" }, _done.ToArray());
+		Assert.Equal(end.transform.position, handle.position);
+		Assert.True(line == null);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void StateMachineBehavioursActOnEnteringOrLeavingTheirState()
+	{
+		Animator ani = null;
+		AudioSource voice = null;
+		Host.Build(() => {
+			voice = Add<AudioSource>("Voice");
+			voice.gameObject.tag = "GenericAudioSource";
+			ani = Add<Animator>("Pup");
+		});
+		var setBool = ScriptableObject.CreateInstance<SetBoolAnimatorParameter>();
+		setBool.m_parameterName = "Happy";
+		setBool.m_value = true;
+		var setFloat = ScriptableObject.CreateInstance<SetFloatAnimatorParameter>();
+		setFloat.m_transition = AnimatorTransitions.Exit;
+		setFloat.m_parameterName = "Speed";
+		setFloat.m_random = true;
+		var setPos = ScriptableObject.CreateInstance<SetPositionOnTransition>();
+		setPos.m_value = new Vector3(1, 2, 3);
+		var turn = ScriptableObject.CreateInstance<SetRotationOnTransition>();
+		turn.m_transition = AnimatorTransitions.Exit;
+		turn.m_value = new Vector3(0, 90, 0);
+		var bark = ScriptableObject.CreateInstance<PlayOneShotAnimatorSound>();
+		bark.m_audioClip = AudioClip.Create("bark", 1f);
+		foreach (StateMachineBehaviour b in new StateMachineBehaviour[] { setBool, setFloat, setPos, turn, bark })
+			ani.AddBehaviour(b, "Jump");
+		Host.Frame(1 / 30f);
+		ani.Play("Jump");
+		Assert.True(ani.GetBool("Happy"));
+		Assert.Equal(new Vector3(1, 2, 3), ani.transform.position);
+		Assert.True(voice.isPlaying);
+		Assert.Equal(0f, ani.GetFloat("Speed"));
+		Assert.Equal(Quaternion.identity, ani.transform.rotation);
+		ani.Play("Run");
+		Assert.InRange(ani.GetFloat("Speed"), 0.9f, 1.1f);
+		Assert.Equal(90f, ani.transform.rotation.eulerAngles.y, 3);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void VictoryLoadsTheNextSceneTheWayItsLoadTypeSays()
+	{
+		GameObject finish = null;
+		Collider pup = null;
+		Host.Build(() => {
+			pup = Add<BoxCollider>("Pup");
+			finish = Add<BoxCollider>("Finish").gameObject;
+			Add<LevelManager>("LevelManager").m_finish = finish.AddComponent<OnTriggerEnterEmitSignal>();
+			var load = Add<LoadSceneOnVictory>("LoadOnVictory");
+			load.m_sceneName = "MapScene";
+			load.m_loadType = LoadType.Mission;
+		});
+		Host.Run(0.5f);
+		Assert.Empty(Host.LoadedScenes);
+		Host.Send(finish, "OnTriggerEnter", pup);
+		Host.Run(0.5f);
+		Assert.Equal("MissionLoadingScene", Host.LoadedScenes.First());
+		Assert.Equal("MapScene", GlobalSettings.curSceneName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TriggerEmittersAndRewardsActOnlyOnTheirRule()
+	{
+		GameObject gate = null, first = null, other = null, zone = null, lamp = null;
+		Collider pup = null, kitty = null;
+		CurrentTriggerCounter counter = null;
+		int empty = 0;
+		Host.Build(() => {
+			pup = Add<BoxCollider>("Pup");
+			kitty = Add<BoxCollider>("Kitty");
+			gate = Add<BoxCollider>("Gate").gameObject;
+			var reward = gate.AddComponent<RewardOnTriggerEnter>();
+			reward.m_rescueReward = RescueRewards.IcySliders;
+			reward.m_emitter = gate.AddComponent<OnTriggerEnterEmitSignal>();
+
+			first = Add<OnTriggerEnterEmitSignal>("First").gameObject;
+			other = Add<OnTriggerEnterEmitSignal>("Other").gameObject;
+			var race = Add<RewardOnTriggerEnterSignalFirst>("Race");
+			race.m_reward = RescueRewards.AirOinker;
+			race.m_first = first.GetComponent<OnTriggerEnterEmitSignal>();
+			race.m_others = new[] { other.GetComponent<OnTriggerEnterEmitSignal>() };
+
+			zone = Add<BoxCollider>("Zone").gameObject;
+			counter = zone.AddComponent<CurrentTriggerCounter>();
+			counter.NoCollidersSignal.connect(() => empty++);
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			var show = zone.AddComponent<SetGameObjectActiveOnTriggerSignal>();
+			show.m_target = lamp;
+			show.m_enterEmitter = zone.AddComponent<OnTriggerEnterEmitSignal>();
+			show.m_exitEmitter = zone.AddComponent<OnTriggerExitEmitSignal>();
+		});
+		Host.Frame(1 / 30f);
+		Assert.False(GlobalSettings.rewardEarnedState[RescueRewards.IcySliders] ?? false);
+		Host.Send(gate, "OnTriggerEnter", pup);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.IcySliders]);
+		// another trigger entered first ends the race with no reward
+		Host.Send(other, "OnTriggerEnter", pup);
+		Host.Send(first, "OnTriggerEnter", pup);
+		Assert.False(GlobalSettings.rewardEarnedState[RescueRewards.AirOinker] ?? false);
+
+		Host.Send(zone, "OnTriggerEnter", pup);
+		Assert.True(lamp.activeSelf);
+		Host.Send(zone, "OnTriggerEnter", kitty);
+		Host.Send(zone, "OnTriggerExit", pup);
+		Assert.Equal(new[] { 1, 0 }, new[] { counter.Count, empty });
+		Assert.False(lamp.activeSelf);
+		Host.Send(zone, "OnTriggerExit", kitty);
+		Assert.Equal(new[] { 0, 1 }, new[] { counter.Count, empty });
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void MaterialSwapperPutsItsMaterialOnAndTheOldOneBack()
+	{
+		MeshRenderer rock = null;
+		Material dark = new Material(Shader.Find("Standard")) { name = "Dark" }, lit = new Material(Shader.Find("Standard")) { name = "Lit" };
+		MaterialSwapper swapper = null;
+		Host.Build(() => {
+			rock = Add<MeshRenderer>("Rock");
+			rock.sharedMaterial = dark;
+			swapper = rock.gameObject.AddComponent<MaterialSwapper>();
+			swapper.m_material = lit;
+		});
+		swapper.Swap();
+		Assert.Same(lit, rock.sharedMaterial);
+		swapper.Swap();
+		Assert.StartsWith("Dark", rock.sharedMaterial.name);
 		Assert.Empty(Host.Exceptions);
 	}
 }

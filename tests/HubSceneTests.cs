@@ -302,7 +302,7 @@ public class HubSceneTests : GameTest
 		Assert.Contains(heard[0], MapLines);
 
 		// Once a reward is held the rewards turn prompts the rewards button.
-		GlobalSettings.rewardEarnedState[RescueRewards.SuperSub] = false;
+		GlobalSettings.rewardEarnedState[RescueRewards.SuperSub] = true;
 		heard = Listen(22f, s_hub.ryder, main);
 		Assert.Equal(2, heard.Count);
 		Assert.Contains(heard[0], MapLines);

@@ -41,7 +41,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		return fader;
 	}
 
-	static WebViewFactory Camera_AndFactory()
+	static WebViewFactory CameraAndFactory()
 	{
 		new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera";
 		return new GameObject("WebViewFactory").AddComponent<WebViewFactory>();
@@ -150,7 +150,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		string local = Path.Combine(DataPath, "US_PP.html");
 		PrivacyMenuController privacy = null;
 		Host.Build(() => {
-			WebViewFactory factory = Camera_AndFactory();
+			WebViewFactory factory = CameraAndFactory();
 			var root = new GameObject("PrivacyMenu");
 			WebViewPage page = Fader(root, "privacyPolicy").gameObject.AddComponent<WebViewPage>();
 			page.m_pageName = "{0}_PP.html";
@@ -187,7 +187,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		WebPageViewMenuController overlay = null;
 		WebViewController controller = null;
 		Host.Build(() => {
-			WebViewFactory factory = Camera_AndFactory();
+			WebViewFactory factory = CameraAndFactory();
 			var canvas = new GameObject("Canvas", typeof(RectTransform));
 			canvas.AddComponent<Canvas>();
 			var go = new GameObject("EulaMenu");

@@ -154,6 +154,13 @@ public class MiniGames16Tests : GameTest
 		return box;
 	}
 
+	static DelayComplete Step(string name, float seconds, Transform parent = null)
+	{
+		DelayComplete c = Add<DelayComplete>(name, Vector3.zero, parent);
+		c.m_delay = seconds;
+		return c;
+	}
+
 	// ---- Stranded Dolphin ----
 
 	class Dolphin
@@ -352,13 +359,6 @@ public class MiniGames16Tests : GameTest
 		return s;
 	}
 
-	static DelayComplete Delay(string name, float seconds)
-	{
-		DelayComplete c = Add<DelayComplete>(name);
-		c.m_delay = seconds;
-		return c;
-	}
-
 	Dog BuildDog()
 	{
 		var d = new Dog();
@@ -387,7 +387,7 @@ public class MiniGames16Tests : GameTest
 			pull.m_raise.enabled = false;
 			pull.m_bone = d.bone;
 			pull.m_soundFX = sfx;
-			pull.m_claw = Delay("ClawGrab", 0.3f);
+			pull.m_claw = Step("ClawGrab", 0.3f);
 
 			var tut1 = Add<GiveADogABoneGameTutorial1>("Tutorial1");
 			var in1 = Add<GiveADogABoneGameInactiveTutorial1>("InactiveTutorial1");
@@ -413,16 +413,16 @@ public class MiniGames16Tests : GameTest
 			tut1.m_inactivitySignaler = tut2.m_inactivitySignaler = idle;
 
 			d.ctl = Add<GiveADogABoneGameController>("Controller");
-			d.ctl.m_intro = Delay("Intro", 2f);
+			d.ctl.m_intro = Step("Intro", 2f);
 			d.ctl.m_game1InputController = d.wipe;
 			d.ctl.m_game1Complete = overBone;
 			d.ctl.m_disableAfterGame1 = new[] { d.wipe.gameObject };
 			d.ctl.m_enableAfterGame1 = new[] { d.game2 };
 			d.ctl.m_game2InputController = d.ctl.m_game2Complete = pull;
-			d.ctl.m_transition = Delay("Transition", 1f);
+			d.ctl.m_transition = Step("Transition", 1f);
 			d.ctl.m_tutorial1 = tut1;
 			d.ctl.m_tutorial2 = tut2;
-			d.ctl.m_outro = Delay("Outro", 2f);
+			d.ctl.m_outro = Step("Outro", 2f);
 			d.ctl.m_soundFx = sfx;
 			d.ctl.m_inactiveTutorial1 = in1;
 			d.ctl.m_inactiveTutorial2 = d.inactive2;
@@ -641,13 +641,6 @@ public class MiniGames16Tests : GameTest
 	}
 
 	static readonly Vector3 XRayAt = new Vector3(0, 3, 0);
-
-	static DelayComplete Step(string name, float seconds, Transform parent = null)
-	{
-		DelayComplete c = Add<DelayComplete>(name, Vector3.zero, parent);
-		c.m_delay = seconds;
-		return c;
-	}
 
 	static T Dragger<T>(string name, Collider target, Transform parent = null) where T : SelectAndDrag
 	{

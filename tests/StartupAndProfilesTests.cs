@@ -12,43 +12,49 @@ public class StartupAndProfilesTests : GameTest
 	const float Dt = 1f / 30f;
 
 	[Fact]
-	public void TitleStartsTheServicesOnceFromTelteRexInfoAndTheTrackerSendsEnterChangeExit()
+	public void BootStartsTheServicesOnceFromTelteRexInfoAndTheTrackerSendsEnterChangeExit()
 	{
-		UpsightInitializer.initialized = MATSampleScript.initialized = DeltaDNAInitializer.initialized = false;
-		Upsight.Sent.Clear(); MATBinding.Sent.Clear(); DeltaDNA.SDK.Started.Clear(); Omniture.Tracked.Clear();
-		TelteRex.BUILD_STORE = null;
-		Scenes.Register();
-		Load("TitleScene");
-		Assert.Equal(TelteRex.BUILD_STORE_GOOGLE, TelteRex.BUILD_STORE);
-		Assert.Equal(TelteRex.BUILD_TYPE_UNIVERSAL, TelteRex.BUILD_TYPE);
-		Assert.Equal(new[] { "init ", "requestAppOpen", "sendContentRequest app_start" }, Upsight.Sent);
-		Assert.Equal(new[] { "Init ", "SetPackageName ", "SetAppName ", "MeasureSession" }, MATBinding.Sent);
-		Assert.Single(DeltaDNA.SDK.Started);
+		string store = TelteRex.BUILD_STORE;
+		try {
+			UpsightInitializer.initialized = MATSampleScript.initialized = DeltaDNAInitializer.initialized = false;
+			Upsight.Sent.Clear(); MATBinding.Sent.Clear(); DeltaDNA.SDK.Started.Clear(); Omniture.Tracked.Clear();
+			TelteRex.BUILD_STORE = null;
+			Host.RegisterScene("Boot", () => new GameObject("TelteRex", typeof(UpsightInitializer), typeof(MATSampleScript),
+				typeof(DeltaDNAInitializer), typeof(OmnitureInitializer), typeof(CrashlyticsInitializer), typeof(TelteRex)));
+			Load("Boot");
+			Assert.Equal(TelteRex.BUILD_STORE_GOOGLE, TelteRex.BUILD_STORE);
+			Assert.Equal(TelteRex.BUILD_TYPE_UNIVERSAL, TelteRex.BUILD_TYPE);
+			Assert.Equal(new[] { "init ", "requestAppOpen", "sendContentRequest app_start" }, Upsight.Sent);
+			Assert.Equal(new[] { "Init ", "SetPackageName ", "SetAppName ", "MeasureSession" }, MATBinding.Sent);
+			Assert.Single(DeltaDNA.SDK.Started);
 
-		// Back at the title, the services are not started a second time.
-		Load("TitleScene");
-		Assert.Equal(3, Upsight.Sent.Count);
-		Assert.Equal(4, MATBinding.Sent.Count);
-		Assert.Single(DeltaDNA.SDK.Started);
+			// Loaded again, the services are not started a second time.
+			Load("Boot");
+			Assert.Equal(3, Upsight.Sent.Count);
+			Assert.Equal(4, MATBinding.Sent.Count);
+			Assert.Single(DeltaDNA.SDK.Started);
 
-		// The tracker as the map wires it: enter on start, change from the map, exit with world and time.
-		S2OmnitureTracker tracker = null;
-		Host.RegisterScene("MapScene", () => {
-			tracker = new GameObject("Omniture").AddComponent<S2OmnitureTracker>();
-			tracker.m_trackWorld = true;
-		});
-		Load("MapScene");
-		Host.Run(2f);
-		tracker.SendInformation("change");
-		GlobalSettings.curWorld = WorldNameEnum.BAY;
-		Load("HubScene");
-		Assert.Equal(new[] { "enter", "change", "exit" }, Omniture.Tracked.ConvertAll(t => t.Key));
-		Assert.All(Omniture.Tracked, t => Assert.Equal("MapScene", t.Value["pageName"]));
-		Assert.False(Omniture.Tracked[1].Value.ContainsKey("siteSection"));
-		Dictionary<string, string> exit = Omniture.Tracked[2].Value;
-		Assert.Equal("bay", exit["siteSection"]);
-		Assert.InRange(float.Parse(exit["time"], CultureInfo.InvariantCulture), 1.9f, 2.2f);
-		Assert.Empty(Host.Exceptions);
+			// The tracker as the map wires it: enter on start, change from the map, exit with world and time.
+			S2OmnitureTracker tracker = null;
+			Host.RegisterScene("MapScene", () => {
+				tracker = new GameObject("Omniture").AddComponent<S2OmnitureTracker>();
+				tracker.m_trackWorld = true;
+			});
+			Load("MapScene");
+			Host.Run(2f);
+			tracker.SendInformation("change");
+			GlobalSettings.curWorld = WorldNameEnum.BAY;
+			Load("HubScene");
+			Assert.Equal(new[] { "enter", "change", "exit" }, Omniture.Tracked.ConvertAll(t => t.Key));
+			Assert.All(Omniture.Tracked, t => Assert.Equal("MapScene", t.Value["pageName"]));
+			Assert.False(Omniture.Tracked[1].Value.ContainsKey("siteSection"));
+			Dictionary<string, string> exit = Omniture.Tracked[2].Value;
+			Assert.Equal("bay", exit["siteSection"]);
+			Assert.InRange(float.Parse(exit["time"], CultureInfo.InvariantCulture), 1.9f, 2.2f);
+			Assert.Empty(Host.Exceptions);
+		} finally {
+			TelteRex.BUILD_STORE = store;
+		}
 	}
 
 	[Fact]
