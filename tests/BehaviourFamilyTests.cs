@@ -11,12 +11,6 @@ public class BehaviourFamilyTests : GameTest
 {
 	readonly List<string> _done = new List<string>();
 
-	static T Add<T>(string name) where T : Component
-	{
-		var go = new GameObject(name);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
 	/// A step that completes after the given seconds and notes its name in _done when it does.
 	T Step<T>(string name, float delay = 0f) where T : PlayAndComplete
 	{
@@ -24,12 +18,6 @@ public class BehaviourFamilyTests : GameTest
 		if (step is DelayComplete) ((DelayComplete)(object)step).m_delay = delay;
 		step.CompletedSignal.connect(() => _done.Add(name));
 		return step;
-	}
-
-	/// Sets a serialized (possibly private) field as the inspector would.
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	int Done(string name) { return _done.Count(n => n == name); }

@@ -26,15 +26,6 @@ public class JunglePurchaseTests : GameTest, IDisposable
 		base.Dispose();
 	}
 
-	static T Add<T>(string name, Transform parent = null) where T : Component
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static GameObject Child(string name, Transform parent) { return Add<Transform>(name, parent).gameObject; }
-
 	static Button ButtonOn(GameObject go, UnityEngine.Events.UnityAction click)
 	{
 		Button b = go.GetComponent<Button>() ?? go.AddComponent<Button>();
@@ -46,44 +37,44 @@ public class JunglePurchaseTests : GameTest, IDisposable
 	/// Jungle container (hidden) with its lock, banner, parents gate and restore buttons.
 	static MapScene MakeMap()
 	{
-		SoundFXPlayer fx = Add<SoundFXPlayer>("SoundFX");
+		SoundFXPlayer fx = AddUi<SoundFXPlayer>("SoundFX");
 		fx.m_audioSource = fx.gameObject.AddComponent<AudioSource>();
 		var cam = new GameObject("Main Camera");
-		LevelSelectorController levels = Add<LevelSelectorController>("Levels");
+		LevelSelectorController levels = AddUi<LevelSelectorController>("Levels");
 		levels.m_clickedAudioSource = levels.gameObject.AddComponent<AudioSource>();
-		levels.m_level17LockedTrans = Child("Lock17", null).transform;
-		levels.m_level18LockedTrans = Child("Lock18", null).transform;
-		var sections = Enumerable.Range(0, 4).Select(s => Child("Section" + s, levels.transform).transform).ToList();
+		levels.m_level17LockedTrans = ChildUi("Lock17", null).transform;
+		levels.m_level18LockedTrans = ChildUi("Lock18", null).transform;
+		var sections = Enumerable.Range(0, 4).Select(s => ChildUi("Section" + s, levels.transform).transform).ToList();
 		for (int i = 0; i < 20; i++) {
 			sections[i / 5].position = new Vector3(20 * (i / 5), 0, 0);
-			GameObject marker = Child("Level" + i, sections[i / 5]);
+			GameObject marker = ChildUi("Level" + i, sections[i / 5]);
 			marker.AddComponent<BoxCollider>();
 			marker.AddComponent<MapLevel>().m_level = (LevelNameEnum)i;
 			LevelSelector selector = marker.AddComponent<LevelSelector>();
-			selector.m_priority = Child("Priority", marker.transform);
-			selector.m_reward = Child("Reward", marker.transform);
-			selector.m_body = Child("Body", marker.transform);
+			selector.m_priority = ChildUi("Priority", marker.transform);
+			selector.m_reward = ChildUi("Reward", marker.transform);
+			selector.m_body = ChildUi("Body", marker.transform);
 			selector.m_body.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-			selector.m_highlight = Add<ParticleSystem>("Highlight", marker.transform);
+			selector.m_highlight = AddUi<ParticleSystem>("Highlight", marker.transform);
 		}
 
-		Transform canvas = Add<Canvas>("Canvas").transform;
-		Button back = Add<Button>("Back", canvas), left = Add<Button>("Left", canvas), right = Add<Button>("Right", canvas);
-		TutorialHand hand = Add<TutorialHand>("Hand", canvas);
+		Transform canvas = AddUi<Canvas>("Canvas").transform;
+		Button back = AddUi<Button>("Back", canvas), left = AddUi<Button>("Left", canvas), right = AddUi<Button>("Right", canvas);
+		TutorialHand hand = AddUi<TutorialHand>("Hand", canvas);
 		hand.m_target = (RectTransform)hand.transform;
 		hand.m_canvasGroup = hand.gameObject.AddComponent<CanvasGroup>();
 
-		IAPContainer iap = Add<IAPContainer>("IAPContainer", canvas);
-		iap.m_lockCanvasGroup = Add<CanvasGroup>("Lock", iap.transform);
-		iap.m_iapBannerCanvasGroup = Add<CanvasGroup>("Banner", iap.transform);
-		Add<Text>("Price", iap.m_iapBannerCanvasGroup.transform);
-		ParentsAreaConfirm gate = iap.m_parentAreaConfirm = Add<ParentsAreaConfirm>("ParentsArea", iap.transform);
+		IAPContainer iap = AddUi<IAPContainer>("IAPContainer", canvas);
+		iap.m_lockCanvasGroup = AddUi<CanvasGroup>("Lock", iap.transform);
+		iap.m_iapBannerCanvasGroup = AddUi<CanvasGroup>("Banner", iap.transform);
+		AddUi<Text>("Price", iap.m_iapBannerCanvasGroup.transform);
+		ParentsAreaConfirm gate = iap.m_parentAreaConfirm = AddUi<ParentsAreaConfirm>("ParentsArea", iap.transform);
 		gate.gameObject.AddComponent<CanvasGroup>();
-		gate.m_inputText = Add<Text>("Input", gate.transform);
-		gate.m_expectedValuesText = Add<Text>("Expected", gate.transform);
-		iap.m_restoreBtn = Child("Restore", iap.transform);
-		iap.m_iapProcessingScreen = Child("Processing", iap.transform);
-		iap.m_txtProcessing = Add<Text>("ProcessingText", iap.m_iapProcessingScreen.transform);
+		gate.m_inputText = AddUi<Text>("Input", gate.transform);
+		gate.m_expectedValuesText = AddUi<Text>("Expected", gate.transform);
+		iap.m_restoreBtn = ChildUi("Restore", iap.transform);
+		iap.m_iapProcessingScreen = ChildUi("Processing", iap.transform);
+		iap.m_txtProcessing = AddUi<Text>("ProcessingText", iap.m_iapProcessingScreen.transform);
 		ButtonOn(iap.m_lockCanvasGroup.gameObject, iap.OnLockClick);
 		ButtonOn(iap.m_iapBannerCanvasGroup.gameObject, iap.OnBannerClick);
 		ButtonOn(iap.m_restoreBtn, iap.OnRestoreClick);
@@ -91,25 +82,19 @@ public class JunglePurchaseTests : GameTest, IDisposable
 
 		var root = new GameObject("MapScene");
 		root.AddComponent<InactiveSignaler>();
-		MapCameraMovement pan = root.AddComponent<MapCameraMovement>();
-		pan.m_camera = cam.transform;
-		pan.m_movement = new Vector3(20, 0, 0);
-		pan.m_mapSections = sections;
-		pan.m_leftArrow = left.gameObject;
-		pan.m_rightArrow = right.gameObject;
-		pan.m_uiAudioSource = canvas.gameObject.AddComponent<AudioSource>();
+		MapCameraMovement pan = Pan(root, cam.transform, sections, left, right, canvas.gameObject.AddComponent<AudioSource>());
 		root.AddComponent<OpenIABStoreKitHandler>();
 		root.AddComponent<AmazonIAPHandler>();
 		MapScene map = root.AddComponent<MapScene>();
 		map.m_backButton = back; map.m_leftButton = left; map.m_rightButton = right;
 		map.m_camera = cam.transform;
-		map.m_nonExpeditionTutorial = Add<MapTutorialNonExpedition>("NonExpedition");
+		map.m_nonExpeditionTutorial = AddUi<MapTutorialNonExpedition>("NonExpedition");
 		map.m_nonExpeditionTutorial.m_soundFx = fx;
 		map.m_soundFx = fx;
 		map.m_levelSelectController = levels;
 		map.m_tutorialHand = hand;
 		map.m_uiAudioSource = pan.m_uiAudioSource;
-		map.m_omnitureTracker = Add<S2OmnitureTracker>("Omniture");
+		map.m_omnitureTracker = AddUi<S2OmnitureTracker>("Omniture");
 		map.m_iapContainer = iap;
 		map.m_IAPBanner = iap.m_iapBannerCanvasGroup.gameObject.AddComponent<IAPBanner>();
 		map.m_ParentArea = gate;

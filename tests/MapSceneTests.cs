@@ -7,100 +7,85 @@ using Xunit;
 
 public class MapSceneTests : GameTest
 {
-	static T Add<T>(string name, Transform parent = null) where T : Component
-	{
-		var go = new GameObject(name, typeof(RectTransform));
-		if (parent != null) go.transform.SetParent(parent, false);
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static GameObject Child(string name, Transform parent) { return Add<Transform>(name, parent).gameObject; }
-
 	/// MapScene as its scene file joins it: the map object (inactivity, camera pans, map logic), 20
 	/// level markers under the selector controller in four sections, the zoom camera, the tutorials,
 	/// the buttons, the badges and the Jungle purchase container (hidden).
 	static MapScene MakeMap()
 	{
-		SoundFXPlayer fx = Add<SoundFXPlayer>("SoundFX");
+		SoundFXPlayer fx = AddUi<SoundFXPlayer>("SoundFX");
 		fx.m_audioSource = fx.gameObject.AddComponent<AudioSource>();
 		var cam = new GameObject("Main Camera") { tag = "MainCamera" };
 		cam.AddComponent<Camera>();
 		MoveToGameObject zoomer = cam.AddComponent<MoveToGameObject>();
 		cam.GetComponent<SnapBackToStart>().m_target = cam;
 
-		LevelSelectorController levels = Add<LevelSelectorController>("Levels");
+		LevelSelectorController levels = AddUi<LevelSelectorController>("Levels");
 		levels.m_clickedAudioSource = levels.gameObject.AddComponent<AudioSource>();
-		levels.m_level17LockedTrans = Child("Lock17", null).transform;
-		levels.m_level18LockedTrans = Child("Lock18", null).transform;
+		levels.m_level17LockedTrans = ChildUi("Lock17", null).transform;
+		levels.m_level18LockedTrans = ChildUi("Lock18", null).transform;
 		var sections = new List<Transform>();
 		for (int i = 0; i < 20; i++) {
 			if (i % 5 == 0) {
-				sections.Add(Child("Section" + i / 5, levels.transform).transform);
+				sections.Add(ChildUi("Section" + i / 5, levels.transform).transform);
 				sections[i / 5].position = new Vector3(20 * (i / 5), 0, 0);
 			}
-			GameObject marker = Child("Level" + i, sections[i / 5]);
+			GameObject marker = ChildUi("Level" + i, sections[i / 5]);
 			marker.transform.localPosition = new Vector3(3 * (i % 5), 0, 0);
 			marker.AddComponent<BoxCollider>();
 			marker.AddComponent<MapLevel>().m_level = (LevelNameEnum)i;
 			LevelSelector selector = marker.AddComponent<LevelSelector>();
-			selector.m_priority = Child("Priority", marker.transform);
-			Add<ParticleSystem>("Flash", selector.m_priority.transform);
-			selector.m_reward = Child("Reward", marker.transform);
-			selector.m_body = Child("Body", marker.transform);
+			selector.m_priority = ChildUi("Priority", marker.transform);
+			AddUi<ParticleSystem>("Flash", selector.m_priority.transform);
+			selector.m_reward = ChildUi("Reward", marker.transform);
+			selector.m_body = ChildUi("Body", marker.transform);
 			selector.m_body.AddComponent<MeshRenderer>().sharedMaterial = new Material((Shader)null);
-			selector.m_highlight = Add<ParticleSystem>("Highlight", marker.transform);
+			selector.m_highlight = AddUi<ParticleSystem>("Highlight", marker.transform);
 		}
 
-		Transform canvas = Add<Canvas>("Canvas").transform;
+		Transform canvas = AddUi<Canvas>("Canvas").transform;
 		AudioSource ui = canvas.gameObject.AddComponent<AudioSource>();
-		Button back = Add<Button>("Back", canvas), left = Add<Button>("Left", canvas), right = Add<Button>("Right", canvas);
-		ImagePulse leftPulse = left.gameObject.AddComponent<ImagePulse>(), rightPulse = Add<ImagePulse>("Pulse", right.transform);
+		Button back = AddUi<Button>("Back", canvas), left = AddUi<Button>("Left", canvas), right = AddUi<Button>("Right", canvas);
+		ImagePulse leftPulse = left.gameObject.AddComponent<ImagePulse>(), rightPulse = AddUi<ImagePulse>("Pulse", right.transform);
 		leftPulse.m_target = (RectTransform)left.transform;
 		rightPulse.m_target = (RectTransform)rightPulse.transform;
-		Button play = Add<Button>("Play", canvas), zoomOut = Add<Button>("ZoomOut", canvas);
+		Button play = AddUi<Button>("Play", canvas), zoomOut = AddUi<Button>("ZoomOut", canvas);
 		play.gameObject.AddComponent<CanvasGroup>();
 		play.gameObject.SetActive(false);
 		zoomOut.gameObject.SetActive(false);
-		TutorialHand hand = Add<TutorialHand>("Hand", canvas);
+		TutorialHand hand = AddUi<TutorialHand>("Hand", canvas);
 		hand.m_target = (RectTransform)hand.transform;
 		hand.m_canvasGroup = hand.gameObject.AddComponent<CanvasGroup>();
-		MapBadgeController badges = Add<MapBadgeController>("Badges", canvas);
-		badges.m_badgeGridContainer = Child("Grid", badges.transform);
-		badges.m_defaultBadgeContainer = Child("Hidden", badges.transform);
-		badges.m_badges = Enumerable.Range(0, 7).Select(b => Child(((MapBadgeEnum)b).ToString(), badges.m_defaultBadgeContainer.transform)).ToArray();
+		MapBadgeController badges = AddUi<MapBadgeController>("Badges", canvas);
+		badges.m_badgeGridContainer = ChildUi("Grid", badges.transform);
+		badges.m_defaultBadgeContainer = ChildUi("Hidden", badges.transform);
+		badges.m_badges = Enumerable.Range(0, 7).Select(b => ChildUi(((MapBadgeEnum)b).ToString(), badges.m_defaultBadgeContainer.transform)).ToArray();
 
-		IAPContainer iap = Add<IAPContainer>("IAPContainer", canvas);
-		iap.m_lockCanvasGroup = Add<CanvasGroup>("Lock", iap.transform);
-		iap.m_iapBannerCanvasGroup = Add<CanvasGroup>("Banner", iap.transform);
-		Add<Text>("Price", iap.m_iapBannerCanvasGroup.transform);
-		iap.m_parentAreaConfirm = Add<ParentsAreaConfirm>("ParentsArea", iap.transform);
+		IAPContainer iap = AddUi<IAPContainer>("IAPContainer", canvas);
+		iap.m_lockCanvasGroup = AddUi<CanvasGroup>("Lock", iap.transform);
+		iap.m_iapBannerCanvasGroup = AddUi<CanvasGroup>("Banner", iap.transform);
+		AddUi<Text>("Price", iap.m_iapBannerCanvasGroup.transform);
+		iap.m_parentAreaConfirm = AddUi<ParentsAreaConfirm>("ParentsArea", iap.transform);
 		iap.m_parentAreaConfirm.gameObject.AddComponent<CanvasGroup>();
-		iap.m_parentAreaConfirm.m_inputText = Add<Text>("Input", iap.m_parentAreaConfirm.transform);
-		iap.m_parentAreaConfirm.m_expectedValuesText = Add<Text>("Expected", iap.m_parentAreaConfirm.transform);
-		iap.m_restoreBtn = Child("Restore", iap.transform);
-		iap.m_iapProcessingScreen = Child("Processing", iap.transform);
-		iap.m_txtProcessing = Add<Text>("ProcessingText", iap.transform);
+		iap.m_parentAreaConfirm.m_inputText = AddUi<Text>("Input", iap.m_parentAreaConfirm.transform);
+		iap.m_parentAreaConfirm.m_expectedValuesText = AddUi<Text>("Expected", iap.m_parentAreaConfirm.transform);
+		iap.m_restoreBtn = ChildUi("Restore", iap.transform);
+		iap.m_iapProcessingScreen = ChildUi("Processing", iap.transform);
+		iap.m_txtProcessing = AddUi<Text>("ProcessingText", iap.transform);
 		iap.gameObject.SetActive(false);
 
 		var root = new GameObject("MapScene");
 		root.AddComponent<InactiveSignaler>().m_listenForTouch = true;
-		MapCameraMovement pan = root.AddComponent<MapCameraMovement>();
-		pan.m_camera = cam.transform;
-		pan.m_movement = new Vector3(20, 0, 0);
-		pan.m_mapSections = sections;
-		pan.m_leftArrow = left.gameObject;
-		pan.m_rightArrow = right.gameObject;
-		pan.m_uiAudioSource = ui;
+		MapCameraMovement pan = Pan(root, cam.transform, sections, left, right, ui);
 		MapScene map = root.AddComponent<MapScene>();
 		map.m_backButton = back; map.m_leftButton = left; map.m_rightButton = right;
 		map.m_camera = cam.transform;
 		map.m_cameraZoomer = zoomer;
-		MapTutorialFirstTime first = Add<MapTutorialFirstTime>("FirstTime");
+		MapTutorialFirstTime first = AddUi<MapTutorialFirstTime>("FirstTime");
 		first.m_soundFx = fx; first.m_leftArrow = leftPulse; first.m_rightArrow = rightPulse; first.m_tutorialHand = hand;
 		map.m_firstTimeTutorial = first;
-		(map.m_expeditionQuitTutorial = Add<MapTutorialExpeditionQuit>("ExpeditionQuit")).m_soundFx = fx;
-		(map.m_nonExpeditionTutorial = Add<MapTutorialNonExpedition>("NonExpedition")).m_soundFx = fx;
-		(map.m_levelCompleteTutorial = Add<MapTutorialLevelComplete>("LevelComplete")).m_soundFx = fx;
+		(map.m_expeditionQuitTutorial = AddUi<MapTutorialExpeditionQuit>("ExpeditionQuit")).m_soundFx = fx;
+		(map.m_nonExpeditionTutorial = AddUi<MapTutorialNonExpedition>("NonExpedition")).m_soundFx = fx;
+		(map.m_levelCompleteTutorial = AddUi<MapTutorialLevelComplete>("LevelComplete")).m_soundFx = fx;
 		map.m_soundFx = fx;
 		map.m_levelSelectController = levels;
 		map.m_tutorialHand = hand;
@@ -110,7 +95,7 @@ public class MapSceneTests : GameTest
 		map.m_uiAudioSource = ui;
 		map.m_buttonPressedAudioClip = Resources.Load<AudioClip>("Audio/ButtonPress");
 		map.m_playButton = play.GetComponent<CanvasGroup>();
-		map.m_omnitureTracker = Add<S2OmnitureTracker>("Omniture");
+		map.m_omnitureTracker = AddUi<S2OmnitureTracker>("Omniture");
 		map.m_iapContainer = iap;
 		map.m_IAPBanner = iap.m_iapBannerCanvasGroup.gameObject.AddComponent<IAPBanner>();
 		map.m_ParentArea = iap.m_parentAreaConfirm;
@@ -269,11 +254,11 @@ public class MapSceneTests : GameTest
 		MapScene.introState = MapIntroEnum.FIRST_TIME;
 		PauseMenuController pause = null;
 		Host.Build(() => {
-			Transform canvas = Add<Canvas>("Canvas").transform;
-			pause = Add<PauseMenuController>("Pause", canvas);
-			pause.m_pauseButton = Child("PauseButton", canvas);
-			pause.m_pauseMenu = Child("PauseMenu", canvas);
-			pause.m_tint = Child("Tint", canvas);
+			Transform canvas = AddUi<Canvas>("Canvas").transform;
+			pause = AddUi<PauseMenuController>("Pause", canvas);
+			pause.m_pauseButton = ChildUi("PauseButton", canvas);
+			pause.m_pauseMenu = ChildUi("PauseMenu", canvas);
+			pause.m_tint = ChildUi("Tint", canvas);
 			pause.m_audioSource = pause.gameObject.AddComponent<AudioSource>();
 			pause.m_loadType = LoadType.MissionReversed;
 		});
@@ -320,12 +305,12 @@ public class MapSceneTests : GameTest
 	/// camera and fish animations that report their ends by animation events).
 	static void BuildMissionIntro()
 	{
-		Transform canvas = Add<Canvas>("Canvas").transform;
-		Button go = Add<Button>("Go", canvas), back = Add<Button>("Back", canvas);
+		Transform canvas = AddUi<Canvas>("Canvas").transform;
+		Button go = AddUi<Button>("Go", canvas), back = AddUi<Button>("Back", canvas);
 		go.gameObject.AddComponent<CanvasGroup>();
-		SoundFXPlayer fx = Add<SoundFXPlayer>("SoundFX");
+		SoundFXPlayer fx = AddUi<SoundFXPlayer>("SoundFX");
 		fx.m_audioSource = fx.gameObject.AddComponent<AudioSource>();
-		SeaChickenMissionIntroCutscene cut = s_cutscene = Add<SeaChickenMissionIntroCutscene>("Cutscene");
+		SeaChickenMissionIntroCutscene cut = s_cutscene = AddUi<SeaChickenMissionIntroCutscene>("Cutscene");
 		cut.m_playAll = cut.gameObject.AddComponent<PlayAll>();
 		cut.m_playAll.m_playOnAwake = false;
 		cut.m_audioClips = new[] { AudioClip.Create("Intro", 2f) };
@@ -333,7 +318,7 @@ public class MapSceneTests : GameTest
 		cut.m_camera.AddComponent<GenericAnimationComplete>();
 		cut.m_fish = new GameObject("Fish");
 		cut.m_fish.AddComponent<GenericAnimationComplete>();
-		Add<Animator>("SchoolOfFish", cut.m_fish.transform);
+		AddUi<Animator>("SchoolOfFish", cut.m_fish.transform);
 		MissionIntroScene intro = new GameObject("MissionIntroScene").AddComponent<MissionIntroScene>();
 		intro.m_goButton = go.gameObject;
 		intro.m_backButton = back.gameObject;

@@ -7,7 +7,6 @@ using Xunit;
 /// Issue 11: the privacy/parents menu, web pages, pause and back, music and voice.
 public class MenusAndSoundTests : GameTest, IDisposable
 {
-	const float Dt = 1f / 30f;
 	readonly string _streamingAssets = Host.streamingAssetsPath;
 
 	public MenusAndSoundTests() { GlobalSettings.isPaused._ = false; }

@@ -9,115 +9,13 @@ using Xunit;
 /// would and input given through the stand-in's device.
 public class MiniGames13Tests : GameTest
 {
-	const float Dt = 1f / 30f;
-
 	// ---- shared scene helpers ----
-
-	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = pos;
-		return go;
-	}
-
-	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
-	{
-		return Go(name, pos).AddComponent<T>();
-	}
-
-	static SoundFXPlayer Sfx()
-	{
-		var go = Go("SoundFX");
-		go.AddComponent<AudioSource>();
-		return go.AddComponent<SoundFXPlayer>();
-	}
-
-	static Camera MainCamera(Vector3 pos)
-	{
-		var go = Go("MainCamera", pos);
-		go.tag = "MainCamera";
-		Camera cam = go.AddComponent<Camera>();
-		cam.orthographic = true;
-		return cam;
-	}
-
-	static TutorialHand Hand()
-	{
-		var go = new GameObject("Hand", typeof(RectTransform));
-		TutorialHand hand = go.AddComponent<TutorialHand>();
-		hand.m_target = (RectTransform)go.transform;
-		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
-		return hand;
-	}
-
-	static InactiveSignaler Idle(bool touch, bool tilt)
-	{
-		InactiveSignaler idle = Add<InactiveSignaler>("Inactivity");
-		idle.m_listenForTouch = touch;
-		idle.m_listenForAccelerometer = tilt;
-		return idle;
-	}
-
-	static T Box<T>(GameObject go, Vector3 size) where T : Component
-	{
-		go.AddComponent<BoxCollider>().size = size;
-		return go.AddComponent<T>();
-	}
-
-	static bool Touching(Bounds a, Bounds b) { return a.Intersects(b); }
 
 	/// Runs frames and, as the physics engine would, delivers OnCollisionEnter / OnTriggerEnter
 	/// when the mover's collider first touches one of the others.
 	static void RunWithContacts(float seconds, Collider mover, IEnumerable<Collider> others, HashSet<Collider> touched)
 	{
-		for (int i = 0; i < Mathf.CeilToInt(seconds / Dt); i++) {
-			Host.Frame(Dt);
-			foreach (Collider c in others.ToArray()) {
-				if (!c || !c.enabled || touched.Contains(c) || !Touching(mover.bounds, c.bounds)) continue;
-				touched.Add(c);
-				if (c.isTrigger) Host.Send(c.gameObject, "OnTriggerEnter", mover);
-				else Host.Send(c.gameObject, "OnCollisionEnter", new Collision(mover));
-			}
-		}
-	}
-
-	static Vector2 ScreenOf(Camera cam, Vector3 world) { return cam.WorldToScreenPoint(world); }
-
-	/// A one-finger drag from one world point to another, held at the end (not released).
-	static void DragTouch(Camera cam, Vector3 from, Vector3 to, int steps = 10)
-	{
-		Input.SetTouches(new Touch(0, ScreenOf(cam, from), TouchPhase.Began));
-		Host.Frame(Dt);
-		for (int i = 1; i <= steps; i++) {
-			Input.SetTouches(new Touch(0, ScreenOf(cam, Vector3.Lerp(from, to, i / (float)steps)), TouchPhase.Moved));
-			Host.Frame(Dt);
-		}
-	}
-
-	static void Release(Camera cam, Vector3 at)
-	{
-		Input.SetTouches(new Touch(0, ScreenOf(cam, at), TouchPhase.Ended));
-		Host.Frame(Dt);
-	}
-
-	static void AssertResultsRequested()
-	{
-		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
-		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
-		Assert.Empty(Host.Exceptions);
-	}
-
-	static void LevelSetup(RescueRewards reward, params Pup[] pups)
-	{
-		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
-		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
-	}
-
-	static void AssertLevelSetup(RescueRewards reward, params Pup[] pups)
-	{
-		Assert.Equal(new[] { reward }, GlobalSettings.activeRewards);
-		Assert.Equal(pups, GlobalSettings.activePups);
+		RunFrames(seconds, () => { foreach (Collider c in others.ToArray()) FirstTouch(mover, c, touched); });
 	}
 
 	// ---- Sea Chicken ----
@@ -139,11 +37,11 @@ public class MiniGames13Tests : GameTest
 		var s = new Sea();
 		Scenes.Register();
 		Host.Build(() => {
-			s.cam = MainCamera(new Vector3(0, 0, -10));
+			s.cam = MainCamera();
 			SimpleFollower follow = s.cam.gameObject.AddComponent<SimpleFollower>();
 			follow.enabled = false;
 			SoundFXPlayer sfx = Sfx();
-			InactiveSignaler idle = Idle(true, false);
+			InactiveSignaler idle = Idle(Go("Inactivity"));
 			LevelSetup(RescueRewards.SuperSub, Pup.Zuma);
 
 			// game 1: the claw is dragged on a plane behind it onto the diving bell's attach point
@@ -298,10 +196,10 @@ public class MiniGames13Tests : GameTest
 	{
 		Host.Run(6f);
 		Vector3 to = s.attach.transform.position;
-		DragTouch(s.cam, s.claw.transform.position, to);
+		DragTouch(Screen(s.claw.transform.position, s.cam), Screen(to, s.cam), hold: true);
 		Assert.True(s.attach.GetComponent<Collider2D>().OverlapPoint(s.claw.transform.position));
 		Host.Send(s.attach, "OnCollisionEnter2D", new Collision2D(s.clawCol2D));
-		Release(s.cam, to);
+		Lift(Screen(to, s.cam));
 		Host.Run(3f);
 		Assert.False(s.claw.activeSelf);
 		Assert.True(s.cameraTransition.GetComponent<Animation>().isPlaying);
@@ -364,10 +262,10 @@ public class MiniGames13Tests : GameTest
 		var p = new Primate();
 		Scenes.Register();
 		Host.Build(() => {
-			p.cam = MainCamera(new Vector3(0, 0, -10));
+			p.cam = MainCamera();
 			SoundFXPlayer sfx = Sfx();
 			LevelSetup(RescueRewards.SkyeFlying, Pup.Skye);
-			AudioClip clip = AudioClip.Create("sfx", 0.5f);
+			AudioClip clip = Clip("sfx");
 
 			// game 1: the finger moves the pather over a plane; moving it inside the propeller's
 			// trigger spins the propeller
@@ -486,10 +384,10 @@ public class MiniGames13Tests : GameTest
 		Assert.Single(Host.Logs, l => l == "GAME 1 START");
 		for (int i = 0; i < 90; i++) {
 			float a = i * 0.5f;
-			Input.SetTouches(new Touch(0, ScreenOf(p.cam, new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+			Input.SetTouches(new Touch(0, Screen(new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0), p.cam), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
 			Host.Frame(Dt);
 		}
-		Release(p.cam, Vector3.zero);
+		Lift(Screen(Vector3.zero, p.cam));
 		Assert.False(p.scribble.activeSelf);
 		Host.Run(7f);
 		Assert.True(p.helicopter.transform.position.y > 1.5f);
@@ -544,11 +442,11 @@ public class MiniGames13Tests : GameTest
 		var t = new Temple();
 		Scenes.Register();
 		Host.Build(() => {
-			t.cam = MainCamera(new Vector3(0, 0, -10));
+			t.cam = MainCamera();
 			SoundFXPlayer sfx = Sfx();
 			sfx.gameObject.AddComponent<AudioFader>();
 			LevelSetup(RescueRewards.DanceMaster, Pup.Rubble);
-			AudioClip clip = AudioClip.Create("sfx", 0.5f);
+			AudioClip clip = Clip("sfx");
 			Animator rubble = Go("Rubble").AddComponent<Animator>();
 
 			// game 1: the dozer drives along three rows (sideways in x, rows apart in z)
@@ -653,7 +551,7 @@ public class MiniGames13Tests : GameTest
 		var taps = lit.Select(i => t.floorTiles[i]).ToList();
 		if (wrongTileFirst) taps.Insert(0, t.floorTiles.First(f => !taps.Contains(f)));
 		foreach (GameObject tile in taps) {
-			Input.Click(ScreenOf(t.cam, tile.transform.position));
+			Input.Click(Screen(tile.transform.position, t.cam));
 			Host.Run(1f);
 		}
 		Assert.All(lit, i => Assert.False(t.floorTiles[i].GetComponent<Collider>().enabled));
@@ -690,7 +588,7 @@ public class MiniGames13Tests : GameTest
 		Collider[] points = null;
 		Scenes.Register();
 		Host.Build(() => {
-			cam = MainCamera(new Vector3(0, 0, -10));
+			cam = MainCamera();
 			cam.gameObject.AddComponent<Animator>();
 			SoundFXPlayer sfx = Sfx();
 			LevelSetup(RescueRewards.PowerPlower, Pup.Everest);
@@ -791,10 +689,10 @@ public class MiniGames13Tests : GameTest
 		var touched = new HashSet<Collider>();
 		Collider tracerCol = tracer.GetComponent<Collider>();
 		for (int i = 0; i <= 40; i++) {
-			Input.SetTouches(new Touch(0, ScreenOf(cam, new Vector3(-4 + i * 0.2f, -2, 1)), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
+			Input.SetTouches(new Touch(0, Screen(new Vector3(-4 + i * 0.2f, -2, 1), cam), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
 			RunWithContacts(Dt, tracerCol, points, touched);
 		}
-		Release(cam, points[4].transform.position);
+		Lift(Screen(points[4].transform.position, cam));
 		Assert.Equal(points, touched.OrderBy(c => c.transform.position.x));
 		Host.Run(4f);
 		Assert.Equal(points[3].transform.position.x, vehicle.transform.position.x, 3);
@@ -804,10 +702,10 @@ public class MiniGames13Tests : GameTest
 		// idle, then drag the hook onto the branch
 		Host.Run(20f);
 		Assert.True(Played("everest_35_6"));
-		DragTouch(cam, hook.transform.position, branch.transform.position);
-		Assert.True(Touching(hook.GetComponent<Collider>().bounds, branch.GetComponent<Collider>().bounds));
+		DragTouch(Screen(hook.transform.position, cam), Screen(branch.transform.position, cam), hold: true);
+		Assert.True(hook.GetComponent<Collider>().bounds.Intersects(branch.GetComponent<Collider>().bounds));
 		Host.Send(branch, "OnCollisionEnter", new Collision(hook.GetComponent<Collider>()));
-		Release(cam, branch.transform.position);
+		Lift(Screen(branch.transform.position, cam));
 		Host.Run(12f);
 		AssertResultsRequested();
 		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower]);

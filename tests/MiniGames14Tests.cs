@@ -11,30 +11,12 @@ using Xunit;
 /// </summary>
 public class MiniGames14Tests : GameTest
 {
-	const float DT = 1f / 30f;
 	Camera _cam;
 	SoundFXPlayer _sound;
 	TutorialHand _hand;
 	InactiveSignaler _idle;
 
 	// ---- scene helpers ----
-
-	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
-	{
-		var go = new GameObject(name, typeof(RectTransform) == typeof(T) ? new[] { typeof(RectTransform) } : new Type[0]);
-		go.transform.position = pos;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	/// Sets a serialized (possibly private) field as the inspector would.
-	static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType) {
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
 
 	static T Step<T>(string name, float delay = 0.5f) where T : PlayAndComplete
 	{
@@ -46,20 +28,13 @@ public class MiniGames14Tests : GameTest
 	/// Camera, voice player, tutorial hand and idle signaler every game scene has.
 	void Common()
 	{
-		_cam = Add<Camera>("Main Camera", new Vector3(0, 0, -10));
-		_cam.orthographic = true;
-		_cam.gameObject.tag = "MainCamera";
+		_cam = MainCamera();
 		_sound = Add<SoundFXPlayer>("SoundFX");
 		_sound.m_audioSource = _sound.gameObject.AddComponent<AudioSource>();
 		_sound.m_oneShotAudioSources = new[] { _sound.gameObject.AddComponent<AudioSource>(), _sound.gameObject.AddComponent<AudioSource>() };
-		_hand = new GameObject("Hand", typeof(RectTransform), typeof(TutorialHand)).GetComponent<TutorialHand>();
-		_hand.m_target = _hand.GetComponent<RectTransform>();
-		_hand.m_canvasGroup = _hand.gameObject.AddComponent<CanvasGroup>();
-		_idle = Add<InactiveSignaler>("Idle");
-		_idle.m_listenForTouch = true;
+		_hand = Hand();
+		_idle = Idle(Go("Idle"));
 	}
-
-	Vector2 ScreenOf(Vector3 world) { return _cam.WorldToScreenPoint(world); }
 
 	// Trigger pairs the engine's physics would watch: OnTriggerEnter goes to the trigger's object
 	// when a mover's bounds come to overlap it.
@@ -70,7 +45,7 @@ public class MiniGames14Tests : GameTest
 
 	void Frame()
 	{
-		Host.Frame(DT);
+		Host.Frame(Dt);
 		foreach (var pair in _triggers) {
 			bool overlap = pair.Key && pair.Value && pair.Key.enabled && pair.Value.enabled && pair.Key.gameObject.activeInHierarchy
 				&& pair.Value.gameObject.activeInHierarchy && pair.Key.bounds.Intersects(pair.Value.bounds);
@@ -81,25 +56,25 @@ public class MiniGames14Tests : GameTest
 
 	void Run(float seconds)
 	{
-		for (float t = 0; t < seconds; t += DT) Frame();
+		for (float t = 0; t < seconds; t += Dt) Frame();
 	}
 
 	void Tap(Vector3 world)
 	{
-		Input.Tap(ScreenOf(world));
+		Input.Tap(Screen(world, _cam));
 		Run(0.1f);
 	}
 
 	/// Touches down on from, drags to to over a few frames, and lifts.
 	void Flick(Vector3 from, Vector3 to, int frames = 5)
 	{
-		Input.SetTouches(new Touch(0, ScreenOf(from), TouchPhase.Began));
+		Input.SetTouches(new Touch(0, Screen(from, _cam), TouchPhase.Began));
 		Frame();
 		for (int i = 1; i <= frames; i++) {
-			Input.SetTouches(new Touch(0, ScreenOf(Vector3.Lerp(from, to, i / (float)frames)), TouchPhase.Moved));
+			Input.SetTouches(new Touch(0, Screen(Vector3.Lerp(from, to, i / (float)frames), _cam), TouchPhase.Moved));
 			Frame();
 		}
-		Input.SetTouches(new Touch(0, ScreenOf(to), TouchPhase.Ended));
+		Input.SetTouches(new Touch(0, Screen(to, _cam), TouchPhase.Ended));
 		Frame();
 		Input.SetTouches();
 		Frame();
@@ -702,7 +677,7 @@ public class MiniGames14Tests : GameTest
 			Assert.True(s.reel.activeSelf);
 			if (failing && round == 0) AssertIdleHintPlays(s.ctl.m_inactiveTutorial2, 28f);
 			for (int tap = 0; tap < 21; tap++) {
-				Input.Tap(ScreenOf(s.reel.transform.position));
+				Input.Tap(Screen(s.reel.transform.position, _cam));
 				Frame();
 				Frame();
 			}

@@ -10,7 +10,6 @@ using Xunit;
 /// would and input given through the stand-in's device.
 public class MiniGames15Tests : GameTest
 {
-	const float Dt = 1f / 30f;
 	Camera _cam;
 	SoundFXPlayer _sfx;
 	/// Pairs (mover, trigger/obstacle) watched each frame: a first touch is delivered as physics would.
@@ -19,58 +18,18 @@ public class MiniGames15Tests : GameTest
 
 	// ---- shared scene helpers ----
 
-	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
+	/// A trigger box of the given size with the given behaviour.
+	static T Trigger<T>(string name, Vector3 pos, Vector3 size, Transform parent = null) where T : Component
 	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = pos;
-		return go;
-	}
-
-	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
-	{
-		return Go(name, pos).AddComponent<T>();
-	}
-
-	/// A collider of the given size (a trigger unless solid) with the given behaviour.
-	static T Box<T>(string name, Vector3 pos, Vector3 size, Transform parent = null, bool trigger = true) where T : Component
-	{
-		GameObject go = Go(name, pos, parent);
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = trigger;
-		return go.AddComponent<T>();
+		return Box<T>(Go(name, pos, parent), size, true);
 	}
 
 	void Common(RescueRewards reward, Pup pup)
 	{
 		Scenes.Register();
-		GameObject cam = Go("MainCamera", new Vector3(0, 0, -10));
-		cam.tag = "MainCamera";
-		_cam = cam.AddComponent<Camera>();
-		_cam.orthographic = true;
-		GameObject sfx = Go("SoundFX");
-		sfx.AddComponent<AudioSource>();
-		_sfx = sfx.AddComponent<SoundFXPlayer>();
-		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
-		Add<SetActivePupsOnStart>("Pups").m_pups = new[] { pup };
-	}
-
-	static TutorialHand Hand()
-	{
-		var go = new GameObject("Hand", typeof(RectTransform));
-		TutorialHand hand = go.AddComponent<TutorialHand>();
-		hand.m_target = (RectTransform)go.transform;
-		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
-		hand.m_canvasGroup.alpha = 0;
-		return hand;
-	}
-
-	static InactiveSignaler Idle(GameObject on)
-	{
-		InactiveSignaler idle = on.AddComponent<InactiveSignaler>();
-		idle.m_listenForTouch = true;
-		return idle;
+		_cam = MainCamera();
+		_sfx = Sfx();
+		LevelSetup(reward, pup);
 	}
 
 	PlayLocalizedSound Voice(string name, string clip)
@@ -86,20 +45,20 @@ public class MiniGames15Tests : GameTest
 		foreach (Collider c in others) _watch.Add(new KeyValuePair<Collider, Collider>(mover, c));
 	}
 
-	/// One frame, then the first touch of each watched pair is delivered as physics would.
+	/// The first touch of each watched pair, delivered as physics would.
+	void Touches()
+	{
+		foreach (var pair in _watch.ToArray()) FirstTouch(pair.Key, pair.Value, _touched);
+	}
+
+	/// One frame, then the watched touches.
 	void Step()
 	{
 		Host.Frame(Dt);
-		foreach (var pair in _watch.ToArray()) {
-			Collider c = pair.Value;
-			if (!c || !c.enabled || !c.gameObject.activeInHierarchy || _touched.Contains(c) || !pair.Key.bounds.Intersects(c.bounds)) continue;
-			_touched.Add(c);
-			if (c.isTrigger) Host.Send(c.gameObject, "OnTriggerEnter", pair.Key);
-			else Host.Send(c.gameObject, "OnCollisionEnter", new Collision(pair.Key));
-		}
+		Touches();
 	}
 
-	void Steps(float seconds) { for (int i = 0; i < Mathf.CeilToInt(seconds / Dt); i++) Step(); }
+	void Steps(float seconds) { RunFrames(seconds, Touches); }
 
 	void StepUntil(Func<bool> done, float limit = 30f)
 	{
@@ -109,12 +68,10 @@ public class MiniGames15Tests : GameTest
 		}
 	}
 
-	Vector2 ScreenOf(Vector3 world) { return _cam.WorldToScreenPoint(world); }
-
 	/// A one-finger drag through world points, one frame a step, held at the end.
 	void Drag(Vector3 from, params Vector3[] through)
 	{
-		Input.SetTouches(new Touch(0, ScreenOf(from), TouchPhase.Began));
+		Input.SetTouches(new Touch(0, Screen(from, _cam), TouchPhase.Began));
 		Step();
 		DragOn(from, through);
 	}
@@ -123,7 +80,7 @@ public class MiniGames15Tests : GameTest
 	{
 		foreach (Vector3 to in through) {
 			for (int i = 1; i <= 8; i++) {
-				Input.SetTouches(new Touch(0, ScreenOf(Vector3.Lerp(from, to, i / 8f)), TouchPhase.Moved));
+				Input.SetTouches(new Touch(0, Screen(Vector3.Lerp(from, to, i / 8f), _cam), TouchPhase.Moved));
 				Step();
 			}
 			from = to;
@@ -140,9 +97,7 @@ public class MiniGames15Tests : GameTest
 	/// line's start to its end trigger; the line draw starts inactive.
 	RaycastLineDraw Line(Transform parent, Vector3 from, Vector3 to)
 	{
-		GameObject plane = Go("DragPlane", new Vector3(0, 0, 1), parent);
-		plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
-		plane.layer = 9;
+		Box("DragPlane", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f), parent).layer = 9;
 		GameObject root = Go("LineDraw", Vector3.zero, parent);
 		RaycastLineDraw line = root.AddComponent<RaycastLineDraw>();
 		GameObject handle = Go("Handle", from + (to - from).normalized * 0.5f, parent);
@@ -155,7 +110,7 @@ public class MiniGames15Tests : GameTest
 		drag.m_dragZ = false;
 		drag.target = col;
 		line.m_lineStart = Go("LineStart", from, parent).transform;
-		line.m_lineEnd = Box<OnCollisionEnterEmitSignal>("LineEnd", to, Vector3.one, parent).transform;
+		line.m_lineEnd = Trigger<OnCollisionEnterEmitSignal>("LineEnd", to, Vector3.one, parent).transform;
 		line.m_draggableObject = handle.transform;
 		root.SetActive(false);
 		Watch(col, new[] { line.m_lineEnd.GetComponent<Collider>() });
@@ -169,19 +124,6 @@ public class MiniGames15Tests : GameTest
 		Drag(line.m_draggableObject.position, end.transform.position);
 		Assert.Contains(end, _touched);
 		Release();
-	}
-
-	static void AssertResultsRequested()
-	{
-		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
-		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
-		Assert.Empty(Host.Exceptions);
-	}
-
-	static void AssertLevelSetup(RescueRewards reward, Pup pup)
-	{
-		Assert.Equal(new[] { reward }, GlobalSettings.activeRewards);
-		Assert.Equal(new[] { pup }, GlobalSettings.activePups);
 	}
 
 	// ---- Unsink the Cap'n ----
@@ -211,12 +153,12 @@ public class MiniGames15Tests : GameTest
 			BoxCollider pupCol = s.pup.AddComponent<BoxCollider>();
 			s.pup.AddComponent<ForceMove>().m_direction = Vector3.forward;
 			GameObject weeds = Go("Seaweed"), fish = Go("Fish"), cheers = Go("Encourage");
-			s.weeds.Add(Box<OnTriggerEnterEmitSignal>("Weed1", new Vector3(-2, 0, 15), new Vector3(1.5f, 1, 1), weeds.transform).GetComponent<Collider>());
-			s.weeds.Add(Box<OnTriggerEnterEmitSignal>("Weed2", new Vector3(2, 0, 30), new Vector3(1.5f, 1, 1), weeds.transform).GetComponent<Collider>());
-			Box<OnTriggerEnterEmitSignal>("Fish1", new Vector3(-2, 0, 40), Vector3.one, fish.transform);
-			Box<OnTriggerEnterEmitSignal>("Cheer1", new Vector3(0, 0, 20), new Vector3(10, 1, 1), cheers.transform);
-			Box<OnTriggerEnterEmitSignal>("Cheer2", new Vector3(0, 0, 35), new Vector3(10, 1, 1), cheers.transform);
-			g1.m_endTrigger = Box<OnTriggerEnterEmitSignal>("End", new Vector3(0, 0, 50), new Vector3(10, 10, 1));
+			s.weeds.Add(Trigger<OnTriggerEnterEmitSignal>("Weed1", new Vector3(-2, 0, 15), new Vector3(1.5f, 1, 1), weeds.transform).GetComponent<Collider>());
+			s.weeds.Add(Trigger<OnTriggerEnterEmitSignal>("Weed2", new Vector3(2, 0, 30), new Vector3(1.5f, 1, 1), weeds.transform).GetComponent<Collider>());
+			Trigger<OnTriggerEnterEmitSignal>("Fish1", new Vector3(-2, 0, 40), Vector3.one, fish.transform);
+			Trigger<OnTriggerEnterEmitSignal>("Cheer1", new Vector3(0, 0, 20), new Vector3(10, 1, 1), cheers.transform);
+			Trigger<OnTriggerEnterEmitSignal>("Cheer2", new Vector3(0, 0, 35), new Vector3(10, 1, 1), cheers.transform);
+			g1.m_endTrigger = Trigger<OnTriggerEnterEmitSignal>("End", new Vector3(0, 0, 50), new Vector3(10, 10, 1));
 			Watch(pupCol, new[] { weeds, fish, cheers }.SelectMany(c => c.GetComponentsInChildren<Collider>()).Concat(new[] { g1.m_endTrigger.GetComponent<Collider>() }));
 			s.listener = new GameObject("TapListener", typeof(RectTransform));
 			s.tap = s.listener.AddComponent<Button>();
@@ -232,7 +174,7 @@ public class MiniGames15Tests : GameTest
 			g1.m_fishContainer = fish;
 			g1.m_seaweedContainer = weeds;
 			g1.m_encourageContainer = cheers;
-			g1.m_tutorialHand = Hand();
+			g1.m_tutorialHand = Hand(true);
 			g1.m_clickListener = s.listener;
 
 			// game 2: a rope handle dragged up the line from Zuma's launcher to the buoy's target
@@ -261,10 +203,10 @@ public class MiniGames15Tests : GameTest
 			g2.m_pupAnimator = Go("Zuma2Model").AddComponent<Animator>();
 			g2.m_fishAnimator = Go("FishSchool").AddComponent<Animator>();
 			g2.m_soundFx = _sfx;
-			g2.m_buoyLaunchSFX = AudioClip.Create("launch", 0.5f);
-			g2.m_attachedSFX = AudioClip.Create("attached", 0.5f);
-			g2.m_swimUpSFX = AudioClip.Create("swimUp", 0.5f);
-			g2.m_tutorialHand = s.hand2 = Hand();
+			g2.m_buoyLaunchSFX = Clip("launch");
+			g2.m_attachedSFX = Clip("attached");
+			g2.m_swimUpSFX = Clip("swimUp");
+			g2.m_tutorialHand = s.hand2 = Hand(true);
 			g2.m_tutorialArrow = Go("Arrow");
 			g2.m_tutorialArrow.AddComponent<CanvasGroup>();
 			g2.m_anchor = Go("Anchor", new Vector3(0, 3, 0));
@@ -285,7 +227,7 @@ public class MiniGames15Tests : GameTest
 	/// A tap on the screen beside Zuma (dx world units across), through the full-screen tap listener.
 	void TapBeside(GameObject pup, Button listener, float dx)
 	{
-		Input.Click(ScreenOf(pup.transform.position + new Vector3(dx, 0, 0)));
+		Input.Click(Screen(pup.transform.position + new Vector3(dx, 0, 0), _cam));
 		Assert.True(listener.Click());
 		Step();
 	}
@@ -375,10 +317,10 @@ public class MiniGames15Tests : GameTest
 			follow.m_objectToFollow = s.skye.transform;
 			g1.m_game1Container = Go("Game1Container");
 			g1.m_obstacleContainer = Go("Clouds", Vector3.zero, g1.m_game1Container.transform);
-			s.clouds.Add(Box<OnTriggerEnterEmitSignal>("Cloud1", new Vector3(15, -2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
-			s.clouds.Add(Box<OnTriggerEnterEmitSignal>("Cloud2", new Vector3(30, 2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
-			g1.m_encourageEmitters = new[] { 20f, 35f }.Select(x => Box<OnTriggerEnterEmitSignal>("Cheer", new Vector3(x, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform)).ToArray();
-			g1.m_endLevel = Box<OnTriggerEnterEmitSignal>("End", new Vector3(50, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform);
+			s.clouds.Add(Trigger<OnTriggerEnterEmitSignal>("Cloud1", new Vector3(15, -2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
+			s.clouds.Add(Trigger<OnTriggerEnterEmitSignal>("Cloud2", new Vector3(30, 2, 0), new Vector3(1.5f, 1.5f, 1), g1.m_obstacleContainer.transform).GetComponent<Collider>());
+			g1.m_encourageEmitters = new[] { 20f, 35f }.Select(x => Trigger<OnTriggerEnterEmitSignal>("Cheer", new Vector3(x, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform)).ToArray();
+			g1.m_endLevel = Trigger<OnTriggerEnterEmitSignal>("End", new Vector3(50, 0, 0), new Vector3(1, 10, 1), g1.m_game1Container.transform);
 			s.end = g1.m_endLevel.GetComponent<Collider>();
 			Watch(skyeCol, g1.m_game1Container.GetComponentsInChildren<Collider>());
 			s.listener = new GameObject("TapListener", typeof(RectTransform));
@@ -400,7 +342,7 @@ public class MiniGames15Tests : GameTest
 			g1.m_skyeMustache.SetActive(false);
 			g1.m_skyeAnimator = Go("SkyeModel", Vector3.zero, s.skye.transform).AddComponent<Animator>();
 			g1.m_backpackAnimator = Go("Backpack", Vector3.zero, s.skye.transform).AddComponent<Animator>();
-			g1.m_tutorialHand = t1.m_tutorialHand = Hand();
+			g1.m_tutorialHand = t1.m_tutorialHand = Hand(true);
 			g1.m_cameraTransition = Add<CameraTransitionIn>("TransitionIn");
 			g1.m_laneChangeClip = AudioClip.Create("whoosh", 0.3f);
 			g1.m_skyeCloudParticles = Go("CloudParticles").AddComponent<ParticleSystem>();
@@ -416,7 +358,7 @@ public class MiniGames15Tests : GameTest
 			WaterKittyGame2 g2 = game2.AddComponent<WaterKittyGame2>();
 			WaterKittyTutorial2 t2 = game2.AddComponent<WaterKittyTutorial2>();
 			GameObject container2 = Go("Game2Container");
-			s.marshall = Box<OnMouseDownSignal>("Marshall", new Vector3(100, 0, 0), new Vector3(2, 2, 1), container2.transform, false).gameObject;
+			s.marshall = Box<OnMouseDownSignal>(Go("Marshall", new Vector3(100, 0, 0), container2.transform), new Vector3(2, 2, 1)).gameObject;
 			container2.SetActive(false);
 			g2.m_marshallClicked = s.marshall.GetComponent<OnMouseDownSignal>();
 			g2.m_marshallClicked.ClickedSignal.connect(() => s.steps++);
@@ -426,11 +368,11 @@ public class MiniGames15Tests : GameTest
 			g2.m_blanketAnimator = Go("Blanket").AddComponent<Animator>();
 			g2.m_blanketAnimator.gameObject.SetActive(false);
 			g2.m_soundFx = t2.m_soundFx = _sfx;
-			g2.m_tutorialHand = t2.m_tutorialHand = s.hand2 = Hand();
+			g2.m_tutorialHand = t2.m_tutorialHand = s.hand2 = Hand(true);
 			g2.m_xRayMat = new Material("xray");
 			g2.m_xRayScreenMat = new Material("xrayScreen");
 			g2.m_backpack = Go("Bag");
-			g2.m_deploySounds = new[] { "thermometer", "xray", "blanket" }.Select(n => AudioClip.Create(n, 0.5f)).ToArray();
+			g2.m_deploySounds = new[] { "thermometer", "xray", "blanket" }.Select(n => Clip(n)).ToArray();
 			g2.m_successParticles = Go("Sparkle").AddComponent<ParticleSystem>();
 			g2.m_caliPurrSource = Go("Purr").AddComponent<AudioSource>();
 			g2.m_caliPurrSource.clip = AudioClip.Create("purr", 1f);
@@ -452,7 +394,7 @@ public class MiniGames15Tests : GameTest
 
 	void TapAbove(GameObject pup, Button listener, float dy)
 	{
-		Input.Click(ScreenOf(pup.transform.position + new Vector3(0, dy, 0)));
+		Input.Click(Screen(pup.transform.position + new Vector3(0, dy, 0), _cam));
 		Assert.True(listener.Click());
 		Step();
 	}
@@ -461,9 +403,9 @@ public class MiniGames15Tests : GameTest
 	void ExamCali(Kitty s)
 	{
 		for (int i = 0; i < 3; i++) {
-			Input.Click(ScreenOf(s.marshall.transform.position));
+			Input.Click(Screen(s.marshall.transform.position, _cam));
 			Steps(0.2f);
-			Input.Click(ScreenOf(s.marshall.transform.position));
+			Input.Click(Screen(s.marshall.transform.position, _cam));
 			Steps(1.8f);
 		}
 		Assert.Equal(6, s.steps);
@@ -547,14 +489,14 @@ public class MiniGames15Tests : GameTest
 			g1.m_obstacleContainer = Go("Obstacles", Vector3.zero, g1root);
 			foreach (Vector3 at in new[] { new Vector3(-2, 0, 15), new Vector3(2, 0, 30) }) {
 				GameObject pivot = Go("Pivot", at, g1.m_obstacleContainer.transform);
-				s.obstacles.Add(Box<OnTriggerEnterEmitSignal>("Monkey", at, new Vector3(1.5f, 1, 1), pivot.transform).GetComponent<Collider>());
+				s.obstacles.Add(Trigger<OnTriggerEnterEmitSignal>("Monkey", at, new Vector3(1.5f, 1, 1), pivot.transform).GetComponent<Collider>());
 			}
 			g1.m_encourageContainer = Go("Encourage", Vector3.zero, g1root);
-			Box<OnTriggerEnterEmitSignal>("Cheer1", new Vector3(0, 0, 20), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
-			Box<OnTriggerEnterEmitSignal>("Cheer2", new Vector3(0, 0, 35), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
-			g1.m_endUserInputTrigger = Box<OnTriggerEnterEmitSignal>("EndInput", new Vector3(0, 0, 40), new Vector3(10, 1, 1), g1root);
-			g1.m_forceRightLanePositionTrigger = Box<OnTriggerEnterEmitSignal>("ForceRight", new Vector3(0, 0, 42), new Vector3(10, 1, 1), g1root);
-			g1.m_finalAniTrigger = Box<OnTriggerEnterEmitSignal>("Final", new Vector3(0, 0, 50), new Vector3(10, 1, 1), g1root);
+			Trigger<OnTriggerEnterEmitSignal>("Cheer1", new Vector3(0, 0, 20), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
+			Trigger<OnTriggerEnterEmitSignal>("Cheer2", new Vector3(0, 0, 35), new Vector3(10, 1, 1), g1.m_encourageContainer.transform);
+			g1.m_endUserInputTrigger = Trigger<OnTriggerEnterEmitSignal>("EndInput", new Vector3(0, 0, 40), new Vector3(10, 1, 1), g1root);
+			g1.m_forceRightLanePositionTrigger = Trigger<OnTriggerEnterEmitSignal>("ForceRight", new Vector3(0, 0, 42), new Vector3(10, 1, 1), g1root);
+			g1.m_finalAniTrigger = Trigger<OnTriggerEnterEmitSignal>("Final", new Vector3(0, 0, 50), new Vector3(10, 1, 1), g1root);
 			s.final = g1.m_finalAniTrigger.GetComponent<Collider>();
 			Watch(chaseCol, g1root.GetComponentsInChildren<Collider>().Where(c => c != chaseCol));
 			GameObject listener = new GameObject("TapListener", typeof(RectTransform));
@@ -568,7 +510,7 @@ public class MiniGames15Tests : GameTest
 			g1.m_rightLaneX = 2;
 			g1.m_pupAnimator = Go("ChaseModel", Vector3.zero, s.chase.transform).AddComponent<Animator>();
 			g1.m_soundFx = t1.m_soundFx = _sfx;
-			g1.m_tutorialHand = t1.m_tutorialHand = Hand();
+			g1.m_tutorialHand = t1.m_tutorialHand = Hand(true);
 			g1.m_laneChangeSFX = AudioClip.Create("jump", 0.3f);
 			g1.m_walkingSFX = Go("Walking").AddComponent<AudioSource>();
 			t1.m_laneLocationObjects = new[] { Go("LaneLeft", new Vector3(-2, -1, 5)), Go("LaneRight", new Vector3(2, -1, 5)) };
@@ -590,13 +532,13 @@ public class MiniGames15Tests : GameTest
 			g2.m_cameraScene2.gameObject.SetActive(false);
 			g2.m_cameraScene3.gameObject.SetActive(false);
 			g2.m_soundFx = t2.m_soundFx = _sfx;
-			g2.m_launchSFX = g2.m_attachedSFX = g2.m_mandyJumpSFX = g2.m_mandyThrowNecklaceSFX = g2.m_necklaceLandOnIdolSFX = t2.m_mandyScreechSFX = AudioClip.Create("sfx", 0.5f);
+			g2.m_launchSFX = g2.m_attachedSFX = g2.m_mandyJumpSFX = g2.m_mandyThrowNecklaceSFX = g2.m_necklaceLandOnIdolSFX = t2.m_mandyScreechSFX = Clip("sfx");
 			g2.m_ziplineAudioSource = Go("Zipline").AddComponent<AudioSource>();
 			g2.m_successParticles = Go("Success").AddComponent<ParticleSystem>();
 			g2.m_necklaceParticles = Go("Necklace").AddComponent<ParticleSystem>();
 			g2.m_tutorialArrow = t2.m_tutorialArrow = Go("Arrow", Vector3.zero, g2root);
 			g2.m_tutorialArrow.AddComponent<CanvasGroup>().alpha = 0;
-			t2.m_tutorialHand = s.hand2 = Hand();
+			t2.m_tutorialHand = s.hand2 = Hand(true);
 			t2.m_tutorialHandPositionTargets = new[] { Go("HandFrom", new Vector3(-3, -2, 0)), Go("HandTo", new Vector3(3, 2, 0)) };
 		});
 		return s;
@@ -673,9 +615,7 @@ public class MiniGames15Tests : GameTest
 			GameObject game1 = Go("Game1"), game2 = Go("Game2");
 
 			// game 1: the smoker dragged through three bees; each falls asleep as the smoke reaches it
-			GameObject plane = Go("DragPlane", new Vector3(0, 0, 1), game1.transform);
-			plane.AddComponent<BoxCollider>().size = new Vector3(40, 40, 0.1f);
-			plane.layer = 9;
+			Box("DragPlane", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f), game1.transform).layer = 9;
 			s.smoker = Go("Smoker", new Vector3(-5, -3, 0), game1.transform);
 			s.smoker.layer = 10;
 			BoxCollider smokerCol = s.smoker.AddComponent<BoxCollider>();
@@ -688,7 +628,7 @@ public class MiniGames15Tests : GameTest
 			var emitters = new List<OnTriggerEnterEmitSignal>();
 			var sleeps = new List<PlayAndComplete>();
 			foreach (Vector3 at in new[] { new Vector3(-3, 0, 0), new Vector3(0, 2, 0), new Vector3(3, 0, 0) }) {
-				OnTriggerEnterEmitSignal bee = Box<OnTriggerEnterEmitSignal>("Bee", at, Vector3.one, game1.transform);
+				OnTriggerEnterEmitSignal bee = Trigger<OnTriggerEnterEmitSignal>("Bee", at, Vector3.one, game1.transform);
 				TriggerAniOnPlay sleep = bee.gameObject.AddComponent<TriggerAniOnPlay>();
 				sleep.m_target = Go("BeeModel", at, bee.transform).AddComponent<Animator>();
 				sleep.m_trigger = "Sleep";
@@ -710,7 +650,7 @@ public class MiniGames15Tests : GameTest
 			GameObject arrow = Go("Arrow", Vector3.zero, game2.transform);
 			RaycastLineDrawArrow dashes = arrow.AddComponent<RaycastLineDrawArrow>();
 			dashes.m_lineDraw = s.line;
-			dashes.m_dashes = s.dashes = Enumerable.Range(0, 4).Select(i => Hand()).ToArray();
+			dashes.m_dashes = s.dashes = Enumerable.Range(0, 4).Select(i => Hand(true)).ToArray();
 			game2.SetActive(false);
 
 			var outline = new GameObject("Outline", typeof(RectTransform));
@@ -719,8 +659,8 @@ public class MiniGames15Tests : GameTest
 			SleepyBeesGameTutorial1 t1 = Add<SleepyBeesGameTutorial1>("Tutorial1");
 			SleepyBeesGameInactiveTutorial1 i1 = Add<SleepyBeesGameInactiveTutorial1>("InactiveTutorial1");
 			t1.m_soundFx = i1.m_soundFx = _sfx;
-			t1.m_tutorialHand = Hand();
-			i1.m_tutorialHand = s.idleHand1 = Hand();
+			t1.m_tutorialHand = Hand(true);
+			i1.m_tutorialHand = s.idleHand1 = Hand(true);
 			t1.m_beeColliders = emitters.ToArray();
 			i1.m_beeColliders = emitters;
 			t1.m_smoke = i1.m_smoke = s.smoker;
@@ -732,9 +672,9 @@ public class MiniGames15Tests : GameTest
 			SleepyBeesGameTutorial2 t2 = Add<SleepyBeesGameTutorial2>("Tutorial2");
 			SleepyBeesGameInactiveTutorial2 i2 = Add<SleepyBeesGameInactiveTutorial2>("InactiveTutorial2");
 			t2.m_soundFx = i2.m_soundFx = _sfx;
-			t2.m_tutorialHand = Hand();
-			i2.m_tutorialHand = s.idleHand2 = Hand();
-			t2.m_arrow = Hand();
+			t2.m_tutorialHand = Hand(true);
+			i2.m_tutorialHand = s.idleHand2 = Hand(true);
+			t2.m_arrow = Hand(true);
 			t2.m_lineDraw = i2.m_lineDraw = s.line;
 			t2.m_pathStart = i2.m_pathStart = s.line.m_lineStart.gameObject;
 			t2.m_pathEnd = i2.m_pathEnd = s.line.m_lineEnd.gameObject;

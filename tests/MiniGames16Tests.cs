@@ -10,83 +10,9 @@ using Xunit;
 /// scene would and input given through the stand-in's device.
 public class MiniGames16Tests : GameTest
 {
-	const float Dt = 1f / 30f;
-
 	public MiniGames16Tests() { s_inside.Clear(); }
 
 	// ---- shared scene helpers ----
-
-	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = pos;
-		return go;
-	}
-
-	static T Add<T>(string name, Vector3 pos = default(Vector3), Transform parent = null) where T : Component
-	{
-		return Go(name, pos, parent).AddComponent<T>();
-	}
-
-	static SoundFXPlayer Sfx()
-	{
-		var go = Go("SoundFX");
-		go.AddComponent<AudioSource>();
-		return go.AddComponent<SoundFXPlayer>();
-	}
-
-	static Camera MainCamera()
-	{
-		var go = Go("MainCamera", new Vector3(0, 0, -10));
-		go.tag = "MainCamera";
-		Camera cam = go.AddComponent<Camera>();
-		cam.orthographic = true;
-		return cam;
-	}
-
-	static TutorialHand Hand()
-	{
-		var go = new GameObject("Hand", typeof(RectTransform));
-		TutorialHand hand = go.AddComponent<TutorialHand>();
-		hand.m_target = (RectTransform)go.transform;
-		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
-		return hand;
-	}
-
-	static InactiveSignaler Idle(GameObject go)
-	{
-		InactiveSignaler idle = go.AddComponent<InactiveSignaler>();
-		idle.m_listenForTouch = true;
-		return idle;
-	}
-
-	static void LevelSetup(RescueRewards reward, params Pup[] pups)
-	{
-		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
-		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
-	}
-
-	static void AssertLevelSetup(RescueRewards reward, params Pup[] pups)
-	{
-		Assert.Equal(new[] { reward }, GlobalSettings.activeRewards);
-		Assert.Equal(pups, GlobalSettings.activePups);
-	}
-
-	static void AssertResultsRequested()
-	{
-		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
-		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
-		Assert.Empty(Host.Exceptions);
-	}
-
-	static bool? Earned(RescueRewards r)
-	{
-		bool? v;
-		return GlobalSettings.rewardEarnedState.TryGetValue(r, out v) ? v : null;
-	}
-
-	static Vector2 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
 
 	static void Touch(Vector3 world, TouchPhase phase)
 	{
@@ -97,15 +23,14 @@ public class MiniGames16Tests : GameTest
 	/// collider comes to touch (again after it has left).
 	static void Frames(float seconds, Collider mover = null, IEnumerable<Collider> triggers = null)
 	{
-		for (int i = 0; i < Mathf.CeilToInt(seconds / Dt); i++) {
-			Host.Frame(Dt);
-			if (mover == null) continue;
+		RunFrames(seconds, () => {
+			if (mover == null) return;
 			foreach (Collider c in triggers.ToArray()) {
 				bool inside = c && c.enabled && c.gameObject.activeInHierarchy && mover.bounds.Intersects(c.bounds);
 				if (inside && !s_inside.Contains(c)) { s_inside.Add(c); Host.Send(c.gameObject, "OnTriggerEnter", mover); }
 				else if (!inside && s_inside.Remove(c) && c) Host.Send(c.gameObject, "OnTriggerExit", mover);
 			}
-		}
+		});
 	}
 	static readonly HashSet<Collider> s_inside = new HashSet<Collider>();
 
@@ -118,14 +43,6 @@ public class MiniGames16Tests : GameTest
 				Touch(Vector3.Lerp(points[p - 1], points[p], i / 5f), TouchPhase.Moved);
 				Frames(Dt, mover, triggers);
 			}
-	}
-
-	static void Release(Vector3 at)
-	{
-		Touch(at, TouchPhase.Ended);
-		Host.Frame(Dt);
-		Input.SetTouches();
-		Host.Frame(Dt);
 	}
 
 	/// A wipe plane (a 10 x 10 quad facing the camera, 100 texels a side) with a circle section at
@@ -147,11 +64,9 @@ public class MiniGames16Tests : GameTest
 
 	static Collider Ground(int layer)
 	{
-		GameObject g = Go("Ground", new Vector3(0, 0, 1));
+		GameObject g = Box("Ground", new Vector3(0, 0, 1), new Vector3(40, 40, 0.1f));
 		g.layer = layer;
-		BoxCollider box = g.AddComponent<BoxCollider>();
-		box.size = new Vector3(40, 40, 0.1f);
-		return box;
+		return g.GetComponent<Collider>();
 	}
 
 	static DelayComplete Step(string name, float seconds, Transform parent = null)
@@ -230,7 +145,7 @@ public class MiniGames16Tests : GameTest
 			GameObject toy = Go("Toy", new Vector3(-5, -3, 1), objects2.transform);
 			GameObject dolphin = Go("Dolphin", new Vector3(-6, -3, 1), objects2.transform);
 			d.dolphinAnimator = dolphin.AddComponent<Animator>();
-			AudioClip[] swim = { AudioClip.Create("Swim", 0.5f) };
+			AudioClip[] swim = { Clip("Swim") };
 			var dolphinFollow = dolphin.AddComponent<DolphinSegmentFollower>();
 			dolphinFollow.m_pathSegments = Enumerable.Range(0, 10).Select(i => Go("DSeg" + i, new Vector3(i - 5, -3, 1), objects2.transform)).ToArray();
 			dolphinFollow.m_objectToAnimate = dolphin;
@@ -263,7 +178,7 @@ public class MiniGames16Tests : GameTest
 			d.game2.m_tutorialLine = Go("TutorialLine");
 			d.game2.m_zumaAnimator = Add<Animator>("Zuma");
 			d.game2.m_dolphinAnimator = d.dolphinAnimator;
-			d.game2.m_dolphinSFX = AudioClip.Create("DolphinSqueak", 0.5f);
+			d.game2.m_dolphinSFX = Clip("DolphinSqueak");
 			// the dive animation's tagged end calls PlayOutro2
 			var callOnDive = dolphin.AddComponent<CallFunctionOnMecanimTag>();
 			callOnDive.m_targetFunctions = new UnityEngine.Events.UnityEvent();
@@ -292,7 +207,7 @@ public class MiniGames16Tests : GameTest
 			Assert.Equal(2, Host.Logs.Count(l => l.Contains("StrandedDolphinTutorial1::ShowHandGraphicSequence")));
 		}
 		Drag(SandAt);
-		Release(SandAt[2]);
+		Lift(Screen(SandAt[2]), true);
 		Assert.All(d.wipe.m_wipeSections, s => Assert.True(s.wiped));
 		Frames(2f);
 		Assert.False(d.ctl.m_game1Objects.activeSelf);
@@ -330,7 +245,7 @@ public class MiniGames16Tests : GameTest
 		Dolphin d = BuildDolphin();
 		PlayDolphinGame1(d);
 		Drag(PathPoints(d, 0, 4), d.finger, d.markers);
-		Release(d.markers[4].transform.position);
+		Lift(Screen(d.markers[4].transform.position), true);
 		Drag(PathPoints(d, 4, 9), d.finger, d.markers);
 		FinishDolphinGame2(d);
 		Assert.Null(Earned(RescueRewards.ToyingAround));
@@ -444,12 +359,12 @@ public class MiniGames16Tests : GameTest
 		// digging during the intro does nothing
 		Frames(0.5f);
 		Drag(DirtAt);
-		Release(DirtAt[0]);
+		Lift(Screen(DirtAt[0]), true);
 		Assert.DoesNotContain(d.wipe.m_wipeSections, s => s.wiped);
 		Frames(2f);
 		AssertLevelSetup(RescueRewards.MasterDigger, Pup.Rubble);
 		Drag(dig);
-		Release(dig[dig.Length - 1]);
+		Lift(Screen(dig[dig.Length - 1]), true);
 		Assert.False(d.wipe.gameObject.activeSelf);
 		Frames(1.5f);
 		Assert.True(d.tracker.activeSelf);
@@ -581,7 +496,7 @@ public class MiniGames16Tests : GameTest
 			Random.InitState(seed);
 		}
 		Drag(new[] { from, new Vector3(from.x, -3, 1), new Vector3(to.x, -3, 1), to }, p.drone, p.game1.m_piles.Select(x => x.GetComponent<Collider>()));
-		Release(to);
+		Lift(Screen(to), true);
 		Frames(2f);
 		Assert.False(pile.activeSelf);
 	}
@@ -593,7 +508,7 @@ public class MiniGames16Tests : GameTest
 		Assert.NotEqual(chick, p.game2.m_pig.activeSelf);
 		var strokes = Enumerable.Range(0, 8).Select(i => new Vector3(i % 2 == 0 ? -3 : 3, 0, 1)).ToArray();
 		Drag(strokes);
-		Release(strokes.Last());
+		Lift(Screen(strokes.Last()), true);
 		Assert.Equal(-2.6f, p.game2.m_popcornPileTrans.localPosition.y, 3);
 		Frames(3f);
 	}
@@ -749,7 +664,7 @@ public class MiniGames16Tests : GameTest
 			c.ctl.m_arrows = new[] { Hand(), Hand() };
 			c.ctl.m_inactiveTutorial1 = c.inactive1;
 			c.ctl.m_inactiveTutorial2 = in2;
-			c.ctl.m_bandageAudioClip = AudioClip.Create("Bandage", 0.5f);
+			c.ctl.m_bandageAudioClip = Clip("Bandage");
 			c.ctl.m_phoneParent = phoneParent;
 			c.ctl.m_phone = phone.transform;
 			c.ctl.m_sandwichParent = Go("SandwichParent").transform;
@@ -769,12 +684,12 @@ public class MiniGames16Tests : GameTest
 		Vector3 at = wound.transform.position;
 		Drag(peek ? new[] { XRayAt, c.phone.transform.position, at } : new[] { XRayAt, at }, c.xray, triggers);
 		Frames(1.2f, c.xray, triggers);
-		Release(at);
+		Lift(Screen(at), true);
 		Frames(1.5f);
 		int i = Array.FindIndex(c.ctl.m_game2Wounds, w => w.activeSelf);
 		Vector3 from = c.tips[i].transform.position, to = c.ends[i].transform.position;
 		Drag(new[] { from, to }, c.tips[i], new[] { c.ends[i] });
-		Release(to);
+		Lift(Screen(to), true);
 		Assert.True(Vector3.Distance(to, c.tips[i].transform.position) < 0.01f);
 		Frames(1f);
 		Assert.False(c.ctl.m_game2Wounds[i].activeSelf);

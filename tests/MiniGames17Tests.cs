@@ -10,83 +10,12 @@ using Xunit;
 /// would and input given through the stand-in's device.
 public class MiniGames17Tests : GameTest
 {
-	const float Dt = 1f / 30f;
-
 	// ---- shared scene helpers ----
-
-	static GameObject Go(string name, Vector3 pos = default(Vector3), Transform parent = null)
-	{
-		var go = new GameObject(name);
-		if (parent != null) go.transform.SetParent(parent);
-		go.transform.position = pos;
-		return go;
-	}
-
-	static T Add<T>(string name, Vector3 pos = default(Vector3)) where T : Component
-	{
-		return Go(name, pos).AddComponent<T>();
-	}
-
-	static SoundFXPlayer Sfx()
-	{
-		var go = Go("SoundFX");
-		go.AddComponent<AudioSource>();
-		return go.AddComponent<SoundFXPlayer>();
-	}
-
-	static Camera MainCamera()
-	{
-		var go = Go("MainCamera", new Vector3(0, 0, -10));
-		go.tag = "MainCamera";
-		Camera cam = go.AddComponent<Camera>();
-		cam.orthographic = true;
-		return cam;
-	}
-
-	static TutorialHand Hand()
-	{
-		var go = new GameObject("Hand", typeof(RectTransform));
-		TutorialHand hand = go.AddComponent<TutorialHand>();
-		hand.m_target = (RectTransform)go.transform;
-		hand.m_canvasGroup = go.AddComponent<CanvasGroup>();
-		return hand;
-	}
-
-	static InactiveSignaler Idle(GameObject go)
-	{
-		InactiveSignaler idle = go.AddComponent<InactiveSignaler>();
-		idle.m_listenForTouch = true;
-		return idle;
-	}
-
-	static GameObject Box(string name, Vector3 pos, Vector3 size)
-	{
-		GameObject go = Go(name, pos);
-		go.AddComponent<BoxCollider>().size = size;
-		return go;
-	}
-
-	static AudioClip Clip(string name) { return AudioClip.Create(name, 0.5f); }
-
-	static Vector2 Screen(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
 
 	static void TapAt(Vector3 world)
 	{
 		Input.Tap(Screen(world));
 		Host.Run(0.2f);
-	}
-
-	/// A one-finger drag between two screen points, then released.
-	static void DragScreen(Vector2 from, Vector2 to, int steps = 10)
-	{
-		Input.SetTouches(new Touch(0, from, TouchPhase.Began));
-		Host.Frame(Dt);
-		for (int i = 1; i <= steps; i++) {
-			Input.SetTouches(new Touch(0, Vector2.Lerp(from, to, i / (float)steps), TouchPhase.Moved));
-			Host.Frame(Dt);
-		}
-		Input.SetTouches(new Touch(0, to, TouchPhase.Ended));
-		Host.Frame(Dt);
 	}
 
 	static string Playing(GameObject go)
@@ -103,26 +32,6 @@ public class MiniGames17Tests : GameTest
 			Host.Frame(Dt);
 		}
 		return cond();
-	}
-
-	static void AssertResultsRequested()
-	{
-		Assert.Equal("ResultsScene", GlobalSettings.curSceneName);
-		Assert.Equal(new[] { "LoadingScene", "ResultsScene" }, Host.LoadedScenes.ToArray());
-		Assert.Empty(Host.Exceptions);
-	}
-
-	static void LevelSetup(RescueRewards reward, params Pup[] pups)
-	{
-		Add<SetActiveRewardsOnStart>("Rewards").m_rewards = new[] { reward };
-		Add<SetActivePupsOnStart>("Pups").m_pups = pups;
-	}
-
-	static bool? Earned(RescueRewards r)
-	{
-		bool? v;
-		GlobalSettings.rewardEarnedState.TryGetValue(r, out v);
-		return v;
 	}
 
 	// ---- Baby Bird ----
@@ -235,7 +144,7 @@ public class MiniGames17Tests : GameTest
 		Host.Run(2f);
 		// waiting idle: Marshall's hint line plays
 		Assert.True(Within(12f, () => Playing(b.game1).Contains("marshall_72_4")));
-		DragScreen(new Vector2(512, 150), new Vector2(512, 650));
+		DragTouch(new Vector2(512, 150), new Vector2(512, 650));
 		Assert.Equal(-1.05f, b.joint.transform.localPosition.z, 3);
 		foreach (string tag in new[] { "Jump", "Climb", "ClimbComplete" }) {
 			b.rocky.SetState(tag, tag, 0f);
@@ -607,7 +516,7 @@ public class MiniGames17Tests : GameTest
 		Assert.True(p.cam.GetComponent<PaddedSmoothFollower>().enabled);
 		DragGogglesTo(p, p.capn.transform.position);
 		Assert.True(p.game2Container.activeSelf);
-		DragScreen(new Vector2(100, 100), new Vector2(900, 700), 40);
+		DragTouch(new Vector2(100, 100), new Vector2(900, 700), 40);
 		Assert.Equal(2f, p.light.intensity, 3);
 		Host.Run(2f);
 		AssertResultsRequested();
@@ -742,7 +651,7 @@ public class MiniGames17Tests : GameTest
 	static void DropPiece(Pen p, int piece, Vector3 to)
 	{
 		GameObject go = p.pieces[piece];
-		DragScreen(Screen(go.transform.position), Screen(to));
+		DragTouch(Screen(go.transform.position), Screen(to));
 		for (int f = 0; f < 30; f++) {
 			Host.Frame(Dt);
 			foreach (GameObject slot in p.slots)

@@ -9,7 +9,6 @@ using Xunit;
 /// Issue 12: start-up services, device quality, idle prompts and the tutorial hand, profiles.
 public class StartupAndProfilesTests : GameTest
 {
-	const float Dt = 1f / 30f;
 
 	[Fact]
 	public void BootStartsTheServicesOnceFromTelteRexInfoAndTheTrackerSendsEnterChangeExit()
