@@ -32,7 +32,6 @@ public class LTDescr
 	public LTDescr setOnComplete(Action callback) { onComplete = callback; return this; }
 	public LTDescr setDelay(float seconds) { delay = seconds; return this; }
 	public LTDescr setUseEstimatedTime(bool useEstimatedTime) { estimatedTime = useEstimatedTime; return this; }
-	public LTDescr setUseManualTime(bool useManualTime) { manualTime = useManualTime; return this; }
 	public LTDescr setOnUpdate(Action<float> callback) { onUpdate = callback; return this; }
 	public LTDescr setLoopType(LeanTweenType type) { loopType = type; return this; }
 	public LTDescr setRepeat(int repeat) { loopCount = repeat; return this; }

@@ -8,9 +8,7 @@ namespace UnityEngine
 	public static class Application
 	{
 		public static string loadedLevelName { get; internal set; } = "";
-		public static int loadedLevel { get { return Host.SceneIndex(loadedLevelName); } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static string persistentDataPath { get { return Host.persistentDataPath; } }
 		public static string streamingAssetsPath { get { return Host.streamingAssetsPath; } }
 		public static string dataPath { get { return System.AppContext.BaseDirectory; } }

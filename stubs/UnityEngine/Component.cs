@@ -19,17 +19,10 @@ namespace UnityEngine
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-		public bool CompareTag(string t) { return tag == t; }
-
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.SendMessage(methodName, value, options);
-		}
 
 		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
@@ -101,16 +94,6 @@ namespace UnityEngine
 			foreach (Coroutine co in m_coroutines.ToArray()) if (co.m_methodName == methodName) co.Stop();
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine co in m_coroutines.ToArray()) if (co.m_root == routine) co.Stop();
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null) routine.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in m_coroutines.ToArray()) co.Stop();
@@ -120,10 +103,5 @@ namespace UnityEngine
 		{
 			Host.ScheduleInvoke(this, methodName, time);
 		}
-
-		public void CancelInvoke() { Host.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { Host.CancelInvokes(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

@@ -6,8 +6,6 @@ namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return true; } }
-
 		static void Write(string level, object message)
 		{
 			string line = level + (message == null ? "Null" : message.ToString());
@@ -18,14 +16,7 @@ namespace UnityEngine
 		public static void Log(object message, Object context = null) { Write("", message); }
 		public static void LogWarning(object message, Object context = null) { Write("Warning: ", message); }
 		public static void LogError(object message, Object context = null) { Write("Error: ", message); }
-		public static void LogException(Exception exception, Object context = null) { Host.ReportException(exception, context); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { Write("Error: ", string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { Write("Warning: ", string.Format(format, args)); }
 		public static void DrawLine(Vector3 start, Vector3 end) {}
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f, bool depthTest = true) {}
-		public static void DrawRay(Vector3 start, Vector3 dir) {}
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f, bool depthTest = true) {}
-		public static void Break() {}
 	}
 }

@@ -120,8 +120,6 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			object[] args = value == null ? new object[0] : new object[] { value };

@@ -69,8 +69,6 @@ namespace UnityEngine
 			return index >= 0 && index < s_sceneOrder.Count ? s_sceneOrder[index] : "#" + index;
 		}
 
-		internal static int SceneIndex(string name) { return s_sceneOrder.IndexOf(name); }
-
 		/// Creates objects as a scene load does: build() creates them and wires their fields, and
 		/// only then do their behaviours get Awake and OnEnable.
 		public static void Build(Action build)
@@ -287,11 +285,6 @@ namespace UnityEngine
 		internal static void ScheduleInvoke(MonoBehaviour target, string method, float delay)
 		{
 			s_invokes.Add(new Invocation { target = target, method = method, time = Time.time + delay });
-		}
-
-		internal static void CancelInvokes(MonoBehaviour target, string method)
-		{
-			s_invokes.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
 		}
 
 		static void RunInvokes()

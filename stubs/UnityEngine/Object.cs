@@ -45,11 +45,6 @@ namespace UnityEngine
 			if (Alive(obj)) Host.QueueDestroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false)
-		{
-			if (Alive(obj)) Host.DestroyNow(obj);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
@@ -65,11 +60,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.Clone(original, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, true, position, rotation);
 		}
 
 		public static Object FindObjectOfType(Type type)

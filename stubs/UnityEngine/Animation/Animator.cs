@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.Animator (Mecanim) with AnimatorStateInfo, AnimatorClipInfo,
-// AnimationClip, RuntimeAnimatorController and StateMachineBehaviour. There is no state machine
-// asset here: the Animator keeps its parameters (bools, floats, ints, triggers that stay set until
-// reset), and its current state is what Play/CrossFade or the host (SetState) last chose. The
+// AnimationClip and StateMachineBehaviour. There is no state machine
+// asset here: the Animator keeps its parameters (bools, floats, ints, triggers that stay set once
+// set), and its current state is what Play/CrossFade or the host (SetState) last chose. The
 // state's normalizedTime runs on by deltaTime * speed / length each frame. State machine
 // behaviours added with AddBehaviour hear OnStateExit of the old state and OnStateEnter of the new
 // one on each change. Host entries (not Unity API): AddBehaviour, DefineState, SetState.
@@ -10,15 +10,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
     public class AnimationClip : Object
     {
         public float length = 1f;
-        public float frameRate = 60f;
-        public bool legacy;
         public WrapMode wrapMode;
 
         public AnimationClip() {}
@@ -32,11 +28,6 @@ namespace UnityEngine
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-
-    public class RuntimeAnimatorController : Object
-    {
-        public AnimationClip[] animationClips = new AnimationClip[0];
-    }
 
     public struct AnimatorStateInfo
     {
@@ -59,14 +50,6 @@ namespace UnityEngine
         public bool IsTag(string tag) { return m_tag != null && tag == m_tag; }
 
         public float normalizedTime { get { return m_normalizedTime; } }
-        public float length { get { return m_length; } }
-        public float speed { get { return m_speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public bool loop { get { return m_loop; } }
-        public int shortNameHash { get { return Animator.StringToHash(m_name ?? ""); } }
-        public int nameHash { get { return Animator.StringToHash("Base Layer." + (m_name ?? "")); } }
-        public int fullPathHash { get { return nameHash; } }
-        public int tagHash { get { return Animator.StringToHash(m_tag ?? ""); } }
     }
 
     public struct AnimatorClipInfo
@@ -75,32 +58,12 @@ namespace UnityEngine
         internal float m_weight;
 
         public AnimationClip clip { get { return m_clip; } }
-        public float weight { get { return m_weight; } }
-    }
-
-    public struct AnimatorTransitionInfo
-    {
-        public float normalizedTime { get { return 0f; } }
-        public bool IsName(string name) { return false; }
-        public bool IsUserName(string name) { return false; }
-    }
-
-    public class AnimatorControllerParameter
-    {
-        public string name { get; internal set; }
-        public AnimatorControllerParameterType type { get; internal set; }
-        public int nameHash { get { return Animator.StringToHash(name); } }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {}
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {}
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {}
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {}
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) {}
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) {}
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) {}
     }
 
     public class Animator : Behaviour
@@ -125,16 +88,7 @@ namespace UnityEngine
             public string state; // null: every state
             public int layer;    // -1: every layer
         }
-
-        static readonly Dictionary<int, string> s_hashNames = new Dictionary<int, string>();
-
-        public RuntimeAnimatorController runtimeAnimatorController;
-        public Avatar avatar;
-        public bool applyRootMotion;
-        public AnimatorCullingMode cullingMode;
         public AnimatorUpdateMode updateMode;
-        public bool fireEvents = true;
-        public bool logWarnings = true;
 
         float m_speed = 1f;
         readonly Dictionary<string, object> m_params = new Dictionary<string, object>();
@@ -143,49 +97,6 @@ namespace UnityEngine
         readonly List<Attached> m_behaviours = new List<Attached>();
 
         public float speed { get { return m_speed; } set { m_speed = value; } }
-        public bool isInitialized { get { return true; } }
-        public bool hasRootMotion { get { return false; } }
-        public bool isHuman { get { return false; } }
-        public int layerCount { get { return m_layers.Count; } }
-
-        public AnimatorControllerParameter[] parameters
-        {
-            get
-            {
-                var list = new List<AnimatorControllerParameter>();
-                foreach (var p in m_params)
-                {
-                    AnimatorControllerParameterType type = p.Value is bool ? AnimatorControllerParameterType.Bool
-                        : p.Value is int ? AnimatorControllerParameterType.Int
-                        : p.Value is float ? AnimatorControllerParameterType.Float : AnimatorControllerParameterType.Trigger;
-                    list.Add(new AnimatorControllerParameter { name = p.Key, type = type });
-                }
-                return list.ToArray();
-            }
-        }
-
-        public int parameterCount { get { return m_params.Count; } }
-
-        // ---- parameters ----
-
-        /// <summary>A stable hash of the name; the Animator's int overloads accept it.</summary>
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                uint h = 2166136261;
-                foreach (char c in name ?? "") { h ^= c; h *= 16777619; }
-                int id = (int)h;
-                s_hashNames[id] = name;
-                return id;
-            }
-        }
-
-        static string Name(int id)
-        {
-            string n;
-            return s_hashNames.TryGetValue(id, out n) ? n : "#" + id;
-        }
 
         T Get<T>(string name, T fallback)
         {
@@ -199,7 +110,6 @@ namespace UnityEngine
             if (GetBool(name) != value) Debug.Log("Animator: " + this.name + " " + name + " = " + value);
             m_params[name] = value;
         }
-        public void SetBool(int id, bool value) { SetBool(Name(id), value); }
         public bool GetBool(string name)
         {
             object v;
@@ -210,27 +120,17 @@ namespace UnityEngine
             }
             return false;
         }
-        public bool GetBool(int id) { return GetBool(Name(id)); }
 
         public void SetFloat(string name, float value) { m_params[name] = value; }
-        public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-        public void SetFloat(int id, float value) { SetFloat(Name(id), value); }
-        public void SetFloat(int id, float value, float dampTime, float deltaTime) { SetFloat(Name(id), value); }
         public float GetFloat(string name) { return Get(name, 0f); }
-        public float GetFloat(int id) { return GetFloat(Name(id)); }
 
         public void SetInteger(string name, int value) { m_params[name] = value; }
-        public void SetInteger(int id, int value) { SetInteger(Name(id), value); }
         public int GetInteger(string name) { return Get(name, 0); }
-        public int GetInteger(int id) { return GetInteger(Name(id)); }
 
         class Trigger { public bool set; }
 
         /// <summary>Sets the trigger; with no transitions here to use it up, it stays set until ResetTrigger.</summary>
         public void SetTrigger(string name) { m_params[name] = new Trigger { set = true }; }
-        public void SetTrigger(int id) { SetTrigger(Name(id)); }
-        public void ResetTrigger(string name) { m_params[name] = new Trigger { set = false }; }
-        public void ResetTrigger(int id) { ResetTrigger(Name(id)); }
 
         /// <summary>Host entry, not Unity API: whether the trigger is set (and so not yet used up).</summary>
         public bool IsTriggerSet(string name)
@@ -238,9 +138,6 @@ namespace UnityEngine
             object v;
             return m_params.TryGetValue(name, out v) && v is Trigger && ((Trigger)v).set;
         }
-
-        /// <summary>Host entry, not Unity API: whether the parameter was ever set.</summary>
-        public bool HasParameter(string name) { return m_params.ContainsKey(name); }
 
         // ---- layers ----
 
@@ -250,11 +147,6 @@ namespace UnityEngine
             while (m_layers.Count <= index) m_layers.Add(new Layer());
             return m_layers[index];
         }
-
-        public float GetLayerWeight(int layerIndex) { return LayerAt(layerIndex).weight; }
-        public void SetLayerWeight(int layerIndex, float weight) { LayerAt(layerIndex).weight = weight; }
-        public string GetLayerName(int layerIndex) { return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex; }
-        public int GetLayerIndex(string layerName) { return layerName == "Base Layer" ? 0 : -1; }
 
         // ---- states ----
 
@@ -281,9 +173,6 @@ namespace UnityEngine
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(LayerAt(layerIndex)); }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return default(AnimatorStateInfo); }
-        public AnimatorTransitionInfo GetAnimatorTransitionInfo(int layerIndex) { return default(AnimatorTransitionInfo); }
-        public bool IsInTransition(int layerIndex) { return false; }
 
         /// <summary>The current state's clip: a clip named like the state, of the state's length.</summary>
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
@@ -293,47 +182,15 @@ namespace UnityEngine
             return new[] { new AnimatorClipInfo { m_clip = new AnimationClip(l.state, Def(l.state).length), m_weight = 1f } };
         }
 
-        public AnimatorClipInfo[] GetNextAnimatorClipInfo(int layerIndex) { return new AnimatorClipInfo[0]; }
-
-        public bool HasState(int layerIndex, int stateID)
-        {
-            string n = Name(stateID);
-            return m_states.ContainsKey(n) || n.EndsWith("." + LayerAt(layerIndex).state);
-        }
-
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             ChangeState(StateName(stateName), layer < 0 ? 0 : layer, normalizedTime);
-        }
-
-        public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(Name(stateNameHash), layer, normalizedTime);
         }
 
         /// <summary>Changes state at once (there is no blending here).</summary>
         public void CrossFade(string stateName, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
         {
             Play(stateName, layer, normalizedTime);
-        }
-
-        public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = float.NegativeInfinity)
-        {
-            Play(Name(stateNameHash), layer, normalizedTime);
-        }
-
-        public void CrossFadeInFixedTime(string stateName, float transitionDuration, int layer = -1, float fixedTime = 0f)
-        {
-            Play(stateName, layer, 0f);
-            Layer l = LayerAt(layer);
-            float len = Def(l.state).length;
-            l.normalizedTime = len > 0f ? fixedTime / len : 0f;
-        }
-
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = float.NegativeInfinity)
-        {
-            if (float.IsNegativeInfinity(fixedTime)) { Play(stateName, layer); return; }
-            CrossFadeInFixedTime(stateName, 0f, layer, fixedTime);
         }
 
         static string StateName(string path)
@@ -378,23 +235,7 @@ namespace UnityEngine
                 }
             }
         }
-
-        public T GetBehaviour<T>() where T : StateMachineBehaviour
-        {
-            foreach (Attached a in m_behaviours) if (a.behaviour is T) return (T)a.behaviour;
-            return null;
-        }
-
-        public T[] GetBehaviours<T>() where T : StateMachineBehaviour
-        {
-            var list = new List<T>();
-            foreach (Attached a in m_behaviours) if (a.behaviour is T) list.Add((T)a.behaviour);
-            return list.ToArray();
-        }
-
-        public void Rebind() {}
         public void Update(float deltaTime) { Advance(deltaTime); }
-        public void StopPlayback() {}
 
         // ---- host entries ----
 
@@ -444,38 +285,18 @@ namespace UnityEngine
         }
     }
 
-    public class Avatar : Object
-    {
-        public bool isValid { get { return true; } }
-        public bool isHuman { get { return false; } }
-    }
-
     /// <summary>Stands in for the legacy UnityEngine.Animation component: named clips, one playing
     /// at a time until its length has passed (or forever when it loops).</summary>
     public class Animation : Behaviour, System.Collections.IEnumerable
     {
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
-        public bool animatePhysics;
 
         readonly Dictionary<string, AnimationClip> m_clips = new Dictionary<string, AnimationClip>();
         AnimationClip m_playing;
         float m_time;
 
         public bool isPlaying { get { return m_playing != null; } }
-
-        public bool IsPlaying(string name) { return m_playing != null && m_playing.name == name; }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            if (clip == null) return;
-            m_clips[newName] = clip;
-        }
-
-        public void RemoveClip(string clipName) { m_clips.Remove(clipName); }
-
-        public int GetClipCount() { return m_clips.Count; }
 
         AnimationClip Find(string name)
         {
@@ -496,18 +317,7 @@ namespace UnityEngine
             return true;
         }
 
-        public bool Play(PlayMode mode) { return Play(); }
-        public bool Play(string animation, PlayMode mode) { return Play(animation); }
-
-        public void CrossFade(string animation, float fadeLength = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(animation); }
-
         public void Stop() { m_playing = null; m_time = 0f; }
-
-        public void Stop(string name) { if (IsPlaying(name)) Stop(); }
-
-        public void Rewind() { m_time = 0f; }
-
-        public void Sample() {}
 
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
         {
@@ -523,6 +333,4 @@ namespace UnityEngine
             if (!loops && m_time >= m_playing.length) Stop();
         }
     }
-
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 }

@@ -1,17 +1,15 @@
 // Stands in for UnityEngine.AudioSource and AudioListener. Nothing is heard, but a source keeps
 // Unity's play state: after Play it is playing until its clip's length has passed (divided by
 // pitch; a looping clip plays on), PlayDelayed waits first, PlayOneShot sounds keep isPlaying true
-// until they end, Pause/UnPause hold and resume. Audio runs on real (unscaled) time, as in Unity.
+// until they end. Audio runs on real (unscaled) time, as in Unity.
 // While AudioListener.pause is set, sources that do not ignoreListenerPause stand still.
 // A source that is disabled or on an inactive GameObject is not playing and stops, as in Unity.
-// playOnAwake is a setting only: whoever builds a scene plays the sources that should play.
+// Whoever builds a scene plays the sources that should play.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-
     public class AudioListener : Behaviour
     {
         static float s_volume = 1f;
@@ -31,22 +29,9 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public bool mute;
-        public bool playOnAwake = true;
         public bool ignoreListenerPause;
         public bool ignoreListenerVolume;
-        public bool bypassEffects;
-        public bool bypassListenerEffects;
-        public bool bypassReverbZones;
-        public bool spatialize;
-        public int priority = 128;
         public float panStereo;
-        public float spatialBlend;
-        public float reverbZoneMix = 1f;
-        public float dopplerLevel = 1f;
-        public float spread;
-        public float minDistance = 1f;
-        public float maxDistance = 500f;
-        public AudioRolloffMode rolloffMode;
 
         float m_volume = 1f;
         float m_pitch = 1f;
@@ -72,19 +57,6 @@ namespace UnityEngine
         /// <summary>True from Play (or PlayDelayed) until the clip ends, and while one-shots sound.</summary>
         public bool isPlaying { get { return isActiveAndEnabled && ((m_playing && !m_paused) || m_oneShots.Count > 0); } }
 
-        /// <summary>Playback position in seconds.</summary>
-        public float time
-        {
-            get { return m_time; }
-            set { m_time = clip != null ? Mathf.Clamp(value, 0f, clip.length) : 0f; }
-        }
-
-        public int timeSamples
-        {
-            get { return clip != null ? (int)(m_time * clip.frequency) : 0; }
-            set { time = clip != null ? value / (float)clip.frequency : 0f; }
-        }
-
         bool CanPlay()
         {
             if (isActiveAndEnabled) { m_lastFrame = Time.frameCount; return true; }
@@ -102,20 +74,11 @@ namespace UnityEngine
             m_delay = 0f;
         }
 
-        /// <summary>Delay in samples of 44.1 kHz, as Unity's Play(ulong) takes it.</summary>
-        public void Play(ulong delay)
-        {
-            Play();
-            m_delay = delay / 44100f;
-        }
-
         public void PlayDelayed(float delay)
         {
             Play();
             m_delay = Math.Max(0f, delay);
         }
-
-        public void PlayScheduled(double time) { PlayDelayed((float)(time - AudioSettings.dspTime)); }
 
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
 
@@ -139,20 +102,6 @@ namespace UnityEngine
         public void Pause()
         {
             if (m_playing) m_paused = true;
-        }
-
-        public void UnPause() { m_paused = false; }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume = 1f)
-        {
-            if (clip == null) return;
-            var go = new GameObject("One shot audio");
-            go.transform.position = position;
-            AudioSource source = go.AddComponent<AudioSource>();
-            source.clip = clip;
-            source.volume = volume;
-            source.Play();
-            Object.Destroy(go, clip.length);
         }
 
         internal override void EngineUpdate()
@@ -188,11 +137,5 @@ namespace UnityEngine
                 else { m_playing = false; m_time = 0f; }
             }
         }
-    }
-
-    public static class AudioSettings
-    {
-        public static double dspTime { get { return Time.unscaledTime; } }
-        public static int outputSampleRate { get; set; } = 44100;
     }
 }

@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.TouchScreenKeyboard and UnityEngine.iOS: the on-screen keyboard (the
-// host can type into it and close it) and the iOS device generations (Unity's values: inspector
+// Stands in for UnityEngine.TouchScreenKeyboard and UnityEngine.iOS: the on-screen keyboard (it
+// keeps its text; nothing is typed) and the iOS device generations (Unity's values: inspector
 // arrays store them as numbers).
 namespace UnityEngine
 {
@@ -14,17 +14,9 @@ namespace UnityEngine
         static TouchScreenKeyboard s_current;
 
         public static bool hideInput { get; set; }
-        public static bool isSupported { get { return true; } }
-        public static bool visible { get { return s_current != null && s_current.active; } }
-        public static Rect area { get { return new Rect(0f, 0f, 0f, 0f); } }
-
-        /// <summary>Host entry, not Unity API: the keyboard opened last (null if none).</summary>
-        public static TouchScreenKeyboard current { get { return s_current; } }
 
         public string text { get; set; }
         public bool active { get; set; }
-        public bool done { get; private set; }
-        public bool wasCanceled { get; private set; }
         public TouchScreenKeyboardType type { get; private set; }
 
         TouchScreenKeyboard(string text, TouchScreenKeyboardType type)
@@ -39,14 +31,6 @@ namespace UnityEngine
         {
             s_current = new TouchScreenKeyboard(text, keyboardType);
             return s_current;
-        }
-
-        /// <summary>Host entry, not Unity API: the user finished typing (or cancelled).</summary>
-        public void Close(bool canceled = false)
-        {
-            active = false;
-            done = true;
-            wasCanceled = canceled;
         }
     }
 }
@@ -87,14 +71,5 @@ namespace UnityEngine.iOS
         iPhoneUnknown = 10001,
         iPadUnknown = 10002,
         iPodTouchUnknown = 10003,
-    }
-
-    public static class Device
-    {
-        /// <summary>Setter: host entry, not Unity API.</summary>
-        public static DeviceGeneration generation { get; set; } = DeviceGeneration.Unknown;
-        public static string systemVersion { get; set; } = "8.0";
-        public static string vendorIdentifier { get { return SystemInfo.deviceUniqueIdentifier; } }
-        public static void SetNoBackupFlag(string path) {}
     }
 }

@@ -8,11 +8,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) {}
-    }
-
     public static class PlayerPrefs
     {
         class Store
@@ -73,53 +68,10 @@ namespace UnityEngine
 
         public static string GetString(string key) { return GetString(key, ""); }
 
-        public static void SetInt(string key, int value)
-        {
-            Remove(key);
-            Data.ints[key] = value;
-            Save();
-        }
-
-        public static int GetInt(string key, int defaultValue)
-        {
-            int v;
-            return Data.ints.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static int GetInt(string key) { return GetInt(key, 0); }
-
-        public static void SetFloat(string key, float value)
-        {
-            Remove(key);
-            Data.floats[key] = value;
-            Save();
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            float v;
-            return Data.floats.TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
         public static bool HasKey(string key)
         {
             Store d = Data;
             return d.strings.ContainsKey(key) || d.ints.ContainsKey(key) || d.floats.ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            Remove(key);
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            s_store = new Store();
-            s_loadedFrom = FilePath;
-            Save();
         }
 
         public static void Save()

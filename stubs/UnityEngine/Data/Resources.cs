@@ -90,33 +90,12 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T one = Load<T>(path);
-            return one != null ? new[] { one } : new T[0];
-        }
-
-        public static ResourceRequest LoadAsync<T>(string path) where T : Object
-        {
-            return new ResourceRequest(Load<T>(path));
-        }
-
-        public static ResourceRequest LoadAsync(string path, Type type)
-        {
-            return new ResourceRequest(Load(path, type));
-        }
-
         /// <summary>Forgets a loaded asset: the next Load of its path makes a new one.</summary>
         public static void UnloadAsset(Object assetToUnload)
         {
             if (ReferenceEquals(assetToUnload, null)) return;
             foreach (var pair in new List<KeyValuePair<string, AudioClip>>(s_clips))
                 if (ReferenceEquals(pair.Value, assetToUnload)) s_clips.Remove(pair.Key);
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            return new AsyncOperation { isDone = true, progress = 1f };
         }
 
         // ---- data files ----
@@ -182,19 +161,5 @@ namespace UnityEngine
                 return value.ValueKind == JsonValueKind.String ? Load(value.GetString(), type) : null;
             return JsonSerializer.Deserialize(value.GetRawText(), type, s_json);
         }
-    }
-
-    public class ResourceRequest : AsyncOperation
-    {
-        readonly Object m_asset;
-
-        internal ResourceRequest(Object asset)
-        {
-            m_asset = asset;
-            isDone = true;
-            progress = 1f;
-        }
-
-        public Object asset { get { return m_asset; } }
     }
 }

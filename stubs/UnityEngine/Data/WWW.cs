@@ -24,24 +24,13 @@ namespace UnityEngine
 
         public WWW(string url) : this(url, null, null) {}
 
-        public WWW(string url, byte[] postData) : this(url, postData, null) {}
-
-        public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, null) {}
-
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             m_url = url;
             Start(postData, headers);
         }
-
-        public string url { get { return m_url; } }
-        public bool isDone { get { return m_done; } }
-        public float progress { get { return m_done ? 1f : 0f; } }
-        public float uploadProgress { get { return m_done ? 1f : 0f; } }
-        public int bytesDownloaded { get { return m_done ? m_bytes.Length : 0; } }
         public string error { get { return m_done ? m_error : null; } }
         public byte[] bytes { get { return m_done ? m_bytes : new byte[0]; } }
-        public Dictionary<string, string> responseHeaders { get { return m_done ? m_headers : new Dictionary<string, string>(); } }
 
         public string text
         {
@@ -56,9 +45,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return !m_done; } }
 
         public void Dispose() {}
-
-        public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
-        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s ?? ""); }
 
         void Start(byte[] postData, Dictionary<string, string> headers)
         {
@@ -133,33 +119,6 @@ namespace UnityEngine
             m_bytes = body ?? new byte[0];
             m_error = err;
             m_done = true;
-        }
-    }
-
-    public class WWWForm
-    {
-        readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
-
-        public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-        public Dictionary<string, string> headers
-        {
-            get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; }
-        }
-
-        public byte[] data
-        {
-            get
-            {
-                var sb = new StringBuilder();
-                foreach (var f in m_fields)
-                {
-                    if (sb.Length > 0) sb.Append('&');
-                    sb.Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(f.Value ?? ""));
-                }
-                return Encoding.UTF8.GetBytes(sb.ToString());
-            }
         }
     }
 }

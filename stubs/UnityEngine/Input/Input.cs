@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.Input: the device state that the host sets (mouse, keys, touches,
-// accelerometer, orientation). Presses are seen by GetKeyDown / GetMouseButtonDown /
-// GetButtonDown only during the frame after they happen. As on a phone, touches also drive the
+// accelerometer, orientation). Presses are seen by GetKeyDown / GetButtonDown only during the frame after they happen. As on a phone, touches also drive the
 // mouse (simulateMouseWithTouches): the first touch moves mousePosition and holds button 0.
 // On a press of mouse button 0 the frame raycasts from Camera.main through the mouse position and
 // sends OnMouseDown to the GameObject of the collider hit (a 3D one first, else a 2D one); on release OnMouseUp goes to the same
@@ -34,16 +33,12 @@ namespace UnityEngine
         static bool s_mouseByTouch;
 
         public static bool simulateMouseWithTouches { get; set; } = true;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported { get { return true; } }
-        public static bool mousePresent { get { return true; } }
 
         public static Vector3 mousePosition { get { return s_mousePosition; } }
         public static Vector3 acceleration { get { return s_acceleration; } }
         public static DeviceOrientation deviceOrientation { get { return s_orientation; } }
 
         public static int touchCount { get { return s_touches.Length; } }
-        public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } }
 
         public static Touch GetTouch(int index)
         {
@@ -51,16 +46,8 @@ namespace UnityEngine
             return s_touches[index];
         }
 
-        public static bool anyKey { get { return s_held.Count > 0 || s_touches.Length > 0; } }
-        public static bool anyKeyDown { get { return s_frameDown.Count > 0; } }
-
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_frameDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return s_frameUp.Contains(key); }
-
-        public static bool GetMouseButton(int button) { return GetKey(MouseKey(button)); }
-        public static bool GetMouseButtonDown(int button) { return GetKeyDown(MouseKey(button)); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(MouseKey(button)); }
 
         public static bool GetButton(string buttonName)
         {
@@ -74,44 +61,6 @@ namespace UnityEngine
             if (buttonName == "Fire1" && AnyTouchIn(TouchPhase.Began)) return true;
             foreach (KeyCode k in ButtonKeys(buttonName)) if (GetKeyDown(k)) return true;
             return false;
-        }
-
-        public static bool GetButtonUp(string buttonName)
-        {
-            if (buttonName == "Fire1" && (AnyTouchIn(TouchPhase.Ended) || AnyTouchIn(TouchPhase.Canceled))) return true;
-            foreach (KeyCode k in ButtonKeys(buttonName)) if (GetKeyUp(k)) return true;
-            return false;
-        }
-
-        public static float GetAxisRaw(string axisName)
-        {
-            switch (axisName)
-            {
-                case "Horizontal":
-                    return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1f : 0f) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1f : 0f);
-                case "Vertical":
-                    return (GetKey(KeyCode.UpArrow) || GetKey(KeyCode.W) ? 1f : 0f) - (GetKey(KeyCode.DownArrow) || GetKey(KeyCode.S) ? 1f : 0f);
-                case "Mouse X": return s_mouseDelta.x * 0.1f;
-                case "Mouse Y": return s_mouseDelta.y * 0.1f;
-                case "Mouse ScrollWheel": return 0f;
-            }
-            foreach (KeyCode k in ButtonKeys(axisName)) if (GetKey(k)) return 1f;
-            return 0f;
-        }
-
-        public static float GetAxis(string axisName) { return GetAxisRaw(axisName); }
-
-        public static void ResetInputAxes()
-        {
-            s_frameDown.Clear();
-            s_frameUp.Clear();
-            s_held.Clear();
-        }
-
-        static KeyCode MouseKey(int button)
-        {
-            if (button < 0 || button > 6) throw new ArgumentException("Invalid mouse button index.");
-            return KeyCode.Mouse0 + button;
         }
 
         static KeyCode[] ButtonKeys(string name)
@@ -142,21 +91,6 @@ namespace UnityEngine
             foreach (Touch t in s_touches) if (t.phase == phase) return true;
             return false;
         }
-
-        // ---- host entries (not Unity API) ----
-
-        /// <summary>Host entry, not Unity API: moves the mouse and holds or releases its left button.</summary>
-        public static void SetMouse(Vector3 position, bool down)
-        {
-            s_mousePosition = position;
-            SetKey(KeyCode.Mouse0, down);
-        }
-
-        /// <summary>Host entry, not Unity API: moves the mouse.</summary>
-        public static void SetMousePosition(Vector3 position) { s_mousePosition = position; }
-
-        /// <summary>Host entry, not Unity API: holds or releases a mouse button (0 left, 1 right, 2 middle).</summary>
-        public static void SetMouseButton(int button, bool down) { SetKey(MouseKey(button), down); }
 
         /// <summary>Host entry, not Unity API: a left click at a screen position: pressed in the next
         /// frame, released in the frame after it.</summary>
@@ -205,9 +139,6 @@ namespace UnityEngine
         /// <summary>Host entry, not Unity API: the accelerometer reading (in g; a phone lying flat
         /// face up reads (0, 0, -1)). Zero until set, as in the editor.</summary>
         public static void SetAcceleration(Vector3 acceleration) { s_acceleration = acceleration; }
-
-        /// <summary>Host entry, not Unity API: the device orientation.</summary>
-        public static void SetDeviceOrientation(DeviceOrientation orientation) { s_orientation = orientation; }
 
         /// <summary>Host entry, not Unity API: releases everything and clears all device state.</summary>
         public static void ResetDevice()

@@ -1,4 +1,4 @@
-// Stands in for UnityEngine.KeyCode (Unity's values), DeviceOrientation and ScreenOrientation.
+// Stands in for UnityEngine.KeyCode (Unity's values) and DeviceOrientation.
 namespace UnityEngine
 {
     public enum KeyCode
@@ -103,16 +103,5 @@ namespace UnityEngine
         LandscapeRight = 4,
         FaceUp = 5,
         FaceDown = 6,
-    }
-
-    public enum ScreenOrientation
-    {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5,
-        Landscape = 3,
     }
 }

@@ -33,24 +33,6 @@ namespace UnityEngine
 
         public GradientMode mode = GradientMode.Blend;
 
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_colorKeys.Clone(); }
-            set { m_colorKeys = Sorted(value, k => k.time); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_alphaKeys.Clone(); }
-            set { m_alphaKeys = Sorted(value, k => k.time); }
-        }
-
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         public Color Evaluate(float time)
         {
             Color c = EvaluateKeys(m_colorKeys, time, k => k.time, k => k.color, Color.white);
@@ -75,13 +57,6 @@ namespace UnityEngine
                 }
             }
             return colorOf(keys[keys.Length - 1]);
-        }
-
-        static T[] Sorted<T>(T[] keys, Func<T, float> timeOf)
-        {
-            T[] copy = keys == null ? new T[0] : (T[])keys.Clone();
-            Array.Sort(copy, (p, q) => timeOf(p).CompareTo(timeOf(q)));
-            return copy;
         }
     }
 }

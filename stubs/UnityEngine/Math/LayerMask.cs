@@ -1,8 +1,7 @@
 // Stands in for UnityEngine.LayerMask: a 32-bit layer mask (serialized as m_Mask), with the
 // project's layer names. Unity's built-in names are preset; the project's own layer names are
-// not in src (they live in the editor's settings), so every other layer is called "Layer N"
-// until the host names it with SetLayerName (a host entry). That keeps
-// GetMask(LayerToName(layer)) working for any layer, as it does in the game.
+// not in src (they live in the editor's settings), so every other layer is called "Layer N".
+// That keeps GetMask(LayerToName(layer)) working for any layer, as it does in the game.
 using System;
 using System.Collections.Generic;
 
@@ -59,13 +58,6 @@ namespace UnityEngine
                 if (layer != -1) mask |= 1 << layer;
             }
             return mask;
-        }
-
-        /// <summary>Host entry, not Unity API: names a user layer (Unity's Tags and Layers settings).</summary>
-        public static void SetLayerName(int layer, string name)
-        {
-            if (layer < 0 || layer > 31) throw new ArgumentOutOfRangeException("layer");
-            s_names[layer] = name;
         }
     }
 }

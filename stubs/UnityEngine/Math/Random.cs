@@ -9,13 +9,6 @@ namespace UnityEngine
         static System.Random s_rng = new System.Random();
         static int s_seed;
 
-        /// <summary>Reseeds the generator (Unity 5's settable seed).</summary>
-        public static int seed
-        {
-            get { return s_seed; }
-            set { InitState(value); }
-        }
-
         public static void InitState(int seed)
         {
             s_seed = seed;
@@ -44,40 +37,6 @@ namespace UnityEngine
                     if (v.sqrMagnitude <= 1f) return v;
                 }
             }
-        }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 v = insideUnitSphere;
-                    if (v.sqrMagnitude > 1E-06f) return v.normalized;
-                }
-            }
-        }
-
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-                    if (v.sqrMagnitude <= 1f) return v;
-                }
-            }
-        }
-
-        public static Quaternion rotation
-        {
-            get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
-        }
-
-        public static Color ColorHSV()
-        {
-            return new Color(value, value, value, 1f);
         }
     }
 }

@@ -1,34 +1,15 @@
 // Stands in for UnityEngine.Collider and its 3D shapes. A collider is a shape on its GameObject's
-// Transform (position, rotation, scale); bounds is the world box around it. Raycasts hit boxes,
-// capsules and meshes by their world bounds and spheres exactly; like Unity, a ray that starts
-// inside a collider does not hit it. A MeshCollider without a mesh (the art is missing) is a unit
-// cube, like Unity's default cube.
+// Transform (position, rotation, scale); bounds is the world box around it. Raycasts hit boxes
+// by their world bounds and spheres exactly; like Unity, a ray that starts inside a collider does
+// not hit it.
 using System;
 
 namespace UnityEngine
 {
-    public class PhysicMaterial : Object
-    {
-        public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
-        public float bounciness;
-
-        public PhysicMaterial() {}
-        public PhysicMaterial(string name) { this.name = name; }
-    }
-
     public class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
-        public float contactOffset = 0.01f;
-        public PhysicMaterial sharedMaterial;
-
-        public PhysicMaterial material
-        {
-            get { return sharedMaterial; }
-            set { sharedMaterial = value; }
-        }
 
         public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 
@@ -57,10 +38,6 @@ namespace UnityEngine
                 return b;
             }
         }
-
-        public Vector3 ClosestPointOnBounds(Vector3 position) { return bounds.ClosestPoint(position); }
-
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
@@ -144,81 +121,4 @@ namespace UnityEngine
             return true;
         }
     }
-
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-        /// <summary>The axis of the capsule: 0 = x, 1 = y, 2 = z.</summary>
-        public int direction = 1;
-
-        internal override void LocalBox(out Vector3 c, out Vector3 s)
-        {
-            c = center;
-            s = Vector3.one * (radius * 2f);
-            int axis = Mathf.Clamp(direction, 0, 2);
-            s[axis] = Math.Max(height, radius * 2f);
-        }
-    }
-
-    public class MeshCollider : Collider
-    {
-        public Mesh sharedMesh;
-        public bool convex;
-        public bool smoothSphereCollisions;
-
-        internal override void LocalBox(out Vector3 c, out Vector3 s)
-        {
-            Mesh mesh = sharedMesh;
-            if (mesh == null)
-            {
-                MeshFilter filter = GetComponent<MeshFilter>();
-                if (filter != null) mesh = filter.sharedMesh;
-            }
-            if (mesh != null && mesh.bounds.size != Vector3.zero)
-            {
-                c = mesh.bounds.center;
-                s = mesh.bounds.size;
-            }
-            else
-            {
-                c = Vector3.zero;
-                s = Vector3.one;
-            }
-        }
-    }
-
-    public class CharacterController : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-        public float height = 2f;
-        public float slopeLimit = 45f;
-        public float stepOffset = 0.3f;
-        public Vector3 velocity { get; private set; }
-        public bool isGrounded { get; private set; }
-
-        internal override void LocalBox(out Vector3 c, out Vector3 s)
-        {
-            c = center;
-            s = new Vector3(radius * 2f, Math.Max(height, radius * 2f), radius * 2f);
-        }
-
-        public CollisionFlags Move(Vector3 motion)
-        {
-            transform.position += motion;
-            velocity = Time.deltaTime > 0f ? motion / Time.deltaTime : Vector3.zero;
-            return CollisionFlags.None;
-        }
-
-        public bool SimpleMove(Vector3 speed)
-        {
-            Move(speed * Time.deltaTime);
-            return isGrounded;
-        }
-    }
-
-    [Flags]
-    public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 }

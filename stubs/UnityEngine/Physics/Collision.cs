@@ -5,19 +5,10 @@ namespace UnityEngine
 {
     public struct ContactPoint
     {
-        public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
-        public float separation { get; set; }
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point { get; set; }
-        public Vector2 normal { get; set; }
-        public Collider2D collider { get; set; }
-        public Collider2D otherCollider { get; set; }
     }
 
     public class Collision
@@ -36,7 +27,6 @@ namespace UnityEngine
         public Collider collider { get; set; }
         public Vector3 relativeVelocity { get; set; }
         public ContactPoint[] contacts { get; set; }
-        public Vector3 impulse { get; set; }
         public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
         public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
@@ -58,9 +48,5 @@ namespace UnityEngine
         public Collider2D collider { get; set; }
         public Vector2 relativeVelocity { get; set; }
         public ContactPoint2D[] contacts { get; set; }
-        public bool enabled { get { return true; } }
-        public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-        public Transform transform { get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; } }
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
 }

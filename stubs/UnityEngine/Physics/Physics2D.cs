@@ -18,20 +18,9 @@ namespace UnityEngine
         FreezeAll = 7,
     }
 
-    public class PhysicsMaterial2D : Object
-    {
-        public float friction = 0.4f;
-        public float bounciness;
-    }
-
     public class Collider2D : Behaviour
     {
-        public bool isTrigger;
-        public bool usedByEffector;
         public Vector2 offset;
-        public PhysicsMaterial2D sharedMaterial;
-
-        public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 
         internal virtual Vector2 LocalSize { get { return Vector2.zero; } }
 
@@ -65,28 +54,6 @@ namespace UnityEngine
         internal override Vector2 LocalSize { get { return size; } }
     }
 
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override Vector2 LocalSize { get { return Vector2.one * (radius * 2f); } }
-    }
-
-    public class PolygonCollider2D : Collider2D
-    {
-        public Vector2[] points = new Vector2[0];
-
-        internal override Vector2 LocalSize
-        {
-            get
-            {
-                if (points == null || points.Length == 0) return Vector2.one;
-                Vector2 min = points[0], max = points[0];
-                foreach (Vector2 p in points) { min = Vector2.Min(min, p); max = Vector2.Max(max, p); }
-                return max - min;
-            }
-        }
-    }
-
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -94,7 +61,6 @@ namespace UnityEngine
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
-        public float gravityScale = 1f;
         public bool isKinematic;
         public bool simulated = true;
         public RigidbodyConstraints2D constraints;
@@ -135,34 +101,12 @@ namespace UnityEngine
             set { Vector3 e = transform.eulerAngles; transform.eulerAngles = new Vector3(e.x, e.y, value); }
         }
 
-        public void MovePosition(Vector2 position) { m_movePosition = position; m_hasMove = true; }
-        public void MoveRotation(float angle) { m_moveRotation = angle; m_hasRotate = true; }
-
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             float m = mass > 0f ? mass : 1f;
             m_velocityChange += mode == ForceMode2D.Force ? force / m * Time.fixedDeltaTime : force / m;
             m_sleeping = false;
         }
-
-        public void AddRelativeForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-        {
-            AddForce(transform.TransformDirection(force), mode);
-        }
-
-        public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force) { AddForce(force, mode); }
-
-        public void AddTorque(float torque, ForceMode2D mode = ForceMode2D.Force)
-        {
-            float m = mass > 0f ? mass : 1f;
-            m_angularChange += (mode == ForceMode2D.Force ? torque / m * Time.fixedDeltaTime : torque / m) * Mathf.Rad2Deg;
-            m_sleeping = false;
-        }
-
-        public void Sleep() { m_sleeping = true; velocity = Vector2.zero; angularVelocity = 0f; }
-        public void WakeUp() { m_sleeping = false; }
-        public bool IsSleeping() { return m_sleeping; }
-        public bool IsAwake() { return !m_sleeping; }
 
         internal override void EngineFixedUpdate()
         {
@@ -189,53 +133,17 @@ namespace UnityEngine
         }
     }
 
-    public struct JointAngleLimits2D
-    {
-        public float min { get; set; }
-        public float max { get; set; }
-    }
-
-    public struct JointMotor2D
-    {
-        public float motorSpeed { get; set; }
-        public float maxMotorTorque { get; set; }
-    }
-
     public class Joint2D : Behaviour
     {
         public Rigidbody2D connectedBody;
-        public bool enableCollision;
-        public float breakForce = Mathf.Infinity;
-        public float breakTorque = Mathf.Infinity;
     }
 
     public class AnchoredJoint2D : Joint2D
     {
-        public Vector2 anchor;
-        public Vector2 connectedAnchor;
-        public bool autoConfigureConnectedAnchor = true;
     }
 
     public class HingeJoint2D : AnchoredJoint2D
     {
         public bool useLimits;
-        public bool useMotor;
-        public JointAngleLimits2D limits;
-        public JointMotor2D motor;
-        public float jointAngle { get { return transform.eulerAngles.z; } }
-        public float jointSpeed { get { Rigidbody2D rb = GetComponent<Rigidbody2D>(); return rb != null ? rb.angularVelocity : 0f; } }
-    }
-
-    public class SpringJoint2D : AnchoredJoint2D
-    {
-        public float distance = 1f;
-        public float dampingRatio;
-        public float frequency = 1f;
-    }
-
-    public class DistanceJoint2D : AnchoredJoint2D
-    {
-        public float distance = 1f;
-        public bool maxDistanceOnly;
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for UnityEngine.Rigidbody: no physics simulation. Each fixed step a non-kinematic body
 // takes the forces added since the last step, loses speed to drag, keeps the rest of its velocity
 // and moves by it (gravity is not applied: with no ground to stop them, bodies would fall forever).
-// Constraints freeze axes. MovePosition/MoveRotation happen at the next fixed step, as in Unity.
+// Constraints freeze axes. MovePosition happens at the next fixed step, as in Unity.
 using System;
 
 namespace UnityEngine
@@ -23,10 +23,6 @@ namespace UnityEngine
         FreezeAll = 126,
     }
 
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity;
@@ -36,13 +32,8 @@ namespace UnityEngine
         public float angularDrag = 0.05f;
         public bool useGravity = true;
         public bool isKinematic;
-        public bool detectCollisions = true;
         public RigidbodyConstraints constraints;
-        public RigidbodyInterpolation interpolation;
-        public CollisionDetectionMode collisionDetectionMode;
         public float maxAngularVelocity = 7f;
-        public Vector3 centerOfMass;
-        public float sleepThreshold = 0.005f;
 
         Vector3 m_velocityChange;
         Vector3 m_angularChange;
@@ -50,19 +41,7 @@ namespace UnityEngine
         Vector3 m_movePosition;
         Quaternion m_moveRotation;
 
-        public bool freezeRotation
-        {
-            get { return (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; }
-            set
-            {
-                if (value) constraints |= RigidbodyConstraints.FreezeRotation;
-                else constraints &= ~RigidbodyConstraints.FreezeRotation;
-            }
-        }
-
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
 
         public void MovePosition(Vector3 position)
         {
@@ -70,52 +49,11 @@ namespace UnityEngine
             m_hasMove = true;
         }
 
-        public void MoveRotation(Quaternion rot)
-        {
-            m_moveRotation = rot;
-            m_hasRotate = true;
-        }
-
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             m_velocityChange += Change(force, mode);
             m_sleeping = false;
         }
-
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
-
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
-
-        public void AddRelativeForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddRelativeForce(new Vector3(x, y, z), mode); }
-
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            m_angularChange += Change(torque, mode);
-            m_sleeping = false;
-        }
-
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddTorque(new Vector3(x, y, z), mode); }
-
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) { AddTorque(transform.TransformDirection(torque), mode); }
-
-        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
-        {
-            Vector3 d = transform.position - explosionPosition;
-            float dist = d.magnitude;
-            if (explosionRadius > 0f && dist > explosionRadius) return;
-            float scale = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-            Vector3 dir = dist > 0f ? d / dist : Vector3.up;
-            dir.y += upwardsModifier;
-            AddForce(dir.normalized * explosionForce * scale, mode);
-        }
-
-        public Vector3 GetPointVelocity(Vector3 worldPoint) { return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass); }
-
-        public void Sleep() { m_sleeping = true; velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { m_sleeping = false; }
-        public bool IsSleeping() { return m_sleeping; }
 
         Vector3 Change(Vector3 f, ForceMode mode)
         {

@@ -6,8 +6,6 @@ namespace UnityEngine
         static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         static int s_level = 3;
 
-        public static string[] names { get { return (string[])s_names.Clone(); } }
-
         public static int GetQualityLevel() { return s_level; }
 
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
@@ -16,10 +14,5 @@ namespace UnityEngine
         {
             s_level = Mathf.Clamp(index, 0, s_names.Length - 1);
         }
-
-        public static int vSyncCount { get; set; } = 1;
-        public static int antiAliasing { get; set; }
-        public static float shadowDistance { get; set; } = 150f;
-        public static int pixelLightCount { get; set; } = 4;
     }
 }

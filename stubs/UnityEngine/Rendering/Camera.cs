@@ -7,8 +7,6 @@ using System;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public float fieldOfView = 60f;
@@ -17,14 +15,7 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
-        public bool useOcclusionCulling = true;
-        public bool hdr;
-        public int eventMask = -1;
-        public RenderTexture targetTexture;
         float m_aspect = -1f;
 
         public static Camera main
@@ -41,15 +32,6 @@ namespace UnityEngine
                 return first;
             }
         }
-
-        public static Camera current { get { return main; } }
-
-        public static Camera[] allCameras
-        {
-            get { return Array.FindAll(Object.FindObjectsOfType<Camera>(), c => c.enabled); }
-        }
-
-        public static int allCamerasCount { get { return allCameras.Length; } }
 
         public Rect pixelRect
         {
@@ -71,10 +53,6 @@ namespace UnityEngine
             }
             set { m_aspect = value; }
         }
-
-        public void ResetAspect() { m_aspect = -1f; }
-
-        public Vector3 velocity { get { return Vector3.zero; } }
 
         // ---- mapping ----
 
@@ -143,18 +121,6 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 position)
         {
             return ViewportPointToRay(ScreenToViewportPoint(position));
-        }
-
-        public void Render() {}
-    }
-
-    /// <summary>Stands in for UnityEngine.RenderTexture: a size only.</summary>
-    public class RenderTexture : Texture
-    {
-        public RenderTexture(int width, int height, int depth)
-        {
-            this.width = width;
-            this.height = height;
         }
     }
 }

@@ -2,31 +2,22 @@
 // play state over time. Play starts emitting (and, by default, the child systems too); a system
 // that does not loop stops emitting after duration; Stop stops emitting. particleCount is what
 // emissionRate and startLifetime would keep alive; isStopped turns true once the last particles
-// would have died. Like audio, playOnAwake is a setting only: the host plays what should play.
+// would have died. Like audio, the host plays what should play.
 using System;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
-
     public class ParticleSystem : Component
     {
         public float duration = 5f;
         public bool loop = true;
-        public bool playOnAwake = true;
         public float startDelay;
         public float startLifetime = 5f;
-        public float startSpeed = 5f;
         public float startSize = 1f;
-        public float startRotation;
-        public Color startColor = Color.white;
-        public float gravityModifier;
         public float playbackSpeed = 1f;
         public int maxParticles = 1000;
         public float emissionRate = 10f;
         public bool enableEmission = true;
-        public ParticleSystemSimulationSpace simulationSpace;
-        public uint randomSeed;
 
         enum State { Stopped, Playing, Paused }
 
@@ -40,15 +31,7 @@ namespace UnityEngine
         float m_clock;         // this system's own clock
 
         public bool isPlaying { get { return m_state == State.Playing; } }
-        public bool isPaused { get { return m_state == State.Paused; } }
         public bool isStopped { get { return m_state == State.Stopped && particleCount == 0; } }
-        public bool isEmitting { get { return m_state == State.Playing && m_emitting; } }
-
-        public float time
-        {
-            get { return m_time; }
-            set { m_time = value; }
-        }
 
         public int particleCount
         {
@@ -79,50 +62,6 @@ namespace UnityEngine
         public void Stop(bool withChildren)
         {
             foreach (ParticleSystem ps in Systems(withChildren)) ps.StopSelf();
-        }
-
-        public void Pause() { Pause(true); }
-
-        public void Pause(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren)) if (ps.m_state == State.Playing) ps.m_state = State.Paused;
-        }
-
-        public void Clear() { Clear(true); }
-
-        public void Clear(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                ps.m_burst = 0;
-                ps.m_emitStart = ps.m_emitting ? ps.m_clock : -1f;
-                ps.m_emitEnd = -1f;
-            }
-        }
-
-        public bool IsAlive() { return IsAlive(true); }
-
-        public bool IsAlive(bool withChildren)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren)) if (ps.m_state == State.Playing || ps.particleCount > 0) return true;
-            return false;
-        }
-
-        public void Emit(int count)
-        {
-            m_burst = (m_clock - m_burstTime < startLifetime ? m_burst : 0) + count;
-            m_burstTime = m_clock;
-        }
-
-        public void Simulate(float t, bool withChildren = true, bool restart = true)
-        {
-            foreach (ParticleSystem ps in Systems(withChildren))
-            {
-                if (restart) { ps.StopSelf(); ps.Clear(false); }
-                if (ps.m_state != State.Playing) ps.PlaySelf();
-                ps.Advance(t);
-                ps.m_state = State.Paused;
-            }
         }
 
         ParticleSystem[] Systems(bool withChildren)
