@@ -17,7 +17,7 @@ static class Program
 		Scenes.Register();
 		Application.LoadLevel("TitleScene");
 		Host.Frame(FrameTime);
-		Console.WriteLine("Commands: click <object>, wait <seconds>, key <escape|return>, list, quit");
+		Console.WriteLine("Commands: click <object>, wait <seconds>, key <escape|return>, show <object>, list, quit");
 		string line;
 		while (!Host.quitRequested && (line = Console.ReadLine()) != null) {
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -35,6 +35,11 @@ static class Program
 			case "key":
 				Input.PressKey(arg.ToLowerInvariant() == "return" ? KeyCode.Return : KeyCode.Escape);
 				Host.Frame(FrameTime);
+				break;
+			case "show":
+				GameObject shown = GameObject.Find(arg);
+				Console.WriteLine(shown == null ? "No active object named " + arg
+					: "  " + shown.name + " position " + shown.transform.position + " scale " + shown.transform.localScale.x.ToString("0.00"));
 				break;
 			case "list":
 				foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>()) Console.WriteLine("  " + go.name);
