@@ -60,7 +60,7 @@ namespace com.amazon.device.iap.cpt
 				RequestId = output.RequestId, Status = "SUCCESSFUL",
 				AmazonUserData = new AmazonUserData { UserId = "test-user", Marketplace = "US" }
 			};
-			AmazonIapCallbacks.Later(() => { if (_userData != null) _userData(response); });
+			Host.SendFromNative(() => { if (_userData != null) _userData(response); });
 			return output;
 		}
 
@@ -78,7 +78,7 @@ namespace com.amazon.device.iap.cpt
 				s_owned.Add(sku);
 			}
 			var response = new PurchaseResponse { Status = status, PurchaseReceipt = receipt };
-			AmazonIapCallbacks.Later(() => { if (_purchase != null) _purchase(response); });
+			Host.SendFromNative(() => { if (_purchase != null) _purchase(response); });
 			return output;
 		}
 
@@ -92,7 +92,7 @@ namespace com.amazon.device.iap.cpt
 			var response = new GetProductDataResponse {
 				RequestId = output.RequestId, Status = "SUCCESSFUL", ProductDataMap = map, UnavailableSkus = new List<string>()
 			};
-			AmazonIapCallbacks.Later(() => { if (_productData != null) _productData(response); });
+			Host.SendFromNative(() => { if (_productData != null) _productData(response); });
 			return output;
 		}
 
@@ -102,7 +102,7 @@ namespace com.amazon.device.iap.cpt
 			var receipts = new List<PurchaseReceipt>();
 			foreach (string sku in s_owned) receipts.Add(new PurchaseReceipt { Sku = sku, ReceiptId = "receipt-" + sku, CancelDate = 0 });
 			var response = new GetPurchaseUpdatesResponse { Receipts = receipts };
-			AmazonIapCallbacks.Later(() => { if (_purchaseUpdates != null) _purchaseUpdates(response); });
+			Host.SendFromNative(() => { if (_purchaseUpdates != null) _purchaseUpdates(response); });
 			return output;
 		}
 
@@ -116,34 +116,6 @@ namespace com.amazon.device.iap.cpt
 		public void RemoveGetProductDataResponseListener(GetProductDataResponseDelegate d) { _productData -= d; }
 		public void AddGetPurchaseUpdatesResponseListener(GetPurchaseUpdatesResponseDelegate d) { _purchaseUpdates += d; }
 		public void RemoveGetPurchaseUpdatesResponseListener(GetPurchaseUpdatesResponseDelegate d) { _purchaseUpdates -= d; }
-	}
-
-	/// Runs the store's answers on a frame after the one they were made in, from a hidden object
-	/// kept across scene loads (made again after Host.Reset, forgetting the answers of before).
-	class AmazonIapCallbacks : MonoBehaviour
-	{
-		static AmazonIapCallbacks s_instance;
-		static readonly List<KeyValuePair<int, Action>> s_queue = new List<KeyValuePair<int, Action>>();
-
-		internal static void Later(Action answer)
-		{
-			if (s_instance == null) {
-				s_queue.Clear();
-				GameObject go = new GameObject("~AmazonIap");
-				DontDestroyOnLoad(go);
-				s_instance = go.AddComponent<AmazonIapCallbacks>();
-			}
-			s_queue.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
-		}
-
-		void Update()
-		{
-			foreach (var entry in s_queue.ToArray()) {
-				if (entry.Key >= Time.frameCount) continue;
-				s_queue.Remove(entry);
-				entry.Value();
-			}
-		}
 	}
 
 	public class RequestOutput { public string RequestId { get; set; } }

@@ -64,39 +64,39 @@ namespace OnePF
 
 		public static void init(Options options)
 		{
-			if (Online) OpenIABEventManager.Later(OpenIABEventManager.RaiseBillingSupported);
-			else OpenIABEventManager.Later(() => OpenIABEventManager.RaiseBillingNotSupported("Billing service unavailable"));
+			if (Online) Host.SendFromNative(OpenIABEventManager.RaiseBillingSupported);
+			else Host.SendFromNative(() => OpenIABEventManager.RaiseBillingNotSupported("Billing service unavailable"));
 		}
 
 		public static void queryInventory(string[] inAppSkus)
 		{
 			if (!Online) {
-				OpenIABEventManager.Later(() => OpenIABEventManager.RaiseQueryInventoryFailed("No connection"));
+				Host.SendFromNative(() => OpenIABEventManager.RaiseQueryInventoryFailed("No connection"));
 				return;
 			}
 			var inventory = new Inventory(inAppSkus);
-			OpenIABEventManager.Later(() => OpenIABEventManager.RaiseQueryInventorySucceeded(inventory));
+			Host.SendFromNative(() => OpenIABEventManager.RaiseQueryInventorySucceeded(inventory));
 		}
 
 		public static void purchaseProduct(string sku)
 		{
 			if (!s_paid || !Online) {
-				OpenIABEventManager.Later(() => OpenIABEventManager.RaisePurchaseFailed(6, "Purchase not completed"));
+				Host.SendFromNative(() => OpenIABEventManager.RaisePurchaseFailed(6, "Purchase not completed"));
 				return;
 			}
 			if (!s_owned.Contains(sku)) s_owned.Add(sku);
 			var purchase = new Purchase(sku);
-			OpenIABEventManager.Later(() => OpenIABEventManager.RaisePurchaseSucceeded(purchase));
+			Host.SendFromNative(() => OpenIABEventManager.RaisePurchaseSucceeded(purchase));
 		}
 
 		public static void restoreTransactions()
 		{
 			if (!Online) {
-				OpenIABEventManager.Later(() => OpenIABEventManager.RaiseRestoreFailed("No connection"));
+				Host.SendFromNative(() => OpenIABEventManager.RaiseRestoreFailed("No connection"));
 				return;
 			}
 			string[] owned = s_owned.ToArray();
-			OpenIABEventManager.Later(() => {
+			Host.SendFromNative(() => {
 				foreach (string sku in owned) OpenIABEventManager.RaiseTransactionRestored(sku);
 				OpenIABEventManager.RaiseRestoreSucceeded();
 			});
@@ -104,9 +104,8 @@ namespace OnePF
 	}
 }
 
-/// The plug-in's event hub. Here it is also the hidden object ("~OpenIABEventManager", kept across
-/// scene loads, made again after Host.Reset) that raises the store's answers on a later frame.
-public class OpenIABEventManager : MonoBehaviour
+/// The plug-in's event hub: the store's answers are raised here on a later frame.
+public static class OpenIABEventManager
 {
 	public static event Action billingSupportedEvent;
 	public static event Action<string> billingNotSupportedEvent;
@@ -117,29 +116,6 @@ public class OpenIABEventManager : MonoBehaviour
 	public static event Action<string> transactionRestoredEvent;
 	public static event Action restoreSucceededEvent;
 	public static event Action<string> restoreFailedEvent;
-
-	static OpenIABEventManager s_instance;
-	static readonly List<KeyValuePair<int, Action>> s_queue = new List<KeyValuePair<int, Action>>();
-
-	internal static void Later(Action answer)
-	{
-		if (s_instance == null) {
-			s_queue.Clear();
-			GameObject go = new GameObject("~OpenIABEventManager");
-			DontDestroyOnLoad(go);
-			s_instance = go.AddComponent<OpenIABEventManager>();
-		}
-		s_queue.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
-	}
-
-	void Update()
-	{
-		foreach (var entry in s_queue.ToArray()) {
-			if (entry.Key >= Time.frameCount) continue;
-			s_queue.Remove(entry);
-			entry.Value();
-		}
-	}
 
 	internal static void RaiseBillingSupported() { if (billingSupportedEvent != null) billingSupportedEvent(); }
 	internal static void RaiseBillingNotSupported(string error) { if (billingNotSupportedEvent != null) billingNotSupportedEvent(error); }

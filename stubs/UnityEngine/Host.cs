@@ -26,6 +26,7 @@ namespace UnityEngine
 		static readonly List<string> s_sceneOrder = new List<string>();
 		static readonly Dictionary<string, Object> s_prefabs = new Dictionary<string, Object>();
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+		static readonly List<Action> s_nativeMessages = new List<Action>();
 		static string s_pendingScene;
 		static float s_fixedTime;
 		internal static bool s_cloning;
@@ -93,6 +94,7 @@ namespace UnityEngine
 			s_destroyQueue.Clear();
 			s_invokes.Clear();
 			s_asyncOps.Clear();
+			s_nativeMessages.Clear();
 			s_scenes.Clear();
 			s_sceneOrder.Clear();
 			s_prefabs.Clear();
@@ -132,6 +134,9 @@ namespace UnityEngine
 			Time.deltaTime = frameDelta;
 
 			ForEachComponent(c => { if (c is MonoBehaviour) StartIfNeeded((MonoBehaviour)c); });
+			Action[] messages = s_nativeMessages.ToArray();
+			s_nativeMessages.Clear();
+			foreach (Action message in messages) message();
 			ForEachComponent(c => { if (c is MonoBehaviour && Runs((Behaviour)c) && ((Behaviour)c).m_started) Call((MonoBehaviour)c, "Update"); });
 			RunInvokes();
 			ForEachComponent(c => {
@@ -279,6 +284,9 @@ namespace UnityEngine
 			}
 			c.m_destroyed = true;
 		}
+
+		/// What a native plug-in sends back to the game (UnitySendMessage) arrives on the next frame.
+		internal static void SendFromNative(Action message) { s_nativeMessages.Add(message); }
 
 		// ---- Invoke ----
 
