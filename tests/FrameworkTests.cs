@@ -149,6 +149,11 @@ public class FrameworkTests : GameTest
 		var loop = new RepeatTween(0, 10, 1, 0, false, Ease.linear);
 		Assert.Equal(5f, loop.update(100.5f));
 		Assert.False(loop.isComplete());
+
+		// A sine of whole cycles comes to rest where it started.
+		var sine = new Sine(0, 10, 1, 1);
+		Assert.Equal(new[] { 5f, 10f, 5f, 0f }, new[] { 0.5f, 0.5f, 0.5f, 0.5f }.Select(t => (float)Math.Round(sine.update(t), 3)));
+		Assert.True(sine.isComplete());
 	}
 
 	[Fact]

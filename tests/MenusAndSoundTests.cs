@@ -143,11 +143,12 @@ public class MenusAndSoundTests : GameTest, IDisposable
 	}
 
 	[Fact]
-	public void WebPageIsCopiedOnFirstRunShownOfflineFromTheLocalCopyAndItsViewDestroyedOnClose()
+	public void ShippedWebPageIsCopiedOnFirstRunShownOfflineFromTheLocalCopyAndItsViewDestroyedOnClose()
 	{
-		Host.streamingAssetsPath = Folder("StreamingAssets", "US_PP.html", "bundled");
 		string local = Path.Combine(DataPath, "US_PP.html");
+		string shipped = File.ReadAllText(Path.Combine(Host.streamingAssetsPath, "US_PP.html"));
 		PrivacyMenuController privacy = null;
+		WebViewController controller = null;
 		Host.Build(() => {
 			WebViewFactory factory = CameraAndFactory();
 			var root = new GameObject("PrivacyMenu");
@@ -155,9 +156,15 @@ public class MenusAndSoundTests : GameTest, IDisposable
 			page.m_pageName = "{0}_PP.html";
 			page.m_webViewFactory = factory;
 			privacy = root.AddComponent<PrivacyMenuController>();
+			controller = new GameObject("WebViews").AddComponent<WebViewController>();
+			controller.m_webViewFactory = factory;
+			PageUpdater updater = new GameObject("PP").AddComponent<PageUpdater>();
+			updater.transform.SetParent(controller.transform);
+			updater.pageName = "pp.htm";
 		});
 		Host.Run(0.2f);
-		Assert.Equal("bundled", File.ReadAllText(local));
+		Assert.Contains("<title>Privacy Policy</title>", shipped);
+		Assert.Equal(shipped, File.ReadAllText(local));
 		Assert.Null(UnityEngine.Object.FindObjectOfType<WebViewObject>());
 
 		// No remote URL is set: the refresh fails and the local copy is shown.
@@ -167,12 +174,18 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Assert.Equal("file://" + local, view.url);
 		Assert.True(view.visibility);
 		Assert.Equal(new[] { 187, 175, 187, 99 }, view.margins);
-		Assert.Equal("bundled", File.ReadAllText(local));
+		Assert.Equal(shipped, File.ReadAllText(local));
 
 		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.3f);
 		Assert.True(view == null);
 		Assert.Null(UnityEngine.Object.FindObjectOfType<WebViewObject>());
+
+		// The page updater's view, offline, shows its shipped page too.
+		controller.RequestView("pp.htm");
+		Host.Run(0.3f);
+		Assert.Equal(File.ReadAllText(Path.Combine(Host.streamingAssetsPath, "pp.htm")), File.ReadAllText(Path.Combine(DataPath, "pp.htm")));
+		Assert.Equal("file://" + Path.Combine(DataPath, "pp.htm"), UnityEngine.Object.FindObjectOfType<WebViewObject>().url);
 		Assert.Empty(Host.Exceptions);
 	}
 

@@ -41,7 +41,7 @@ public class Sine : IBehavior
         // speed can itself be animated, and the phase advances at its current value.
         speed.update(dt);
         _count += dt*(Mathf.PI/speed._);
-        return isComplete() ? _center + Mathf.PI*_distance : _center + Mathf.Sin(_count)*_distance;
+        return isComplete() ? _center + Mathf.Sin(HALF_PI + cycles*2*Mathf.PI)*_distance : _center + Mathf.Sin(_count)*_distance;
     }
 
     public bool isComplete()
