@@ -7,13 +7,10 @@ using Xunit;
 /// Issue 11: the privacy/parents menu, web pages, pause and back, music and voice.
 public class MenusAndSoundTests : GameTest, IDisposable
 {
-	readonly string _streamingAssets = Host.streamingAssetsPath;
-
 	public MenusAndSoundTests() { GlobalSettings.isPaused._ = false; }
 
 	void IDisposable.Dispose()
 	{
-		Host.streamingAssetsPath = _streamingAssets;
 		Upsight.Sent.Clear();
 		base.Dispose();
 	}
@@ -194,7 +191,6 @@ public class MenusAndSoundTests : GameTest, IDisposable
 	{
 		string remote = "file://" + Folder("Remote", "US_EULA.html", "remote eula");
 		Folder("Remote", "pp.htm", "remote pp");
-		Host.streamingAssetsPath = Folder("StreamingAssets", "pp.htm", "bundled pp");
 		File.WriteAllText(Path.Combine(DataPath, "US_EULA.html"), "old eula");
 		WebPageViewMenuController overlay = null;
 		WebViewController controller = null;
