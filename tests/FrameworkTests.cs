@@ -120,6 +120,33 @@ public class FrameworkTests : GameTest
 	}
 
 	[Fact]
+	public void MovesAndFadesTakeTheirTimeOnEveryRunAndAnInstantFadeLandsOnItsTarget()
+	{
+		var go = new GameObject("Panel", typeof(RectTransform));
+		var move = new MoveRect3(go, 4, 8, 0, 1f);
+		Assert.Equal(4, FramesToFinish(move));
+		Assert.Equal(4, FramesToFinish(move));
+		Assert.Equal(new Vector3(4, 8, 0), go.transform.localPosition);
+
+		var group = go.AddComponent<CanvasGroup>();
+		group.alpha = 0.25f;
+		Assert.Equal(1, FramesToFinish(new CanvasGroupAlphaTo(go, 1f, 0f)));
+		Assert.Equal(1f, group.alpha);
+	}
+
+	[Fact]
+	public void ValueEmitsOnChangeAndCanHoldNull()
+	{
+		var log = new List<string>();
+		var name = new Value<string>("Skye", (now, was) => log.Add(was + ">" + (now ?? "null")));
+		name._ = "Skye";
+		name._ = null;
+		name._ = null;
+		Assert.Null(name.value);
+		Assert.Equal("Skye>null", string.Join(" ", log));
+	}
+
+	[Fact]
 	public void TweensReachTheirTargetAlongTheirEase()
 	{
 		var tween = new Tween(0, 10, 1, Ease.quadIn);

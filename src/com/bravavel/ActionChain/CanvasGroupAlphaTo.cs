@@ -37,9 +37,9 @@ namespace com.bravavel.ActionChain
 			// to 1 over 1 s, at 0.9 s a 0.2 s step adds 0.1.
 			if( _elapsedTime + dt >= _duration )
 			{
-				// A zero duration divides zero by zero here.
-				t = (_duration - _elapsedTime) / _duration;
+				t = _duration > 0 ? (_duration - _elapsedTime) / _duration : 1;
 				retVal = 0;
+				_elapsedTime = 0;
 			}
 			else
 			{

@@ -37,10 +37,11 @@ namespace com.bravavel.ActionChain
 			int retVal = -1;
 			if( _elapsedTime + dt >= _duration )
 			{
-				// The last step lands exactly on the target. The frame that ends it does not add
-				// to _elapsedTime.
+				// The last step lands exactly on the target, and the timer starts over so the move
+				// can run again.
 				t = 1;
 				retVal = 0;
+				_elapsedTime = 0;
 			}
 			else
 			{

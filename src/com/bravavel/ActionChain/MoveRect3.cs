@@ -40,6 +40,7 @@ namespace com.bravavel.ActionChain
 			{
 				t = 1;
 				retVal = 0;
+				_elapsedTime = 0;
 			}
 			else
 			{

@@ -28,7 +28,7 @@ namespace com.bravavel.ActionChain
 			
 			if( index < 0 )
 			{
-				return false;
+				return _completedActions.Remove(action);
 			}
 			
 			_runningActions[ index ] = null;
@@ -88,11 +88,11 @@ namespace com.bravavel.ActionChain
 		}
 		
 		/// <summary>
-		/// Disposes only actions still in the running list; finished ones were set to null.
+		/// Disposes the actions still running and those that finished this round.
 		/// </summary>
 		public void dispose()
 		{
-			foreach( IAction action in _runningActions )
+			foreach( IAction action in System.Linq.Enumerable.Concat( _runningActions, _completedActions ) )
 			{
 				if( action is com.bravavel.util.IDisposable )
 				{

@@ -27,7 +27,7 @@ namespace com.bravavel.util
 			set {
 				var oldValue = _value;
 				// Assigning an equal value changes nothing and emits nothing.
-				if (!value.Equals(oldValue)) {
+				if (!Equals(value, oldValue)) {
 					_value = value;
 					if (_changed != null) {
 						_changed.emit(value, oldValue);
