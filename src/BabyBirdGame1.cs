@@ -74,8 +74,8 @@ public class BabyBirdGame1 : PlayAndComplete {
     }
 
 	/// <summary>
-	/// The inactivity timer is connected but left off; it is turned on only by HandleInactivity's
-	/// own chain.
+	/// The inactivity timer is connected but left off until the ladder is in place; EnableUserInput
+	/// turns it on, and HandleInactivity's own chain turns it back on after each hint.
 	/// </summary>
 	public override void Play() {
 		_inactivitySignal = _inactiveSignaler.InactiveSignal.connect(HandleInactivity);
@@ -103,6 +103,7 @@ public class BabyBirdGame1 : PlayAndComplete {
 		// mid-tween value.
 		_originalLadderPosition = m_ladderJoint.transform.localPosition.z;
 		_active = true;
+		_inactiveSignaler.Running = true;
 		_mouseMoveDistanceTracker.gameObject.SetActive(true);
 	}
 

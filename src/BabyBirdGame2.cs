@@ -140,6 +140,7 @@ public class BabyBirdGame2 : PlayAndComplete
     /// from opening mid-animation.
     /// </summary>
     private void EggOpened(int eggIndex) {
+        _active = false;
         _inactiveSignaler.Running = false;
         GetComponent<BabyBirdTutorial2>().Stop(false);
         m_soundFx.PlaySoundFX(_eggOpenedVO[eggIndex], false, 1f, true);

@@ -8,7 +8,7 @@ using com.bravavel.util;
 /// </summary>
 public class CmonCaliGameInactiveTutorial1 : PlayAndComplete
 {
-    private const string TAP_DRAG = "Zuma/zuma_57_5";
+    private const string TAP_DRAG = "Ryder/ryder_57_5";
 
 
     // === FIELDS ===========================================================

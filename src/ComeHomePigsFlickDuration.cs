@@ -41,11 +41,10 @@ public class ComeHomePigsFlickDuration : MonoBehaviour {
 		}
 		else
 		{
-			// v is the 0..1 fraction between the two velocities, but MoveTowards uses it as a step
-			// in seconds, not as a blend factor: start 2, end 1, v 0.5 gives 1.5; start 3, end 1,
-			// v 0.5 gives 2.5.
+			// v is the 0..1 fraction between the two velocities, used as the blend factor between
+			// the two durations: start 3, end 1, v 0.5 gives 2.
 			float v = (velocity.magnitude - m_startVelocity) / (m_endVelocity - m_startVelocity);
-			duration = Mathf.MoveTowards(m_startDuration, m_endDuration, v);
+			duration = Mathf.Lerp(m_startDuration, m_endDuration, v);
 		}
 
 		Debug.Log(velocity.magnitude + " | " + duration);

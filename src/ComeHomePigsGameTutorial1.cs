@@ -50,8 +50,8 @@ public class ComeHomePigsGameTutorial1 : PlayAndComplete
         _playing = true;
         var hand = m_tutorialHand.GetComponent<RectTransform>();
         // Random.Range with int arguments excludes the upper bound, so the index is chosen from 0
-        // to Length - 2.
-        var corn = m_corn[Random.Range(0, m_corn.Length - 1)];
+        // to Length - 1.
+        var corn = m_corn[Random.Range(0, m_corn.Length)];
         SpaceTransform.WorldToViewport(hand, corn.gameObject);
 
         _disposer.add(_chain.run(

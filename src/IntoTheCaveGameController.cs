@@ -201,7 +201,8 @@ public class IntoTheCaveGameController : MonoBehaviour
         _playCount++;
 
         // Drops every connection, including idle-hint wiring made in Awake and the completion
-        // signal of this wound, so a replay cannot fire handlers twice.
+        // signal of this wound, so a replay cannot fire handlers twice; the replay wires the idle
+        // hints again.
         _disposer.dispose();
 
         if (_playCount == 2)
@@ -211,6 +212,9 @@ public class IntoTheCaveGameController : MonoBehaviour
         else
         {
             _usedWound = _woundNumber;
+            _disposer.connect<bool>(m_inactivitySignaler.InactiveSignal, HandleInactivity);
+            _disposer.connect(m_inactiveTutorial1.CompletedSignal, InactiveCompleted);
+            _disposer.connect(m_inactiveTutorial2.CompletedSignal, InactiveCompleted);
 
             // Reverses the game-one to game-two object swap so the replay starts from the first
             // mechanic's scene.

@@ -9,7 +9,7 @@ public class IntoTheCaveSelectAndDrag : SelectAndDrag
 		float halfDepth = this._target.bounds.extents.z;
 		Camera cam = Camera.main;
 		// Only z of this point is used; x and y are overwritten with the target's own position.
-		Vector3 tempPos = cam.ScreenToWorldPoint(new Vector3(0, cam.pixelHeight, 0f));
+		Vector3 tempPos = cam.ScreenToWorldPoint(new Vector3(0, cam.pixelHeight, cam.farClipPlane));
 		tempPos.x = this._target.transform.position.x;
 		tempPos.y = this._target.transform.position.y;
 		tempPos.z -= halfDepth;
@@ -20,7 +20,7 @@ public class IntoTheCaveSelectAndDrag : SelectAndDrag
 			this._target.transform.position = tempPos;
 		}
 
-		tempPos = cam.ScreenToWorldPoint(new Vector3(0f, 0, 0f));
+		tempPos = cam.ScreenToWorldPoint(new Vector3(0f, 0, cam.nearClipPlane));
 		tempPos.x = this._target.transform.position.x;
 		tempPos.y = this._target.transform.position.y;
 		tempPos.z += halfDepth;

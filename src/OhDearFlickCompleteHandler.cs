@@ -56,9 +56,8 @@ public class OhDearFlickCompleteHandler : VictorySignaller
 	{
 		_disposer.connect(m_outAnimations[_currentIndex].CompletedSignal, AniOutComplete);
 		
-		// Always true here because the index is below the array length, so flicking is re-enabled
-		// even after the last scene.
-		if(_currentIndex <= m_inAnimations.Length)
+		// Flicking is re-enabled only when another scene follows, not after the last one.
+		if(_currentIndex < m_inAnimations.Length - 1)
 		{
 			m_selectAndDrag.enabled = true;
 			m_endCollider.enabled = true;

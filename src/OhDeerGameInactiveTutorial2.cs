@@ -16,6 +16,7 @@ public class OhDeerGameInactiveTutorial2 : PlayAndComplete
 	
 	protected Disposer _disposer;
 	protected com.bravavel.ActionChain.ActionChain _chain;
+	private bool _playing;
 
 	void Awake()
 	{
@@ -31,6 +32,7 @@ public class OhDeerGameInactiveTutorial2 : PlayAndComplete
 	
 	public override void Play()
 	{
+		_playing = true;
 		RectTransform tr = m_tutorialHand.GetComponent<RectTransform>();
 		
 		// move the target to the treat
@@ -48,16 +50,19 @@ public class OhDeerGameInactiveTutorial2 : PlayAndComplete
 						new Delay(m_tutorialHand.clickDuration),
 						new CallFunction(m_tutorialHand.Hide),
 						new Delay(m_tutorialHand.fadeDuration),
+						new CallFunction(()=>_playing=false),
 						new CallFunction(Complete)
 				)
 				)));
 	}
 	
 	/// <summary>
-	/// Any flick ends the hint, even after it has finished, so Complete can fire more than once.
+	/// A flick ends the hint only while it is running, so Complete fires once per play.
 	/// </summary>
 	private void CompleteEarly()
 	{
+		if (!_playing) return;
+		_playing = false;
 		_chain.stopAll();
 		m_tutorialHand.Hide(false);
 		Complete();

@@ -16,6 +16,7 @@ public class OhDeerGameTutorial2 : PlayAndComplete
 	
 	protected Disposer _disposer;
 	protected com.bravavel.ActionChain.ActionChain _chain;
+	private bool _playing;
 	
 	void Awake()
 	{
@@ -32,6 +33,7 @@ public class OhDeerGameTutorial2 : PlayAndComplete
 	public override void Play()
 	{
 		m_inactivitySignaler.Running = false;
+		_playing = true;
 		
 		RectTransform tr = m_tutorialHand.GetComponent<RectTransform>();
 		
@@ -51,7 +53,7 @@ public class OhDeerGameTutorial2 : PlayAndComplete
 							new Delay(m_tutorialHand.clickDuration),
 							new CallFunction(m_tutorialHand.Hide),
 							new Delay(m_tutorialHand.fadeDuration),
-							new CallFunction(()=>{m_inactivitySignaler.Running = true;}),
+							new CallFunction(()=>{_playing=false; m_inactivitySignaler.Running = true;}),
 				            new CallFunction(Complete)
 				)
 				)
@@ -60,11 +62,13 @@ public class OhDeerGameTutorial2 : PlayAndComplete
 	}
 	
 	/// <summary>
-	/// Has no playing check, so a flick after the hint ends still resumes the reminder and calls
-	/// Complete again.
+	/// Only acts while playing, so a flick after the hint ends neither resumes the reminder nor
+	/// completes twice.
 	/// </summary>
 	private void CompleteEarly()
 	{
+		if (!_playing) return;
+		_playing = false;
 		m_inactivitySignaler.Running = true;
 		_chain.stopAll();
 		m_tutorialHand.Hide(false);

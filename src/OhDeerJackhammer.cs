@@ -59,9 +59,9 @@ public class OhDeerJackhammer : MonoBehaviour
 		
 		if(rot != _targetRotation)
 		{
-			// Compares raw 0 to 360 degree angles, so a turn across 0 degrees picks the longer-way
-			// animation even though RotateTowards takes the short way.
-			if(rot.eulerAngles.y < this.transform.rotation.eulerAngles.y)
+			// The change in angle is taken the short way round, as RotateTowards turns, so a turn
+			// across 0 degrees picks the matching animation.
+			if((rot.eulerAngles.y - this.transform.rotation.eulerAngles.y + 360f) % 360f > 180f)
 			{
 				m_rubble.SetBool("TurningRight", true);
 				m_rubble.SetBool("TurningLeft", false);

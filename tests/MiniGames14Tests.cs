@@ -667,6 +667,7 @@ public class MiniGames14Tests : GameTest
 			if (failing && round == 0) {
 				Run(3f);
 				AssertIdleHintPlays(s.ctl.m_inactiveTutorial1);
+				Assert.Contains(Host.Logs, l => l.EndsWith("plays English/Ryder/ryder_57_5"));
 				Flick(s.buoyStart, s.buoyStart + new Vector3(0.5f, 0, 0));
 				Run(2f);
 				Assert.Contains(Host.Logs, l => l.EndsWith("plays English/Ryder/ryder_56_3"));

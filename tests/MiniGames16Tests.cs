@@ -719,9 +719,31 @@ public class MiniGames16Tests : GameTest
 		Frames(2.5f);
 		PlayCavePass(c, peek: false);
 		Frames(3f);
+		// idle in the replay: Marshall's x-ray hint plays
+		bool hinted = false;
+		c.inactive1.CompletedSignal.connect(() => hinted = true);
+		Frames(20f);
+		Assert.True(hinted);
 		PlayCavePass(c, peek: false);
 		Frames(1.5f);
 		AssertResultsRequested();
 		Assert.Null(Earned(RescueRewards.PocketPeeker));
+	}
+
+	[Fact]
+	public void IntoTheCaveXRayLetGoWhereItIsKeepsItsDepth()
+	{
+		Collider xray = null;
+		Host.Build(() => {
+			MainCamera();
+			Ground(9);
+			GameObject go = Go("XRay", XRayAt);
+			go.layer = 10;
+			xray = go.AddComponent<BoxCollider>();
+			Dragger<IntoTheCaveSelectAndDrag>("XRayInput", xray).m_resetPositionOnDeselect = false;
+		});
+		Drag(new[] { XRayAt, Vector3.zero });
+		Lift(Screen(Vector3.zero), true);
+		Assert.Equal(0.95f, xray.transform.position.z, 3);
 	}
 }

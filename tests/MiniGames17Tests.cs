@@ -158,6 +158,11 @@ public class MiniGames17Tests : GameTest
 		foreach (int egg in order) {
 			for (int t = 0; t < 3; t++) TapAt(b.eggs[egg].transform.position);
 			Assert.False(b.eggs[egg].activeSelf);
+			// while the first hatch plays, taps on the next egg do not open it
+			if (egg == order[0]) {
+				for (int t = 0; t < 3; t++) TapAt(b.eggs[order[1]].transform.position);
+				Assert.True(b.eggs[order[1]].activeSelf);
+			}
 			b.characters[egg * 2 + (egg == turtle ? 1 : 0)].GetComponent<Animator>().SetState("Hatched", "EmitSignal", 0f);
 			Host.Run(0.2f);
 		}
@@ -180,6 +185,20 @@ public class MiniGames17Tests : GameTest
 	{
 		PlayBabyBird(BuildBabyBird(), false);
 		Assert.False(Earned(RescueRewards.MysteryEgg) == true);
+	}
+
+	[Fact]
+	public void BabyBirdFirstPlayLadderHintPlaysWhenIdle()
+	{
+		Bird b = BuildBabyBird();
+		BabyBirdGameController.FirstTimePlayed = true;
+		try {
+			Host.Run(1f);
+			Host.Send(b.ctl.gameObject, "PlayTutorial1");
+			Assert.True(Within(20f, () => Playing(b.game1).Contains("marshall_72_4")));
+		} finally {
+			BabyBirdGameController.FirstTimePlayed = false;
+		}
 	}
 
 	// ---- Up Pup and Away ----
