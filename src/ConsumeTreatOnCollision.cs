@@ -103,7 +103,10 @@ public class ConsumeTreatOnCollision : MonoBehaviour
                     }
                 }
             }
-            m_soundFXPlayer.PlaySoundFXOneShot(m_consumeAudioClip, 0.4f);
+            if ( m_soundFXPlayer != null )
+            {
+                m_soundFXPlayer.PlaySoundFXOneShot(m_consumeAudioClip, 0.4f);
+            }
         }
     }
 }

@@ -58,8 +58,7 @@ public class InactiveListener : MonoBehaviour
 		}
 		
 		// The timer starts again when the prompt's sound has finished.
-		m_soundFx.AudioClipCompleteSignal.connect(ResetInactive, false).once();
-		_disposer.connect(m_soundFx.AudioClipCompleteSignal, ResetInactive);
+		_disposer.add(m_soundFx.AudioClipCompleteSignal.connect(ResetInactive, false).once());
 	}
 
 	protected void ResetInactive()

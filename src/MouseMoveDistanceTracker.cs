@@ -6,7 +6,7 @@ using UnityEngine;
 public class MouseMoveDistanceTracker : MonoBehaviour {
 	
     /// <summary> The start point of the mouse input </summary>
-	private Vector2 _originalInputPosition = new Vector2(float.MinValue, float.MinValue); // Used as NaN
+	private Vector2 _originalInputPosition;
 
     /// <summary> The input location from the last frame </summary>
 	private Vector2 _previousInputPosition;
@@ -23,8 +23,8 @@ public class MouseMoveDistanceTracker : MonoBehaviour {
     /// <summary> Distance moved since the input started </summary>
     public Vector2 dxdyOrigin
     {
-        // Gives zero while nothing is held, since OnMouseUp sets all three positions to the same
-        // value.
+        // Gives zero while nothing is held, since all three positions start at zero and OnMouseUp
+        // sets them to the same value.
         get
         {
             return _currentInputPosition - _originalInputPosition;
@@ -55,8 +55,6 @@ public class MouseMoveDistanceTracker : MonoBehaviour {
 		}
 		
 		_previousInputPosition = _currentInputPosition;
-		// GetInputPosition hands back the origin when there are no touches, so with mouse-only
-		// input both deltas stay zero.
 		_currentInputPosition = GetInputPosition();
 	}
 	
@@ -77,14 +75,12 @@ public class MouseMoveDistanceTracker : MonoBehaviour {
 		_currentInputPosition = _originalInputPosition;
 	}
 	
-    /// <summary> Retrieve input point, using the touch unity api </summary>
+    /// <summary> Retrieve input point, using the touch unity api, else the mouse </summary>
 	private Vector2 GetInputPosition() {	
 		if(Input.touchCount > 0) {
 			return Input.GetTouch(0).position;
 		} else {
-			// With no touches the origin is returned, so delta reads stay unchanged instead of
-			// using a sentinel.
-			return _originalInputPosition;
+			return Input.mousePosition;
 		}
 	}
 }

@@ -11,7 +11,7 @@ public class MovementRotation : MonoBehaviour {
 
     void Start() {
         _lastPosition  = transform.localPosition;
-        _targetRotation = transform.rotation;
+        _targetRotation = transform.localRotation;
     }
 
     /// <summary>
@@ -31,8 +31,8 @@ public class MovementRotation : MonoBehaviour {
             _lastPosition = transform.localPosition;
         }
 
-        if (transform.rotation != _targetRotation) {
-            transform.rotation = Quaternion.RotateTowards(transform.rotation, _targetRotation, m_turnSpeed * Time.deltaTime);
+        if (transform.localRotation != _targetRotation) {
+            transform.localRotation = Quaternion.RotateTowards(transform.localRotation, _targetRotation, m_turnSpeed * Time.deltaTime);
         }
     }
 }

@@ -26,9 +26,8 @@ public class Pather : MonoBehaviour, IHaveAVictorySignal
 
 	void OnDisable()
 	{
-		// OnDisable leaves the fields non-null after disconnecting, so the next ResetPath will not
-		// reconnect start.
-		if (_startSignalConnection != null) { m_start.OnTriggerSignal.disconnect(_startSignalConnection); }
+		// The start field is cleared after disconnecting, so the next ResetPath reconnects start.
+		if (_startSignalConnection != null) { m_start.OnTriggerSignal.disconnect(_startSignalConnection); _startSignalConnection = null; }
 		if (_endSignalConnection != null) { m_end.OnTriggerSignal.disconnect(_endSignalConnection); }
 		if (_noCollidersSignalConnection != null) { m_counter.NoCollidersSignal.disconnect(_noCollidersSignalConnection); }
 	}

@@ -25,6 +25,7 @@ public class PlayAudioSourceWhileInput : MonoBehaviour
 	private void OnDisable()
 	{
 		m_target.Stop();
+		_stopped = true;
 	}
 	
 	// Update is called once per frame

@@ -25,7 +25,7 @@ public class RewardOnTapCompleteOrder : MonoBehaviour
 	{
 		// A completion from any emitter but the next expected one is ignored, so finishing out of
 		// order never advances the index.
-		if (emitter == m_emitters[_currentIndex])
+		if (_currentIndex < m_emitters.Length && emitter == m_emitters[_currentIndex])
 		{
 			_currentIndex++;
 			// Equality fires the reward once; later completions fail the index check first.

@@ -47,6 +47,10 @@ public class SelectAndDrag : MonoBehaviour
 	/// Sentinel meaning no touch this frame; a real screen position never equals it.
 	/// </summary>
 	private Vector2 _noInputPosition = new Vector2(float.MinValue, float.MinValue);
+	/// <summary>
+	/// Where a touch began in a frame with no fixed step, kept by Update for the next FixedUpdate.
+	/// </summary>
+	private Vector2 _beganPosition = new Vector2(float.MinValue, float.MinValue);
 	private Vector3 _offset = Vector3.zero;
 	
 	// Use this for initialization
@@ -58,8 +62,15 @@ public class SelectAndDrag : MonoBehaviour
 	
 	private void OnDisable()
 	{
+		_beganPosition = _noInputPosition;
 		if(_targetIsSelected)
 			DeselectedSignal.emit();
+	}
+	
+	private void Update()
+	{
+		if(!_targetIsSelected && Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
+			_beganPosition = Input.GetTouch(0).position;
 	}
 	
 	private void FixedUpdate()
@@ -157,12 +168,13 @@ public class SelectAndDrag : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Only a touch in its Began phase can select, so a finger sliding onto the target does not
-	/// pick it up.
+	/// Only a touch in its Began phase (this frame, or one that ran no fixed step) can select, so a
+	/// finger sliding onto the target does not pick it up.
 	/// </summary>
 	private Vector2 GetSelectInputPosition()
 	{
-		Vector2 pos = _noInputPosition;
+		Vector2 pos = _beganPosition;
+		_beganPosition = _noInputPosition;
 		
 		if(Input.touchCount > 0)
 		{

@@ -23,7 +23,7 @@ public class SignalOnTriggerScribble : MonoBehaviour
 	private float _timeElapsed;
 	private float _signalTime;
 	/// <summary>
-	/// Starts far away so the first Update always counts as movement.
+	/// Starts far away; OnTriggerEnter sets it before any movement inside is counted.
 	/// </summary>
 	private Vector3 _lastPatherPos = new Vector3(float.MinValue, float.MinValue, float.MinValue);
 	
@@ -36,8 +36,7 @@ public class SignalOnTriggerScribble : MonoBehaviour
 	// Update is called once per frame
 	void Update ()
 	{	
-		// Movement is counted even when the pather is outside the trigger; _triggerCount is kept
-		// but never read here.
+		// Movement is counted only while the pather is inside the trigger.
 		if(_timeElapsed > m_duration)
 		{
 			OnTriggerSignal.emit();
@@ -52,7 +51,7 @@ public class SignalOnTriggerScribble : MonoBehaviour
 			float dist = Vector3.Distance(_lastPatherPos, m_patherCollider.transform.position);
 			
 			//check if movement is in some tolerance range - to account for some noise from the controls
-			if(dist > 0.05f)
+			if(dist > 0.05f && _triggerCount > 0)
 			{
 				_timeElapsed += Time.deltaTime;
 				_lastPatherPos = m_patherCollider.transform.position;

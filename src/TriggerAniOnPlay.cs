@@ -7,8 +7,7 @@ public class TriggerAniOnPlay : PlayAndComplete
 	
 	public override void Play()
 	{
-		// This only logs the object's path; the SetTrigger call below still runs on the null
-		// target.
+		// With no target this only logs the object's path and completes without a trigger.
 		if (m_target == null)
 		{
 			Debug.Log ("ERROR FOUND");
@@ -21,8 +20,11 @@ public class TriggerAniOnPlay : PlayAndComplete
 				Debug.Log(name);
 			}
 		}
-		// The trigger name must match a trigger on the Animator.
-		this.m_target.SetTrigger (this.m_trigger);
+		else
+		{
+			// The trigger name must match a trigger on the Animator.
+			this.m_target.SetTrigger (this.m_trigger);
+		}
 		this.Complete();
 	}
 }

@@ -175,7 +175,7 @@ public class TweenPath : PlayAndComplete
 				}
 				else if ( transform.parent != null )
 				{
-					startPosition = transform.parent.InverseTransformPoint( section.m_startPosition );
+					startPosition = transform.parent.TransformPoint( section.m_startPosition );
 				}
 				else
 				{
@@ -191,7 +191,7 @@ public class TweenPath : PlayAndComplete
 				}
 				else if ( transform.parent != null )
 				{
-					endPosition = transform.parent.InverseTransformPoint( section.m_endPosition );
+					endPosition = transform.parent.TransformPoint( section.m_endPosition );
 				}
 				else
 				{

@@ -282,6 +282,22 @@ public class BehaviourFamilyTests : GameTest
 	}
 
 	[Fact]
+	public void MovementRotationUnderATurnedParentFacesTheWayItMoves()
+	{
+		Transform boat = null, pup = null;
+		Host.Build(() => {
+			boat = Go("Boat").transform;
+			boat.rotation = Quaternion.Euler(0, 90, 0);
+			MovementRotation turn = Add<MovementRotation>("Pup", Vector3.zero, boat);
+			turn.m_turnSpeed = 1000;
+			pup = turn.transform;
+		});
+		Host.Frame(Dt);
+		RunFrames(0.5f, () => pup.localPosition += new Vector3(0.1f, 0, 0));
+		Assert.True(Vector3.Distance(boat.TransformDirection(Vector3.right), pup.forward) < 0.01f);
+	}
+
+	[Fact]
 	public void StateMachineBehavioursActOnEnteringOrLeavingTheirState()
 	{
 		Animator ani = null;
@@ -339,6 +355,34 @@ public class BehaviourFamilyTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal("MissionLoadingScene", Host.LoadedScenes.First());
 		Assert.Equal("MapScene", GlobalSettings.curSceneName);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void PatherDisabledAndEnabledBeforeItsStartStillWinsFromStartToEnd()
+	{
+		Pather pather = null;
+		GameObject start = null, path = null, end = null;
+		Collider pup = null;
+		Host.Build(() => {
+			pup = Add<BoxCollider>("Pup");
+			start = Add<BoxCollider>("Start").gameObject;
+			path = Add<BoxCollider>("Path").gameObject;
+			end = Add<BoxCollider>("End").gameObject;
+			pather = Add<Pather>("Pather");
+			pather.m_start = start.AddComponent<OnTriggerEnterEmitSignal>();
+			pather.m_counter = path.AddComponent<CurrentTriggerCounter>();
+			pather.m_end = end.AddComponent<OnTriggerEnterEmitSignal>();
+		});
+		int won = 0;
+		pather.VictorySignal.connect(() => won++);
+		Host.Frame(Dt);
+		pather.enabled = false;
+		pather.enabled = true;
+		Host.Send(start, "OnTriggerEnter", pup);
+		Host.Send(path, "OnTriggerEnter", pup);
+		Host.Send(end, "OnTriggerEnter", pup);
+		Assert.Equal(1, won);
 		Assert.Empty(Host.Exceptions);
 	}
 

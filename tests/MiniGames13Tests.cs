@@ -382,10 +382,12 @@ public class MiniGames13Tests : GameTest
 		Host.Run(14f);
 		Assert.True(Played("skye_102_3"));
 		Assert.Single(Host.Logs, l => l == "GAME 1 START");
+		var inside = new HashSet<Collider>();
 		for (int i = 0; i < 90; i++) {
 			float a = i * 0.5f;
 			Input.SetTouches(new Touch(0, Screen(new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0), p.cam), i == 0 ? TouchPhase.Began : TouchPhase.Moved));
 			Host.Frame(Dt);
+			FirstTouch(p.pather.GetComponent<Collider>(), p.scribble.GetComponent<Collider>(), inside);
 		}
 		Lift(Screen(Vector3.zero, p.cam));
 		Assert.False(p.scribble.activeSelf);

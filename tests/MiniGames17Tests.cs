@@ -182,6 +182,27 @@ public class MiniGames17Tests : GameTest
 		Assert.False(Earned(RescueRewards.MysteryEgg) == true);
 	}
 
+	[Fact]
+	public void BabyBirdDragAreaFollowsAMouseDragWithNoTouch()
+	{
+		MouseMoveDistanceTracker tracker = null;
+		Host.Build(() => {
+			MainCamera();
+			tracker = Box("DragArea", Vector3.zero, new Vector3(20, 20, 1)).AddComponent<MouseMoveDistanceTracker>();
+		});
+		// The stand-in moves the mouse by clicks: one puts the pointer at 150, the button is then
+		// held there, and a click at 650 moves it while held.
+		Input.Click(new Vector2(512, 150));
+		Host.Run(0.1f);
+		Input.SetKey(KeyCode.Mouse0, true);
+		Host.Frame(Dt);
+		Assert.True(tracker.running);
+		Input.Click(new Vector2(512, 650));
+		Host.Frame(Dt);
+		Assert.Equal(new Vector2(0, 500), tracker.dxdyUpdate);
+		Assert.Equal(new Vector2(0, 500), tracker.dxdyOrigin);
+	}
+
 	// ---- Up Pup and Away ----
 
 	class Pup2
@@ -191,6 +212,8 @@ public class MiniGames17Tests : GameTest
 		public GameObject tappable, skye, chaseShoot, chaseReload;
 		public GameObject[] targets;
 		public SoundFXPlayer sfx;
+		public Collider pather;
+		public HashSet<Collider> touched = new HashSet<Collider>();
 	}
 
 	/// Chase in one pose: his base and his launcher with its base, as the camera events switch them.
@@ -234,7 +257,7 @@ public class MiniGames17Tests : GameTest
 			plane.layer = 2;
 			GameObject pather = Go("Pather");
 			pather.layer = 2;
-			Collider patherCol = pather.AddComponent<SphereCollider>();
+			Collider patherCol = u.pather = pather.AddComponent<SphereCollider>();
 			RaycastMoveTransform mover = Add<RaycastMoveTransform>("PatherInput");
 			mover.m_camera = u.cam;
 			mover.m_layerMask = 1 << 2;
@@ -289,17 +312,25 @@ public class MiniGames17Tests : GameTest
 		return u;
 	}
 
+	/// Scribbles about centre for two seconds; physics reports the pather's first contact with the
+	/// reload area.
+	static void Scribble(Pup2 u, Vector3 centre)
+	{
+		Input.SetTouches(new Touch(0, Screen(centre), TouchPhase.Began));
+		for (int i = 0; i < 60; i++) {
+			Host.Frame(Dt);
+			FirstTouch(u.pather, u.ctl.m_scribbler.GetComponent<Collider>(), u.touched);
+			Input.SetTouches(new Touch(0, Screen(centre + new Vector3(Mathf.Cos(i * 0.5f), Mathf.Sin(i * 0.5f), 0)), TouchPhase.Moved));
+		}
+		Input.SetTouches();
+	}
+
 	/// Scribbles over the reload area until the launcher reloads, as the camera's event then
 	/// switches Chase to his shooting pose.
 	static void Reload(Pup2 u)
 	{
 		Assert.True(Within(5f, () => u.ctl.m_scribbler.GetComponent<SignalOnTriggerScribble>().enabled));
-		Input.SetTouches(new Touch(0, Screen(new Vector3(-3, 0, 0)), TouchPhase.Began));
-		for (int i = 0; i < 60; i++) {
-			Host.Frame(Dt);
-			Input.SetTouches(new Touch(0, Screen(new Vector3(-3 + Mathf.Cos(i * 0.5f), Mathf.Sin(i * 0.5f), 0)), TouchPhase.Moved));
-		}
-		Input.SetTouches();
+		Scribble(u, new Vector3(-3, 0, 0));
 		Host.Run(1.5f);
 		Host.Send(u.cam.gameObject, "TransitionToShoot");
 		Assert.True(u.chaseShoot.transform.FindChild("Chase_Base").gameObject.activeSelf);
@@ -321,6 +352,11 @@ public class MiniGames17Tests : GameTest
 		Host.Send(u.cam.gameObject, "aniComplete");
 		// waiting idle at the reload: Chase's hint line
 		Assert.True(Within(13f, () => Playing(u.sfx.gameObject).Contains("chase_67_7")));
+		// scribbling away from the reload area reloads nothing
+		Assert.True(Within(5f, () => u.ctl.m_scribbler.GetComponent<SignalOnTriggerScribble>().enabled));
+		Scribble(u, new Vector3(2, 2, 0));
+		Host.Run(1.5f);
+		Assert.True(u.ctl.m_scribbler.GetComponent<SignalOnTriggerScribble>().enabled);
 		for (int round = 0; round < 3; round++) {
 			Reload(u);
 			Assert.Equal(round == 2, u.skye.activeSelf);

@@ -152,11 +152,12 @@ public class ResultsSceneTests : GameTest
 
 	Vector2 OnScreen(Vector3 world) { return _camera.WorldToScreenPoint(world); }
 
-	/// Drags the treat by touch over the pups, where physics reports the treat's collision.
-	void FeedThePups()
+	/// Drags the treat by touch over the pups, where physics reports the treat's collision; the
+	/// touch begins in frames of the given rate.
+	void FeedThePups(float fps = 30f)
 	{
 		Input.SetTouches(new Touch(0, OnScreen(_treat.transform.position), TouchPhase.Began));
-		Host.Run(0.1f);
+		Host.Run(0.1f, 1f / fps);
 		Input.SetTouches(new Touch(0, OnScreen(_pups.transform.position), TouchPhase.Moved));
 		Host.Run(0.1f);
 		Assert.True(Vector3.Distance(_treat.transform.position, _pups.transform.position) < 0.2f);
@@ -196,6 +197,20 @@ public class ResultsSceneTests : GameTest
 		Host.Run(0.5f);
 		Assert.Equal(new[] { "LoadingScene", "ResultsScene", "LoadingScene", "MapScene" }, Host.LoadedScenes);
 		Assert.Equal(MapIntroEnum.FROM_RESULTS, MapScene.introState);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void TreatTouchedInAFrameWithNoPhysicsStepIsPickedUpAndEatenWithNoSoundPlayer()
+	{
+		GlobalSettings.activeRewards = new[] { RescueRewards.MasterDigger };
+		GlobalSettings.activePups = new[] { Pup.Chase };
+		EndGame();
+		Host.Run(1.2f);
+		_pups.GetComponent<ConsumeTreatOnCollision>().m_soundFXPlayer = null;
+		// at 250 frames a second the touch's first frame runs no physics step (50 a second)
+		FeedThePups(250f);
+		Assert.True(_results.m_pupSelectors[0].GetComponentInChildren<Animator>().IsTriggerSet("Eat"));
 		Assert.Empty(Host.Exceptions);
 	}
 
