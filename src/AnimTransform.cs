@@ -100,29 +100,30 @@ public class AnimTransform : MonoBehaviour
 	public void Start()
 	{
 	    // A 0 value is seeded from the transform. The value must be set before the behavior,
-	    // because assigning the value clears any behavior and a relative preset reads this value.
-	    x.@_      = x.@_      == 0 ? transform.localPosition.x : x.@_;
+	    // because assigning the value clears any behavior and a relative preset reads this value;
+	    // a channel already given a behavior is not assigned, so that behavior stays.
+	    if(x.behavior == null) x.@_      = x.@_      == 0 ? transform.localPosition.x : x.@_;
 	    // A behavior assigned in code before Start is kept. Otherwise one is built from the
 	    // inspector settings, or it stays null when animate is off.
 	    x.behavior= x.behavior== null?  GetPresetBehavior(m_position.x, x.@_) : x.behavior;
-	    y.@_      = y.@_       == 0 ? transform.localPosition.y : y.@_;
+	    if(y.behavior == null) y.@_      = y.@_       == 0 ? transform.localPosition.y : y.@_;
 	    y.behavior = y.behavior == null?  GetPresetBehavior(m_position.y, y.@_) : y.behavior;
-	    z.@_      = z.@_       == 0 ? transform.localPosition.z : z.@_;
+	    if(z.behavior == null) z.@_      = z.@_       == 0 ? transform.localPosition.z : z.@_;
 	    z.behavior= z.behavior == null?  GetPresetBehavior(m_position.z, z.@_) : z.behavior;
 	    
-	    scaleX.@_ = scaleX.@_== 0? transform.localScale.x : scaleX.@_;
+	    if(scaleX.behavior == null) scaleX.@_ = scaleX.@_== 0? transform.localScale.x : scaleX.@_;
 	    scaleX.behavior	= scaleX.behavior== null? GetPresetBehavior(m_scale.x, scaleX.@_) : scaleX.behavior;
-	    scaleY.@_ = scaleY.@_== 0? transform.localScale.y : scaleY.@_;
+	    if(scaleY.behavior == null) scaleY.@_ = scaleY.@_== 0? transform.localScale.y : scaleY.@_;
 	    scaleY.behavior	= scaleY.behavior== null? GetPresetBehavior(m_scale.y, scaleY.@_) : scaleY.behavior;
-	    scaleZ.@_ = scaleZ.@_== 0? transform.localScale.z : scaleZ.@_;
+	    if(scaleZ.behavior == null) scaleZ.@_ = scaleZ.@_== 0? transform.localScale.z : scaleZ.@_;
 	    scaleZ.behavior	= scaleZ.behavior== null? GetPresetBehavior(m_scale.z, scaleZ.@_) : scaleZ.behavior;
 	    
 		// eulerAngles come back in the 0 to 360 range, so a tilt of -30 seeds as 330.
-		rotationX.@_ = rotationX.@_== 0? transform.localRotation.eulerAngles.x : rotationX.@_;
+		if(rotationX.behavior == null) rotationX.@_ = rotationX.@_== 0? transform.localRotation.eulerAngles.x : rotationX.@_;
 		rotationX.behavior	=   rotationX.behavior== null? GetPresetBehavior(m_rotation.x, rotationX.@_) : rotationX.behavior;
-		rotationY.@_ = rotationY.@_== 0? transform.localRotation.eulerAngles.y : rotationY.@_;
+		if(rotationY.behavior == null) rotationY.@_ = rotationY.@_== 0? transform.localRotation.eulerAngles.y : rotationY.@_;
 		rotationY.behavior	=   rotationY.behavior== null? GetPresetBehavior(m_rotation.y, rotationY.@_) : rotationY.behavior;
-		rotationZ.@_ = rotationZ.@_== 0? transform.localRotation.eulerAngles.z : rotationZ.@_;
+		if(rotationZ.behavior == null) rotationZ.@_ = rotationZ.@_== 0? transform.localRotation.eulerAngles.z : rotationZ.@_;
 		rotationZ.behavior	=   rotationZ.behavior== null? GetPresetBehavior(m_rotation.z, rotationZ.@_) : rotationZ.behavior;
 	    
 		// A UI Graphic wins over a Renderer, and the Renderer is looked up only when there is no
@@ -130,7 +131,7 @@ public class AnimTransform : MonoBehaviour
 		_attachedGraphic = gameObject.GetComponent<Graphic>();
 		if(_attachedGraphic != null)
 		{
-			alpha.@_  = alpha.@_== 0? _attachedGraphic.color.a:alpha.@_;
+			if(alpha.behavior == null) alpha.@_  = alpha.@_== 0? _attachedGraphic.color.a:alpha.@_;
 			alpha.behavior	= alpha.behavior== null? GetPresetBehavior(m_alpha, alpha.@_) : alpha.behavior;
 		}
 		else
@@ -140,7 +141,7 @@ public class AnimTransform : MonoBehaviour
 			{
 				// Reading material gives this renderer its own material instance, so the change
 				// does not reach other objects sharing it.
-				alpha.@_  = alpha.@_== 0?_attachedRenderer.material.color.a:alpha.@_;
+				if(alpha.behavior == null) alpha.@_  = alpha.@_== 0?_attachedRenderer.material.color.a:alpha.@_;
 			    alpha.behavior = alpha.behavior== null? GetPresetBehavior(m_alpha, alpha.@_) : alpha.behavior;				
 			}
 		} 

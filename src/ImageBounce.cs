@@ -3,6 +3,7 @@ using UnityEngine;
 public class ImageBounce : MonoBehaviour
 {
     private LTDescr _tween;
+    private Vector3 _restScale;
     public RectTransform m_target;
     public float m_bounceDuration = 1f;
     public float m_scaleMulitplier = 1.1f;
@@ -13,6 +14,12 @@ public class ImageBounce : MonoBehaviour
         {
             _tween.cancel();
             _tween = null;
+            // A cancelled bounce leaves the target enlarged, so it goes back to its rest scale.
+            m_target.localScale = _restScale;
+        }
+        else
+        {
+            _restScale = m_target.localScale;
         }
 
         // One swing lasts a quarter of m_bounceDuration, so 4 ping-pong swings last the full

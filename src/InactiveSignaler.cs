@@ -27,6 +27,10 @@ public class InactiveSignaler : MonoBehaviour
 
 	protected float _nTime;
 
+	// A tilt smaller than this (in g) since the last counted movement is sensor noise, not input.
+	protected const float ACCELERATION_DEAD_ZONE = 0.05f;
+	protected Vector3 _lastAcceleration;
+
 	protected bool _running;
 
 	public bool Running
@@ -74,8 +78,10 @@ public class InactiveSignaler : MonoBehaviour
 
 		if(m_listenForAccelerometer)
 		{
-			if(Input.acceleration.sqrMagnitude != 0)
+			// A device at rest still reads gravity, so only a change of the reading counts as input.
+			if((Input.acceleration - _lastAcceleration).magnitude > ACCELERATION_DEAD_ZONE)
 			{
+				_lastAcceleration = Input.acceleration;
 				ResetTimer();
 			}
 		}

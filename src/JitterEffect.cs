@@ -18,7 +18,7 @@ public class JitterEffect : MonoBehaviour {
 
 	void TweenComplete()
 	{
-		_nextTargetPosition = Random.insideUnitSphere * 0.025f + _originalPosition;
+		_nextTargetPosition = Random.insideUnitSphere * m_maxJitterDistance + _originalPosition;
 		LeanTween.moveLocal(gameObject, _nextTargetPosition, m_jitterDuration).setOnComplete(TweenComplete);
 	}
 

@@ -55,9 +55,9 @@ public class PaddedFollower : MonoBehaviour
 								movement.z = 0f;
 							}
 							
-							// Translate moves in local space by default, so a rotated follower
-							// shifts along its own axes.
-							gameObject.transform.Translate(movement);
+							// The movement is a world-space delta, so it is applied in world space
+							// whatever the follower's rotation.
+							gameObject.transform.Translate(movement, Space.World);
 						}
 					}
 				}

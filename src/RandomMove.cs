@@ -21,10 +21,10 @@ public class RandomMove : MonoBehaviour {
     private LTDescr _tween;
 
     /// <summary>
-    /// The cancel connection is made once in Start but disposed in OnDisable, so re-enabling leaves
-    /// it disposed.
+    /// The cancel connection is made in OnEnable and disposed in OnDisable, so re-enabling makes it
+    /// again.
     /// </summary>
-    void Start() {
+    void OnEnable() {
         _signalConnection = m_cancelEmitter.OnTriggerSignal.connect(Cancel);
     }
 
@@ -60,9 +60,8 @@ public class RandomMove : MonoBehaviour {
                     else {
                         Vector3 targetPosition = GenerateRandomLocation();
 
-                        // The distance uses world position while the tween moves in local space,
-                        // so it is only exact when the parent has no offset.
-                        _tween = LeanTween.moveLocal(gameObject, targetPosition, Vector3.Distance(transform.position, targetPosition)/m_speed).setOnComplete(() => {
+                        // The distance is measured in local space, where the tween moves.
+                        _tween = LeanTween.moveLocal(gameObject, targetPosition, Vector3.Distance(transform.localPosition, targetPosition)/m_speed).setOnComplete(() => {
                             _tween = null;
                         });
                     }

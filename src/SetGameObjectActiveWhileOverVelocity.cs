@@ -15,6 +15,7 @@ public class SetGameObjectActiveWhileOverVelocity : MonoBehaviour
 	private void Awake()
 	{
 		_rigidbody = GetComponent<Rigidbody>();
+		_currentValue = m_target.activeSelf;
 	}
 
 	private void FixedUpdate()

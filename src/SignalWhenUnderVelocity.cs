@@ -32,6 +32,7 @@ public class SignalWhenUnderVelocity : MonoBehaviour
 				UnderVelocitySignal.emit();
 
 				// Disables itself so the signal fires only once; set enabled again to rearm.
+				_passedThreshold = false;
 				enabled = false;
 			}
 		}

@@ -27,7 +27,7 @@ public class SimpleFollower : MonoBehaviour
 				if(!m_followX) { moveVec.x = 0; }
 				if(!m_followY) { moveVec.y = 0; }
 				if(!m_followZ) { moveVec.z = 0; }
-				gameObject.transform.Translate(moveVec);
+				gameObject.transform.Translate(moveVec, Space.World);
 			} else { _bufferProtection++; }
 		}
 		_priorPosition = m_objectToFollow.position;

@@ -69,8 +69,8 @@ public class SimpleLipSyncPlayAll : MonoBehaviour, IPlayAndComplete
 				if(m_setTalking && m_animator != null)
 					m_animator.SetBool("Talking", false);
 					
-				// Disabling stops Update; Play re-enables it but does not reset the index, because
-				// Start does not run again.
+				// Disabling stops Update; Play re-enables it and rewinds the index, because Start
+				// does not run again.
 				this.enabled = false;	
 			}
 		}
@@ -85,6 +85,7 @@ public class SimpleLipSyncPlayAll : MonoBehaviour, IPlayAndComplete
 	{
 		if(!this.enabled)
 		{
+			_currentSoundIndex = -1;
 			this.enabled = true;	
 		}
 		

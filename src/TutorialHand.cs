@@ -63,6 +63,7 @@ public class TutorialHand : MonoBehaviour
 	{
 		if( cancelPreviousTweens ) {
 			LeanTween.cancel( m_target.gameObject );
+			CancelTween();
 		}
 		if( m_canvasGroup == null )
 			LeanTween.alpha( m_target, m_showAlpha, m_fadeInDuration);
@@ -84,6 +85,7 @@ public class TutorialHand : MonoBehaviour
 	{
 		if( cancelPreviousTweens ) {
 			LeanTween.cancel( m_target.gameObject );
+			CancelTween();
 		}
 		if( m_canvasGroup == null )
 			LeanTween.alpha( m_target, 0f, m_fadeOutDuration);

@@ -158,6 +158,13 @@ public class BehaviourFamilyTests : GameTest
 		Assert.False(lipSync.GetComponent<simpleLipSync>().isTalking);
 		Host.Run(2f);
 		Assert.Equal(new[] { 1, 1 }, new[] { narrated, talked });
+		// played again, the lip-synced playlist starts over from its first clip
+		lipSync.Play();
+		Host.Run(0.5f);
+		Assert.Equal("r1", ryder.clip.name);
+		Assert.Equal(1, talked);
+		Host.Run(2f);
+		Assert.Equal(2, talked);
 		Assert.Empty(Host.Exceptions);
 	}
 
@@ -222,6 +229,81 @@ public class BehaviourFamilyTests : GameTest
 		}
 		Assert.Equal(2, Done("EveryBump"));
 		Assert.Equal(once.Select(n => n + 1), once.Select(n => n + Done(n)));
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void VelocityBehavioursShowWhileFastAndSignalOnlyAfterMoving()
+	{
+		GameObject wake = null;
+		Rigidbody boat = null;
+		SignalWhenUnderVelocity slow = null;
+		Host.Build(() => {
+			wake = new GameObject("Wake");
+			boat = Add<Rigidbody>("Boat");
+			boat.useGravity = false;
+			boat.gameObject.AddComponent<SetGameObjectActiveWhileOverVelocity>().m_target = wake;
+			slow = boat.gameObject.AddComponent<SignalWhenUnderVelocity>();
+		});
+		int stopped = 0;
+		slow.UnderVelocitySignal.connect(() => stopped++);
+		// at rest from the start: the wake shown at load is hidden, and nothing is signalled
+		Host.Run(0.2f);
+		Assert.False(wake.activeSelf);
+		boat.velocity = new Vector3(2, 0, 0);
+		Host.Run(0.1f);
+		Assert.True(wake.activeSelf);
+		boat.velocity = Vector3.zero;
+		Host.Run(0.1f);
+		Assert.False(wake.activeSelf);
+		Assert.Equal(1, stopped);
+		// rearmed at rest, it signals again only after the body has moved again
+		slow.enabled = true;
+		Host.Run(0.2f);
+		Assert.Equal(1, stopped);
+		boat.velocity = new Vector3(2, 0, 0);
+		Host.Frame(Dt);
+		boat.velocity = Vector3.zero;
+		Host.Run(0.1f);
+		Assert.Equal(2, stopped);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void FollowersMoveByTheTargetsWorldMovementWhateverTheirRotation()
+	{
+		Transform pup = null, cam = null, balloon = null;
+		Host.Build(() => {
+			pup = Go("Pup", new Vector3(1, 1, 0)).transform;
+			var simple = Add<SimpleFollower>("Camera", new Vector3(1, 1, -10));
+			simple.transform.rotation = Quaternion.Euler(0, 90, 0);
+			simple.m_objectToFollow = pup;
+			cam = simple.transform;
+			var padded = Add<PaddedFollower>("Balloon", new Vector3(3, 3, 2));
+			padded.transform.rotation = Quaternion.Euler(0, 0, 90);
+			padded.m_objectToFollow = pup;
+			balloon = padded.transform;
+		});
+		Host.Run(0.2f);
+		for (int i = 0; i < 30; i++) {
+			pup.position += new Vector3(0.1f, 0, 0);
+			Host.Frame(Dt);
+		}
+		Assert.Equal(0f, Vector3.Distance(pup.position + new Vector3(0, 0, -10), cam.position), 3);
+		Assert.Equal(0f, Vector3.Distance(pup.position + new Vector3(2, 2, 2), balloon.position), 3);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
+	public void AnimTransformKeepsAnAnimationGivenInCodeBeforeStart()
+	{
+		AnimTransform cloud = null;
+		Host.Build(() => {
+			cloud = Add<AnimTransform>("Cloud");
+			cloud.x.animateTo(4f, 1f);
+		});
+		Host.Run(1.2f);
+		Assert.Equal(4f, cloud.transform.localPosition.x, 3);
 		Assert.Empty(Host.Exceptions);
 	}
 

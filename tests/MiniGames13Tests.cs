@@ -530,6 +530,7 @@ public class MiniGames13Tests : GameTest
 	/// door tiles, then game 2: a wrong tile first if asked, then the floor tiles under the lit ones.
 	void PlayTempleTrouble(Temple t, bool wrongTileFirst)
 	{
+		Input.SetAcceleration(new Vector3(0, 0, -1)); // a device at rest reads gravity
 		Host.Run(13.5f);
 		Assert.True(Played("rubble_106_8"));
 		var touched = new HashSet<Collider>();

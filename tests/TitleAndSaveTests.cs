@@ -35,6 +35,12 @@ public class TitleAndSaveTests : GameTest
 			if (title.m_playButton.transform.localScale.x > 1.01f) bouncingFrames++;
 		}
 		Assert.True(bouncingFrames > 0);
+		// bounced again mid-bounce, the button still comes back to its own size
+		title.BouncePlayButton();
+		Host.Run(0.3f);
+		title.BouncePlayButton();
+		Host.Run(1.2f);
+		Assert.Equal(Vector3.one, title.m_playButton.transform.localScale);
 
 		title.m_playButton.GetComponent<Button>().onClick.Invoke();
 		Host.Run(3f);
