@@ -130,10 +130,10 @@ public class PigPenPickleGameController : MonoBehaviour
 			m_game1DragLayers[i].GetComponent<Collider>().enabled = false;
 		}
         
-        // Set default reward state to true
+        // Set default reward state to false; CheckWinCondition earns it when no fit failed
         if(GlobalSettings.rewardEarnedState[RescueRewards.FixerPup] != true)
         {
-            GlobalSettings.rewardEarnedState[RescueRewards.FixerPup] = true;
+            GlobalSettings.rewardEarnedState[RescueRewards.FixerPup] = false;
             Debug.Log("Reward : " + GlobalSettings.rewardEarnedState[RescueRewards.FixerPup]);
         }
     }

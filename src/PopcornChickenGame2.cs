@@ -111,6 +111,8 @@ public class PopcornChickenGame2 : PlayAndComplete
 
 	protected void HandleInputDown()
 	{
+		// Starting a drag ends tutorial 2, which may still be playing when game 2 begins.
+		_endTutorialSignal.emit();
 		// Play a touch cue when a player starts to drag, but doesn't play on consecutive drags
 		if(!m_soundFx.m_audioSource.isPlaying) 
 		{

@@ -231,7 +231,7 @@ public class PrimatePursuitGame2 : PlayAndComplete {
 
 	/// <summary>
 	/// Inactivity is paused for the prompt and resumes only after the voice line and tilt graphic
-	/// step finish, so prompts do not stack.
+	/// step finish, so prompts do not stack; not once the outro has begun.
 	/// </summary>
 	protected void HandleInactivity(bool firstTime) {
 		_inactiveSignaler.Running = false;
@@ -242,7 +242,7 @@ public class PrimatePursuitGame2 : PlayAndComplete {
 					new PlaySound(m_soundFx.GetClip(_inactiveVO)),
 					new CallFunction( () => { this.GetComponent<PrimatePursuitTutorial2>().ShowTiltGraphic(); } )
 				),
-				new CallFunction( () => { _inactiveSignaler.Running = true;} )
+				new CallFunction( () => { if (_active) _inactiveSignaler.Running = true;} )
 			)
 		));
 	}

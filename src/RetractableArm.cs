@@ -96,13 +96,14 @@ public class RetractableArm : MonoBehaviour {
 
 	private void RetractPart3() {
 		m_soundFXPlayer.PlaySoundFXOneShot( m_clawRetractionSFX );
-		// The tweens and delay all run in parallel, so RetractComplete fires after about 0.1 s,
-		// before the 0.5 s tweens have finished.
+		// The tweens run in parallel, and RetractComplete fires 0.1 s after the last has finished.
 		_disposer.add(_chain.run(
-			new Parallel(
-				new PlayLTween( LeanTween.move( m_retractableJoints[1], m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) ),
-				new PlayLTween( LeanTween.move( m_retractableJoints[2], m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) ),
-				new PlayLTween( LeanTween.move( m_retractableClaw, m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) ),
+			new Sequence(
+				new Parallel(
+					new PlayLTween( LeanTween.move( m_retractableJoints[1], m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) ),
+					new PlayLTween( LeanTween.move( m_retractableJoints[2], m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) ),
+					new PlayLTween( LeanTween.move( m_retractableClaw, m_retractableJoints[0].transform.position, 0.5f ).setEase( LeanTweenType.easeInOutExpo ) )
+				),
 				new Delay(0.1f),
 				new CallFunction( RetractComplete )
 			)

@@ -74,8 +74,11 @@ public class SeaChickenGameController : MonoBehaviour
 	
 	private void PlayTutorial1()
 	{
-		// BeginGame1 runs when tutorial 1 completes, so the arm signals are not listened to before
-		// then; only once, as the claw attaching completes tutorial 1 again (CompleteEarly).
+		// The arm signals are listened to from here, since the claw can attach while tutorial 1
+		// still plays. BeginGame1 runs when tutorial 1 completes; only once, as the claw attaching
+		// completes tutorial 1 again (CompleteEarly).
+		_disposer.connect(m_retractableArm.clawAttachedSignal, ClawAttached);
+		_disposer.connect(m_retractableArm.retractedSignal, TransitionToGame2);
 		_disposer.add( m_tutorial1.CompletedSignal.connect( BeginGame1 ).once() );
 		m_tutorial1.Play();
 	}
@@ -83,9 +86,6 @@ public class SeaChickenGameController : MonoBehaviour
 	private void BeginGame1()
 	{
 		m_game1InputController.enabled = true;
-
-		_disposer.connect(m_retractableArm.clawAttachedSignal, ClawAttached);
-		_disposer.connect(m_retractableArm.retractedSignal, TransitionToGame2);
 	}
 
 	public void ClawAttached()

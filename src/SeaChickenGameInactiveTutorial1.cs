@@ -44,6 +44,8 @@ public class SeaChickenGameInactiveTutorial1 : PlayAndComplete
                 new Sequence(
                     new CallFunction(() => m_tutorialHand.Show(false)),
                     new Delay(m_tutorialHand.m_fadeInDuration),
+                    new CallFunction(m_tutorialHand.MouseDown),
+                    new Delay(m_tutorialHand.clickDuration),
                     new MoveRect(m_tutorialHand.gameObject, attachColliderPos.x, attachColliderPos.y, .75f),
                     new Delay(.5f),
                     new CallFunction(m_tutorialHand.MouseUp),

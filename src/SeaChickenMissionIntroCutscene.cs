@@ -22,11 +22,11 @@ public class SeaChickenMissionIntroCutscene : PlayAndComplete
     {
         Debug.Log("Playing Sea Chicken Mission Intro Cutscene");
         _completedCount = 0;
-        // Only this connection is kept for disposal in Complete.
+        // Only the two counted connections are kept for disposal in Complete.
         _signalConnections.Add(m_playAll.CompletedSignal.connect(IncrementComplete, false));
         m_playAll.m_audioClips = m_audioClips;
         m_playAll.Play();
-        m_camera.GetComponent<GenericAnimationComplete>().aniCompleteSignal.connect(IncrementComplete, false);
+        _signalConnections.Add(m_camera.GetComponent<GenericAnimationComplete>().aniCompleteSignal.connect(IncrementComplete, false));
         m_fish.GetComponent<GenericAnimationComplete>().aniCompleteSignal.connect(ScatterFish, false);
     }
 

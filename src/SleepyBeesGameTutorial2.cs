@@ -20,6 +20,12 @@ public class SleepyBeesGameTutorial2 : PlayAndComplete
     protected Disposer _disposer;
     protected ActionChain _chain;
 
+    /// <summary>
+    /// Guards CompleteEarly's completion, so line draws outside the tutorial neither complete it nor
+    /// switch hints on.
+    /// </summary>
+    private bool _playing;
+
     void Awake()
     {
         _disposer = gameObject.AddComponent<Disposer>();
@@ -39,6 +45,7 @@ public class SleepyBeesGameTutorial2 : PlayAndComplete
         )));
 
         m_inactivitySignaler.Running = false;
+        _playing = true;
 
         SpaceTransform.WorldToViewport(m_tutorialHand.GetComponent<RectTransform>(), m_pathStart);
         Vector2 location = SpaceTransform.WorldToViewportCoord(m_pathEnd);
@@ -58,7 +65,7 @@ public class SleepyBeesGameTutorial2 : PlayAndComplete
 			            new Delay(m_tutorialHand.clickDuration),
 			            new CallFunction(m_tutorialHand.Hide),
 			            new Delay (m_tutorialHand.fadeDuration),
-			            new CallFunction(() => m_inactivitySignaler.Running = true),
+			            new CallFunction(() => {_playing = false; m_inactivitySignaler.Running = true;}),
 			            new CallFunction(Complete)
 		            )
                 )
@@ -71,12 +78,16 @@ public class SleepyBeesGameTutorial2 : PlayAndComplete
     /// </summary>
     void CompleteEarly()
     {
-        m_inactivitySignaler.Running = true;
         _chain.stopAll();
         m_tutorialHand.Hide(false);
         m_arrow.Hide(false);
 
-        Complete();
+        if (_playing)
+        {
+            m_inactivitySignaler.Running = true;
+            _playing = false;
+            Complete();
+        }
     }
 
     /// <summary>

@@ -87,9 +87,10 @@ public class StrandedDolphinGame1 : PlayAndComplete
 
 	protected void PlayOutro()
 	{
-		// Stops idle hints before the end sequence so a hint line cannot overlap the closing voice
-		// line.
+		// Stops idle hints, and any hint sequence still running (its last step would turn them back
+		// on), before the end sequence so no new hint line can overlap the closing voice line.
 		_inactiveSignaler.Running = false;
+		_chain.stopAll();
 
 		GetComponent<StrandedDolphinTutorial1>().Stop(false);
 		m_rubbleAnimator.SetTrigger("Happy");

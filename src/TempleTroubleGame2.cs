@@ -130,7 +130,7 @@ public class TempleTroubleGame2 : PlayAndComplete {
 		//Shuffle numbers between 0 and the number of desk tiles, and then pick the first numDeskTilesNeeded of those for correct random desk tile choices.
 		int[] lotteryNumbers = {0,1,2,3,4,5};
 		for (int i = lotteryNumbers.Length-1; i > 0; i--) {
- 		    int j = Random.Range(0, i);
+ 		    int j = Random.Range(0, i + 1);
  		    
  		    int tmp = lotteryNumbers[i];
 		    lotteryNumbers[i] = lotteryNumbers[j];

@@ -294,6 +294,7 @@ public class WaterKittyGame1 : PlayAndComplete
 
             // Flipped so a later first-hit gag would use the other costume.
             _selection = !_selection;
+            _firstCloudHit = false;
         }
         else
         {

@@ -190,11 +190,13 @@ public class MiniGames13Tests : GameTest
 		return s;
 	}
 
-	/// Game 1 of Sea Chicken: tutorial 1, then the claw dragged onto the bell until the arm has
-	/// retracted and the camera transition plays; then game 2 with the sub tilted by tilt.x.
-	HashSet<Collider> PlaySeaChicken(Sea s, float tilt, Action whileIdle = null)
+	/// Game 1 of Sea Chicken: tutorial 1 (for wait seconds), then the claw dragged onto the bell until
+	/// the arm has retracted and the camera transition plays; then game 2 with the sub tilted by tilt.x.
+	HashSet<Collider> PlaySeaChicken(Sea s, float tilt, Action whileIdle = null, float wait = 6f)
 	{
-		Host.Run(6f);
+		Vector3 clawAt = Vector3.zero;
+		s.arm.retractedSignal.connect(() => clawAt = s.arm.m_retractableClaw.transform.position);
+		Host.Run(wait);
 		Vector3 to = s.attach.transform.position;
 		DragTouch(Screen(s.claw.transform.position, s.cam), Screen(to, s.cam), hold: true);
 		Assert.True(s.attach.GetComponent<Collider2D>().OverlapPoint(s.claw.transform.position));
@@ -202,6 +204,9 @@ public class MiniGames13Tests : GameTest
 		Lift(Screen(to, s.cam));
 		Host.Run(3f);
 		Assert.False(s.claw.activeSelf);
+		// the claw was hidden once the arm had drawn it in to the base joint; the claw's line played
+		Assert.Equal(s.arm.m_retractableJoints[0].transform.position, clawAt);
+		Assert.Contains(Host.Logs, l => l.EndsWith("zuma_19_6"));
 		Assert.True(s.cameraTransition.GetComponent<Animation>().isPlaying);
 		// the animation's events: game 2 begins part way, the camera latches at the end
 		Host.Send(s.cameraTransition, "aniTrigger");
@@ -245,6 +250,14 @@ public class MiniGames13Tests : GameTest
 		var touched = PlaySeaChicken(s, 0.5f);
 		Assert.Contains(s.obstacles[1], touched);
 		Assert.Null(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
+	}
+
+	[Fact]
+	public void SeaChickenClawAttachedDuringTutorial1PlaysItsLineThenGame2()
+	{
+		Sea s = BuildSeaChicken();
+		PlaySeaChicken(s, -0.5f, wait: 1f);
+		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.SuperSub]);
 	}
 
 	// ---- Primate Pursuit ----

@@ -445,8 +445,13 @@ public class MiniGames15Tests : GameTest
 	public void WaterKittyHittingACloudEarnsNoReward()
 	{
 		Kitty s = BuildWaterKitty();
+		StepUntil(() => _touched.Contains(s.clouds[0]));
+		TapAbove(s.skye, s.tap, 3);	// up into the second cloud
 		StepUntil(() => _touched.Contains(s.end));
-		Assert.Contains(s.clouds[0], _touched);
+		Assert.Contains(s.clouds[1], _touched);
+		// the funny line on the first hit only, a hit line on the second
+		Assert.Single(Host.Logs, l => l.EndsWith("skye_47_9"));
+		Assert.Contains(Host.Logs, l => l.Contains("skye_47_5") || l.Contains("skye_47_6") || l.Contains("skye_47_7"));
 		Steps(4f);
 		ExamCali(s);
 		AssertResultsRequested();
@@ -603,6 +608,7 @@ public class MiniGames15Tests : GameTest
 		public RaycastLineDraw line;
 		public TutorialHand idleHand1, idleHand2;
 		public TutorialHand[] dashes;
+		public int tutorial2Done;
 	}
 
 	Bees BuildSleepyBees()
@@ -679,6 +685,7 @@ public class MiniGames15Tests : GameTest
 			t2.m_pathStart = i2.m_pathStart = s.line.m_lineStart.gameObject;
 			t2.m_pathEnd = i2.m_pathEnd = s.line.m_lineEnd.gameObject;
 			t2.m_inactivitySignaler = idle;
+			t2.CompletedSignal.connect(() => s.tutorial2Done++);
 
 			ctl.m_game1InputController = drag1;
 			ctl.m_game1Complete = sleeps.ToArray();
@@ -726,6 +733,7 @@ public class MiniGames15Tests : GameTest
 		Assert.True(s.line.gameObject.activeInHierarchy);
 		Assert.True(s.idleHand2.m_canvasGroup.alpha > 0.5f);
 		TraceSmoke(s);
+		Assert.Equal(1, s.tutorial2Done);	// tracing after tutorial 2 has ended does not end it again
 		AssertResultsRequested();
 		Assert.True(GlobalSettings.rewardEarnedState[RescueRewards.BeeSleeper]);
 	}

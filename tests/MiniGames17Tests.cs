@@ -707,8 +707,9 @@ public class MiniGames17Tests : GameTest
 	}
 
 	[Fact]
-	public void PigPenPickleMissedPieceSnapsBackAndTheGameGoesOn()
+	public void PigPenPickleMissedPieceSnapsBackAndTheGameGoesOnWithoutTheReward()
 	{
 		PlayPigPenPickle(true);
+		Assert.False(Earned(RescueRewards.FixerPup));
 	}
 }
