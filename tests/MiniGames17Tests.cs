@@ -762,8 +762,9 @@ public class MiniGames17Tests : GameTest
 	}
 
 	[Fact]
-	public void PigPenPickleMissedPieceSnapsBackAndTheGameGoesOn()
+	public void PigPenPickleMissedPieceSnapsBackAndTheGameGoesOnWithoutTheReward()
 	{
 		PlayPigPenPickle(true);
+		Assert.False(Earned(RescueRewards.FixerPup));
 	}
 }
