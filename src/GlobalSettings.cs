@@ -342,8 +342,14 @@ public class GlobalSettings : MonoBehaviour
 		data.curWorld = curWorld;
 		data.iapJunglePurchased = iapJunglePurchased;
 
-		bf.Serialize(file, data);
-		file.Close();
+		try
+		{
+			bf.Serialize(file, data);
+		}
+		finally
+		{
+			file.Close();
+		}
 	}
 
 	static public void ReadFromFile()
@@ -356,9 +362,15 @@ public class GlobalSettings : MonoBehaviour
 			// Restricts which types deserialization may create to those in the save data.
 			bf.Binder = new SaveDataBinder();
 			var file = File.Open(saveFilePath, FileMode.Open);
-			var data = (GameInfo)bf.Deserialize(file);
-
-			file.Close();
+			GameInfo data;
+			try
+			{
+				data = (GameInfo)bf.Deserialize(file);
+			}
+			finally
+			{
+				file.Close();
+			}
 
 			volume._ = data.volume;
 			backgroundMusicVolume._ = data.bgVolume;

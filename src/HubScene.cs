@@ -258,7 +258,9 @@ public class HubScene : MonoBehaviour
 	void RewardsOpened()
 	{
 		m_inactiveSignaller.Running = false;
-		// Any intro still playing is cut off so its voice does not talk over the rewards panel.
+		// Any idle prompt or intro still playing is cut off so its voice does not talk over the
+		// rewards panel.
+		_chain.stopAll();
 		StopIntroChainActions();
 		_rewardsOpen = true;
 	}

@@ -124,8 +124,11 @@ public class LevelSelectorController : MonoBehaviour
 		}
 
 		// If none is in state 2, start and end are left at the last world's markers from the last
-		// pass. A random marker that is not coming soon is picked there; the loop never ends if all
-		// five are -1.
+		// pass. A random marker that is not coming soon is picked there; if all five are -1, none is.
+		if(System.Array.FindIndex(_aLevelSelectors, start, end - start, s => s.state != -1) < 0)
+		{
+			return null;
+		}
 		int level = UnityEngine.Random.Range(start, end);
 		while(_aLevelSelectors[level].state == -1)
 		{

@@ -907,6 +907,11 @@ public class MapScene : MonoBehaviour
 
     protected void CallOutPPAlarm()
     {
+        // With no priority level (all of the last world's markers coming soon) there is none to call out.
+        if (!m_levelSelectController.priorityLevel)
+        {
+            return;
+        }
         _disposer.add(_chain.run(new Parallel(
                 new PlaySound(m_soundFx.m_audioSource, m_soundFx.GetClip(_ppAlarmString)),
                 new CallFunction(m_levelSelectController.priorityLevel.FlashPointer))));

@@ -33,6 +33,7 @@ public class MenuFader : MonoBehaviour {
         // nTime is the fade length in seconds; zero gives a division by zero in Update.
         _nTimeScale = nTime;
         _bFadeIn = true;
+        _bFadeOut = false;
 
         m_menu.alpha = 0.0f;
         m_menu.gameObject.SetActive(true);
@@ -55,6 +56,7 @@ public class MenuFader : MonoBehaviour {
         _nTime = 0.0f;
         _nTimeScale = nTime;
         _bFadeOut = true;
+        _bFadeIn = false;
 
         m_menu.interactable = false;
 
@@ -76,8 +78,7 @@ public class MenuFader : MonoBehaviour {
             // The clamp lets this exact float comparison reach 1.
             if (_nTime == 1.0f)
             {
-                // FadeIn and FadeOut do not clear each other's flag, and the fade-out branch is
-                // checked first.
+                // FadeIn and FadeOut clear each other's flag, so only the latest fade runs.
                 _bFadeOut = false;
                 m_menu.gameObject.SetActive(false);
             }

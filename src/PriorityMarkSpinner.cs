@@ -36,9 +36,8 @@ public class PriorityMarkSpinner : MonoBehaviour
 		LeanTween.move(gameObject, transform.position + m_moveDistance, m_moveTime);
 		
 		Vector3 cameraPosition = Camera.main.transform.position;
-		// The tween has not moved the object yet, so both distances are measured from the same
-		// position and the ratio is 1 at this point.
-		float fPercentDiff = Vector3.Distance(transform.position, cameraPosition) / Vector3.Distance(oldPosition, cameraPosition);
+		// The tween has not moved the object yet, so the new distance is measured from its target.
+		float fPercentDiff = Vector3.Distance(transform.position + m_moveDistance, cameraPosition) / Vector3.Distance(oldPosition, cameraPosition);
 		
 		LeanTween.scale(gameObject, transform.localScale * fPercentDiff, m_moveTime);
 		

@@ -65,6 +65,8 @@ public class PrivacyMenuController : MonoBehaviour
 			if(mf.m_identifier == id) {
 				mf.FadeOut(0.2f);
 				_openMenu.Remove(mf);
+				// The closing menu's own page, as a menu opened since may have none.
+				_webViewPage = mf.GetComponentInChildren<WebViewPage>();
 				if(_webViewPage) {
 					_webViewPage.CloseView();
 					_webViewPage = null;

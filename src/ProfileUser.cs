@@ -41,15 +41,15 @@ public class ProfileUser
 	public static void SaveCurrentUser()
 	{
 		// Hand-assembled JSON. ToJson leaves out the braces, so they are added here, and the name
-		// is written unescaped between quotes.
-		string userFile = "{" + BuildJsonString("\"Achievements\":", "{" + _instance.m_achievementManager.ToJson()) + "}," + BuildJsonString("\"UserName\":\"", _instance.m_userName) + "\"}";
+		// is written escaped between quotes.
+		string userFile = "{" + BuildJsonString("\"Achievements\":", "{" + _instance.m_achievementManager.ToJson()) + "}," + BuildJsonString("\"UserName\":\"", EscapeJson(_instance.m_userName)) + "\"}";
 		PlayerPrefs.SetString("user_" + _instance._userIndex, userFile);
 	}
 
 	public static void CreateProfile(string userName, AchievementManager achievements)
 	{
 		// Writes under the current instance's index, so a current user must already be loaded.
-		string userFile = "{" + BuildJsonString("\"Achievements\":", "{" + achievements.ToJson()) + "}," + BuildJsonString("\"UserName\":\"", userName) + "\"}";
+		string userFile = "{" + BuildJsonString("\"Achievements\":", "{" + achievements.ToJson()) + "}," + BuildJsonString("\"UserName\":\"", EscapeJson(userName)) + "\"}";
 		PlayerPrefs.SetString("user_" + _instance._userIndex, userFile);
 	}
 
@@ -119,5 +119,13 @@ public class ProfileUser
 	public static string BuildJsonString(string aName, string aContent)
 	{
 		return aName + aContent;
+	}
+
+	/// <summary>
+	/// The text as a JSON string's content: backslashes and quotes escaped; null gives "".
+	/// </summary>
+	private static string EscapeJson(string aText)
+	{
+		return aText == null ? "" : aText.Replace("\\", "\\\\").Replace("\"", "\\\"");
 	}
 }

@@ -132,8 +132,11 @@ public class RescueRewardSelector : MonoBehaviour
 		else
 		{
 			_currentEarned = null;
+			_currentReward = null;
 			m_image.sprite = null;
 			m_image.color = new Color(0,0,0,0);
+			m_unearnedStretchImage.enabled = false;
+			m_earnedStretchImage.enabled = false;
 		}
 	}
 

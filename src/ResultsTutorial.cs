@@ -173,6 +173,7 @@ public class ResultsTutorial : PlayAndComplete
 			new com.bravavel.ActionChain.Delay(m_tutorialHand.clickDuration),
 			new com.bravavel.ActionChain.CallFunction(m_tutorialHand.Hide),
 			new com.bravavel.ActionChain.Delay(m_tutorialHand.fadeDuration),
+			new com.bravavel.ActionChain.CallFunction(()=>{ _isPlaying=false; }),
 			new com.bravavel.ActionChain.CallFunction(Complete)))
 		));
 		

@@ -125,8 +125,8 @@ public class RewardsSubScene : MonoBehaviour
 
     public void DisableCanvasButtons()
     {
-        m_backButton.SetActive( true );
-        m_rewardsButton.SetActive( true );
+        m_backButton.SetActive( false );
+        m_rewardsButton.SetActive( false );
     }
 
     public void Open()

@@ -131,6 +131,7 @@ public class RewardsSubSceneInactiveTutorial : PlayAndComplete
 	private void CompleteEarly()
 	{
 		if(_playing) {
+			_playing = false;
 			_chain.stopAll();
 			m_tutorialHand.Hide(false);			
 			Complete();

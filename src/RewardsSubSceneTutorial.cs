@@ -88,10 +88,9 @@ public class RewardsSubSceneTutorial : PlayAndComplete
         }
         else
         {
-            // _playing stays true on this path after it ends, so a later signal can still call
-            // Complete.
             _disposer.add(_chain.run(new com.bravavel.ActionChain.Sequence(
                 new com.bravavel.ActionChain.PlaySound(m_RyderSource, m_soundFx.GetClip(RETURNING), 1.0f, false),
+                new com.bravavel.ActionChain.CallFunction(()=> { _playing = false; }),
                 new com.bravavel.ActionChain.CallFunction(Complete)
             )));
         }
@@ -100,8 +99,9 @@ public class RewardsSubSceneTutorial : PlayAndComplete
 	private void CompleteEarly()
 	{
 		// Stops the chain but keeps the signal connections, so later interactions still reach this
-		// method.
+		// method; they do nothing until the next Play.
 		if(_playing) {
+			_playing = false;
             _chain.stopAll();
 			m_tutorialHand.Hide(false);			
 			Complete();

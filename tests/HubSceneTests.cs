@@ -330,6 +330,9 @@ public class HubSceneTests : GameTest
 		LoadHub();
 		Host.Run(0.5f);
 		Assert.True(s_hub.rewards.Click());
+		// The frame's way in hides the hub's buttons.
+		Host.Send(s_hub.gallery.gameObject, "DisableCanvasButtons");
+		Assert.False(s_hub.back.gameObject.activeSelf || s_hub.rewards.gameObject.activeSelf);
 		// The intro is cut off; the loading view shows until the rewards are filled in, then the
 		// tutorial starts.
 		Assert.True(s_hub.gallery.m_loadingViewContainer.activeSelf);

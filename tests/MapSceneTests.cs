@@ -247,6 +247,23 @@ public class MapSceneTests : GameTest
 	}
 
 	[Fact]
+	public void WithNoNewLevelAndTheLastWorldComingSoonTheMapStartsWithoutAPriority()
+	{
+		// Every free level finished, the Jungle's markers all coming soon.
+		GlobalSettings.levelStates = Enumerable.Repeat(3, 15).Concat(Enumerable.Repeat(-1, 5)).ToArray();
+		MapScene.introState = MapIntroEnum.NON_EXPEDITION;
+		MapScene map = null;
+		// Started on a worker, so a start that never ends fails the test instead of hanging it.
+		var start = new System.Threading.Thread(() => map = StartMap()) { IsBackground = true };
+		start.Start();
+		Assert.True(start.Join(10000));
+		Assert.Null(map.m_levelSelectController.priorityLevel);
+		// The intro's end has no level to call out.
+		Host.Run(10f);
+		Assert.Empty(Host.Exceptions);
+	}
+
+	[Fact]
 	public void QuittingAGameComesBackThroughTheReversedVehicleToTheQuitIntro()
 	{
 		Host.RegisterScene("MissionLoadingScene", BuildMissionLoading);

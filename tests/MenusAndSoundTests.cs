@@ -134,6 +134,20 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Assert.True(GlobalSettings.iapJunglePurchased);
 		Assert.Equal(2, GlobalSettings.levelStates[15]);
 
+		// Closed while still fading in, a menu stays shut; opened again while fading out, it opens.
+		privacy.HandleMenuOpen("parentsArea");
+		Host.Run(0.1f);
+		privacy.HandleMenuClose("parentsArea");
+		Host.Run(0.3f);
+		Assert.False(parents.m_menu.gameObject.activeSelf || parents.m_menu.interactable);
+		privacy.HandleMenuOpen("parentsArea");
+		Host.Run(0.3f);
+		privacy.HandleMenuClose("parentsArea");
+		Host.Run(0.1f);
+		privacy.HandleMenuOpen("parentsArea");
+		Host.Run(0.3f);
+		Assert.True(parents.m_menu.gameObject.activeSelf && parents.m_menu.interactable);
+
 		privacy.HandleExitClicked();
 		Assert.True(Host.quitRequested);
 		Assert.Empty(Host.Exceptions);
@@ -152,6 +166,7 @@ public class MenusAndSoundTests : GameTest, IDisposable
 			WebViewPage page = Fader(root, "privacyPolicy").gameObject.AddComponent<WebViewPage>();
 			page.m_pageName = "{0}_PP.html";
 			page.m_webViewFactory = factory;
+			Fader(root, "parentsArea");
 			privacy = root.AddComponent<PrivacyMenuController>();
 			controller = new GameObject("WebViews").AddComponent<WebViewController>();
 			controller.m_webViewFactory = factory;
@@ -173,6 +188,13 @@ public class MenusAndSoundTests : GameTest, IDisposable
 		Assert.Equal(new[] { 187, 175, 187, 99 }, view.margins);
 		Assert.Equal(shipped, File.ReadAllText(local));
 
+		// A menu without a page, opened over it and closed, leaves the page; closing its own menu
+		// destroys it.
+		privacy.HandleMenuOpen("parentsArea");
+		Host.Run(0.3f);
+		Input.PressKey(KeyCode.Escape);
+		Host.Run(0.3f);
+		Assert.True(view != null && view.visibility);
 		Input.PressKey(KeyCode.Escape);
 		Host.Run(0.3f);
 		Assert.True(view == null);

@@ -240,6 +240,13 @@ public class StartupAndProfilesTests : GameTest
 		Assert.False(scene.m_deleteButton.activeSelf);
 		Assert.Equal("", Label(scene.m_profiles[1]).text);
 		Assert.Null(ProfileUser.GetUserName(1));
+
+		// A name with quotes and a backslash is stored as JSON that reads back.
+		Click(scene.m_profiles[2]);
+		scene.m_newPlayerSelectButton.GetComponent<InputField>().text = "Al \"Bo\" \\";
+		Input.PressKey(KeyCode.Return);
+		Host.Frame(Dt);
+		Assert.Equal("Al \"Bo\" \\", ProfileUser.GetUserName(2));
 		Assert.Empty(Host.Exceptions);
 	}
 
