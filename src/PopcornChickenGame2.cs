@@ -39,6 +39,7 @@ public class PopcornChickenGame2 : PlayAndComplete
 	
 	protected Signal _endTutorialSignal = new Signal();
 	public Signal EndTutorialSignal { get{ return _endTutorialSignal; } }
+	protected bool _tutorialEnded;
 	
 	private void Awake()
 	{
@@ -67,6 +68,7 @@ public class PopcornChickenGame2 : PlayAndComplete
 	{
 		_inactivitySignal = _inactiveSignaler.InactiveSignal.connect(HandleInactivity);
 		_active = true;
+		_tutorialEnded = false;
 
 		_inputDownConnection = m_dragDist.InputDown.connect(HandleInputDown);
 		_inputUpConnection = m_dragDist.InputUp.connect(HandleInputUp);
@@ -111,8 +113,12 @@ public class PopcornChickenGame2 : PlayAndComplete
 
 	protected void HandleInputDown()
 	{
-		// Starting a drag ends tutorial 2, which may still be playing when game 2 begins.
-		_endTutorialSignal.emit();
+		// The first drag ends tutorial 2, which may still be playing when game 2 begins.
+		if(!_tutorialEnded)
+		{
+			_tutorialEnded = true;
+			_endTutorialSignal.emit();
+		}
 		// Play a touch cue when a player starts to drag, but doesn't play on consecutive drags
 		if(!m_soundFx.m_audioSource.isPlaying) 
 		{
