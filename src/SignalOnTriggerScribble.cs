@@ -27,12 +27,6 @@ public class SignalOnTriggerScribble : MonoBehaviour
 	/// </summary>
 	private Vector3 _lastPatherPos = new Vector3(float.MinValue, float.MinValue, float.MinValue);
 	
-	// Use this for initialization
-	void Start ()
-	{
-		_triggerCount = 0;
-	}
-	
 	// Update is called once per frame
 	void Update ()
 	{	

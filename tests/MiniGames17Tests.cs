@@ -407,6 +407,19 @@ public class MiniGames17Tests : GameTest
 		PlayUpPupAndAway(false);
 	}
 
+	[Fact]
+	public void UpPupAndAwayScribbleOverTheReloadAreaDuringTheIntroStillReloadsOnceTracingIsOn()
+	{
+		Pup2 u = BuildUpPupAndAway();
+		var scribble = u.ctl.m_scribbler.GetComponent<SignalOnTriggerScribble>();
+		Scribble(u, new Vector3(-3, 0, 0));
+		Assert.False(scribble.enabled);
+		Host.Send(u.cam.gameObject, "aniComplete");
+		Assert.True(Within(20f, () => scribble.enabled));
+		Scribble(u, new Vector3(-3, 0, 0));
+		Assert.False(scribble.enabled);
+	}
+
 	// ---- Spot the Cap'n ----
 
 	class Spot
