@@ -45,7 +45,7 @@ namespace com.bravavel.ActionChain
 				_tween = null;
 				
 				// Returns the unused part of this frame's time; zero if there is no overrun.
-				return (float)(( val > 0 ) ? Mathf.Max(0f, dt - val ) : 0);
+				return ( val > 0 ) ? Mathf.Max(0f, dt - val ) : 0;
 			}
 			
 			return val;

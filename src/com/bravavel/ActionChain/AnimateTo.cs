@@ -43,7 +43,7 @@ namespace com.bravavel.ActionChain
 				_tween = null;
 				
 				// Returns the unused part of this frame's time; zero if there is no overrun.
-				return (float)(( val > 0 ) ? Math.Max(0f, dt - val ) : 0);
+				return ( val > 0 ) ? Math.Max(0f, dt - val ) : 0;
 			}
 			
 			return -1;

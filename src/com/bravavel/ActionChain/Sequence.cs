@@ -20,7 +20,7 @@ public class Sequence :  IAction, com.bravavel.util.IDisposable
 	public Sequence(params IAction[] actions)
 	{
 	   _idx = 0;
-	   _runningActions = (null != actions && actions.Length > 0) ? new List<IAction>((IEnumerable<IAction>)actions) : new List<IAction>();
+	   _runningActions = (null != actions && actions.Length > 0) ? new List<IAction>(actions) : new List<IAction>();
 	}
 	
 	/// <summary>
