@@ -10,7 +10,7 @@ public class DeltaDNAInitializer : MonoBehaviour {
 		if (!initialized)
 		{
 			DeltaDNA.SDK.Instance.Settings.DebugMode = true;
-			DeltaDNA.SDK.Instance.ClientVersion = "1.6.1";
+			DeltaDNA.SDK.Instance.ClientVersion = TelteRex.VERSION_VALUE;
 			// Reads keys set by TelteRex.ReadSerialFile, so that must run first.
 			DeltaDNA.SDK.Instance.StartSDK(TelteRex.DELTADNA_KEY_DEV,
 		                               TelteRex.DELTADNA_URL_COLLECT,
