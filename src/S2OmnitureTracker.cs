@@ -29,9 +29,6 @@ public class S2OmnitureTracker : MonoBehaviour
 
 	void OnDestroy()
 	{
-		// The value here is unused; the time actually sent is computed again inside
-		// SendInformation.
-		float fElapsedMissionTime = Time.time - _startTime;
 		SendInformation("exit",m_trackWorld,true);
 	}
 

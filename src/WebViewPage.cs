@@ -23,8 +23,6 @@ public class WebViewPage : MonoBehaviour
 
 	void Awake()
 	{
-		// The parts array is unused.
-		var parts = m_pageName.Split('.');
 		// m_pageName is a format string whose {0} becomes the region prefix.
 		m_pageName = string.Format(m_pageName, LANNEVAN.Localization.LocalizationManager.regionPrefix);
 		// English uses lowercase .htm names in place of the formatted name.
