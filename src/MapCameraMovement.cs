@@ -47,7 +47,7 @@ public class MapCameraMovement : MonoBehaviour
 
 	private void Start()
 	{
-		m_camera.position += m_movement * (float)m_currentMapSectionIndex;
+		m_camera.position += m_movement * m_currentMapSectionIndex;
 		_currentMoveTarget = m_camera.position;
 
 		CenterSectionsAndCamera();

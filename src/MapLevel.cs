@@ -20,66 +20,66 @@ public class MapLevel : MonoBehaviour
 			return;
 		}
 
-		switch((int)m_level)
+		switch(m_level)
 		{
-		case (int)LevelNameEnum.MikeBeaver_3:
+		case LevelNameEnum.MikeBeaver_3:
 			m_levelName = "GiveADogABoneGameScene";
 			break;
-		case (int)LevelNameEnum.RayBear_4:
+		case LevelNameEnum.RayBear_4:
 			m_levelName = "PigPenPickleGameScene";
 			break;
-		case (int)LevelNameEnum.ElGorilla_5:
+		case LevelNameEnum.ElGorilla_5:
 			m_levelName = "UpPupAndAwayGameScene";
 			break;
-		case (int)LevelNameEnum.HappyChicken_6:
+		case LevelNameEnum.HappyChicken_6:
 			m_levelName = "PopcornChickenGameScene";
 			break;
-		case (int)LevelNameEnum.HenrySquirrel_1:
+		case LevelNameEnum.HenrySquirrel_1:
 			m_levelName = "ComeHomePigsGameScene";
 			break;
-		case (int)LevelNameEnum.RalphBee_7:
+		case LevelNameEnum.RalphBee_7:
 			m_levelName = "SleepyBeesGameScene";
 			break;
-		case (int)LevelNameEnum.HappyChicken_1:
+		case LevelNameEnum.HappyChicken_1:
 			m_levelName = "SeaChickenGameScene";
 			break;
-		case (int)LevelNameEnum.ElGorilla_1:
+		case LevelNameEnum.ElGorilla_1:
 			m_levelName = "UnsinkTheCapnGameScene";
 			break;
-		case (int)LevelNameEnum.MikeBeaver_1:
+		case LevelNameEnum.MikeBeaver_1:
 			m_levelName = "WaterKittyGameScene";
 			break;
-		case (int)LevelNameEnum.RalphBee_1:
+		case LevelNameEnum.RalphBee_1:
 			m_levelName = "StrandedDolphinGameScene";
 			break;
-		case (int)LevelNameEnum.ZuriePenguin_1:
+		case LevelNameEnum.ZuriePenguin_1:
 			m_levelName = "LostPenguinsGameScene";
 			break;
-		case (int)LevelNameEnum.GingerPolarBear_4:
+		case LevelNameEnum.GingerPolarBear_4:
 			m_levelName = "DeepSnowGameScene";
 			break;
-		case (int)LevelNameEnum.RayBear_2:
+		case LevelNameEnum.RayBear_2:
 			m_levelName = "CmonCaliGameScene";
 			break;
-		case (int)LevelNameEnum.GingerPolarBear_1:
+		case LevelNameEnum.GingerPolarBear_1:
 			m_levelName = "OhDeerGameScene";
 			break;
-		case (int)LevelNameEnum.HenrySquirrel_2:
+		case LevelNameEnum.HenrySquirrel_2:
 			m_levelName = "IntoTheCaveGameScene";
 			break;
-		case (int)LevelNameEnum.GingerPolarBear_2:
+		case LevelNameEnum.GingerPolarBear_2:
 			m_levelName = "MonkeyBusinessGameScene";
 			break;
-		case (int)LevelNameEnum.ZurieAndGinger:
+		case LevelNameEnum.ZurieAndGinger:
 			m_levelName = "SpotTheCapnGameScene";
 			break;
-		case (int)LevelNameEnum.GingerPolarBear_3:
+		case LevelNameEnum.GingerPolarBear_3:
 			m_levelName = "TempleTroubleGameScene";
 			break;
-		case (int)LevelNameEnum.ZuriePenguin_3:
+		case LevelNameEnum.ZuriePenguin_3:
 			m_levelName = "BabyBirdGameScene";
 			break;
-		case (int)LevelNameEnum.ZuriePenguin_4:
+		case LevelNameEnum.ZuriePenguin_4:
 			m_levelName = "PrimatePursuitGameScene";
 			break;
 		// Levels not listed here keep an empty m_levelName.

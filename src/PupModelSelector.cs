@@ -34,7 +34,7 @@ public class PupModelSelector : MonoBehaviour {
 			}
 			CurrentPup = GlobalSettings.activePups[m_globalPupIndex];
 			// The Pup value indexes m_pupPrefabs, so the array order must match the enum order.
-			_currentPup = (GameObject)Instantiate(m_pupPrefabs[(int)GlobalSettings.activePups[m_globalPupIndex]]);
+			_currentPup = Instantiate(m_pupPrefabs[(int)GlobalSettings.activePups[m_globalPupIndex]]);
 			_currentPup.transform.parent = transform;
 			_currentPup.transform.localPosition = Vector3.zero;
 			_currentPup.transform.localRotation = Quaternion.identity;

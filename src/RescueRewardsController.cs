@@ -28,7 +28,7 @@ public class RescueRewardsController : MonoBehaviour
         rewardSelectors = new List<RescueRewardSelector>();
         for ( int i = 0; i < GlobalSettings.activeRewards.Length; i++ )
         {
-            var rewardSelector = Instantiate( m_prefab ) as RescueRewardSelector;
+            var rewardSelector = Instantiate( m_prefab );
             RectTransform selectorRect = rewardSelector.GetComponent<RectTransform>();
 
             rewardSelectors.Add( rewardSelector );
