@@ -114,7 +114,7 @@ public class LevelSelectorController : MonoBehaviour
 			{
 				l = _aLevelSelectors[j];
 
-				if(l.state == 2)
+				if(l.state == (int)StateEnum.LEVEL_NEW)
 				{
 					l.SetPriority(true);
 					_priorityLevel = l;
@@ -152,7 +152,7 @@ public class LevelSelectorController : MonoBehaviour
 		{
 			l = _aLevelSelectors[i];
 			
-			if(l.state == 1)
+			if(l.state == (int)LevelStateEnum.UNLOCKED)
 			{
 				return l;
 			}
