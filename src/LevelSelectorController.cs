@@ -146,9 +146,9 @@ public class LevelSelectorController : MonoBehaviour
 		LevelSelector l = null;
 		// Returns the first unlocked marker (state 1) in the world, or null if there is none.
 		int START_INDEX = (int)world * 5;
-		int COUNT = START_INDEX + 5;
+		int END_INDEX = START_INDEX + 5;
 
-		for(int i=START_INDEX; i<COUNT; ++i)
+		for(int i=START_INDEX; i<END_INDEX; ++i)
 		{
 			l = _aLevelSelectors[i];
 			
@@ -163,8 +163,8 @@ public class LevelSelectorController : MonoBehaviour
 	public void UpdateLevelSelectors(WorldNameEnum world)
 	{
 		int START_INDEX = (int)world * 5;
-		int COUNT = START_INDEX + 5;
-		for(int i=START_INDEX; i<COUNT; ++i)
+		int END_INDEX = START_INDEX + 5;
+		for(int i=START_INDEX; i<END_INDEX; ++i)
 		{
 			_aLevelSelectors[i].state = GlobalSettings.levelStates[i];
 		}
