@@ -26,7 +26,7 @@ public class ForceTowardsRaycast2D : MonoBehaviour
 			_ray = m_camera.ScreenPointToRay(inputPos);
 			// The cast uses 3D physics, so the layers in m_layerMask need 3D colliders even though
 			// the body being pushed is 2D.
-			if(Physics.Raycast(_ray, out _hit, float.MaxValue, (int)m_layerMask))
+			if(Physics.Raycast(_ray, out _hit, float.MaxValue, m_layerMask))
 			{
 				// The Vector3 difference is cast to Vector2, so depth is dropped.
 				Vector2 differenceVector = _hit.point - m_rigidbody.transform.position;

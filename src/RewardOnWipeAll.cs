@@ -21,7 +21,7 @@ public class RewardOnWipeAll : MonoBehaviour
 
 		foreach (WipeSection section in m_wipeSections)
 		{
-			this._disposer.connect(section.WipedSignal, (System.Action)IncrementWiped);
+			this._disposer.connect(section.WipedSignal, IncrementWiped);
 		}
 	}
 
