@@ -21,8 +21,7 @@ public class TennisBallProjectile : MonoBehaviour
     public void Launch(Vector3 target, bool popOnLand = true)
     {
         _popOnLand = popOnLand;
-        Vector3 v = new Vector3(target.x, target.y, target.z);
-        LeanTween.move(gameObject, new Vector3(v.x, v.y, v.z), 1.0f);
+        LeanTween.move(gameObject, target, 1.0f);
         LeanTween.delayedCall(1.0f, Destroy);
     }
 
