@@ -46,11 +46,11 @@ public class RotateTilt : MonoBehaviour
 		Tilt();
 	}
 
-	protected void PauseChanged(bool val1, bool val2)
+	protected void PauseChanged(bool isPaused, bool wasPaused)
 	{
 		for (int i = 0; i < m_targets.Length; i++)
 		{
-			if (val1)
+			if (isPaused)
 			{
 				LeanTween.pause(m_targets[i].gameObject);
 			}
