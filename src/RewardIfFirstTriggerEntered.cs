@@ -25,7 +25,7 @@ public class RewardIfFirstTriggerEntered : MonoBehaviour
         {
             // Any other trigger firing first disables this component, which drops all connections
             // so the reward can no longer be earned.
-            _disposer.connect<Collider>(other.OnTriggerSignal, Collider => { enabled = false; });
+            _disposer.connect<Collider>(other.OnTriggerSignal, collider => { enabled = false; });
         }
     }
 
