@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 18: the reusable behaviour families no mini-game test drives, wired as a scene wires
+/// The reusable behaviour families no mini-game test drives, wired as a scene wires
 /// them and run from their own start on the engine stand-in.
 /// </summary>
 public class BehaviourFamilyTests : GameTest

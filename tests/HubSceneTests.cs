@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Issue 7: the hub (cutscene choice, idle prompts, map / back) and its rewards gallery.
+/// The hub (cutscene choice, idle prompts, map / back) and its rewards gallery.
 public class HubSceneTests : GameTest
 {
 	/// The hub scene's objects a test drives or looks at.

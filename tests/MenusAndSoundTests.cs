@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Issue 11: the privacy/parents menu, web pages, pause and back, music and voice.
+/// The privacy/parents menu, web pages, pause and back, music and voice.
 public class MenusAndSoundTests : GameTest, IDisposable
 {
 	public MenusAndSoundTests() { GlobalSettings.isPaused._ = false; }

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Issue 14 mini-games (Come Home Pigs, Lost Penguins, Oh Deer, C'mon Cali), each played from its
+/// Come Home Pigs, Lost Penguins, Oh Deer and C'mon Cali, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects built and wired here.
 /// </summary>
 public class MiniGames14Tests : GameTest

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Issue 15: Unsink the Cap'n, Water Kitty, Monkey Business and Sleepy Bees, each played from its
+/// Unsink the Cap'n, Water Kitty, Monkey Business and Sleepy Bees, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
 /// would and input given through the stand-in's device.
 public class MiniGames15Tests : GameTest

@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// Issue 16: Stranded Dolphin, Give a Dog a Bone, Popcorn Chicken and Into the Cave, each played
+/// Stranded Dolphin, Give a Dog a Bone, Popcorn Chicken and Into the Cave, each played
 /// from its controller's Start to the ResultsScene request, with the scene's objects wired as the
 /// scene would and input given through the stand-in's device.
 public class MiniGames16Tests : GameTest

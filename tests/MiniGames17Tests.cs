@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// Issue 17: Baby Bird, Up Pup and Away, Spot the Cap'n and Pig Pen Pickle, each played from its
+/// Baby Bird, Up Pup and Away, Spot the Cap'n and Pig Pen Pickle, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
 /// would and input given through the stand-in's device.
 public class MiniGames17Tests : GameTest

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Utility;
 using Xunit;
 
-/// Issue 12: start-up services, device quality, idle prompts and the tutorial hand, profiles.
+/// Start-up services, device quality, idle prompts and the tutorial hand, profiles.
 public class StartupAndProfilesTests : GameTest
 {
 
