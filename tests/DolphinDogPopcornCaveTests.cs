@@ -8,9 +8,9 @@ using Xunit;
 /// Stranded Dolphin, Give a Dog a Bone, Popcorn Chicken and Into the Cave, each played
 /// from its controller's Start to the ResultsScene request, with the scene's objects wired as the
 /// scene would and input given through the stand-in's device.
-public class MiniGames16Tests : GameTest
+public class DolphinDogPopcornCaveTests : GameTest
 {
-	public MiniGames16Tests() { s_inside.Clear(); }
+	public DolphinDogPopcornCaveTests() { s_inside.Clear(); }
 
 	// ---- shared scene helpers ----
 

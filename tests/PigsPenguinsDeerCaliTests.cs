@@ -9,7 +9,7 @@ using Xunit;
 /// Come Home Pigs, Lost Penguins, Oh Deer and C'mon Cali, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects built and wired here.
 /// </summary>
-public class MiniGames14Tests : GameTest
+public class PigsPenguinsDeerCaliTests : GameTest
 {
 	Camera _cam;
 	SoundFXPlayer _sound;

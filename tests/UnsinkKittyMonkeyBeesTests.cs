@@ -8,7 +8,7 @@ using Xunit;
 /// Unsink the Cap'n, Water Kitty, Monkey Business and Sleepy Bees, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
 /// would and input given through the stand-in's device.
-public class MiniGames15Tests : GameTest
+public class UnsinkKittyMonkeyBeesTests : GameTest
 {
 	Camera _cam;
 	SoundFXPlayer _sfx;

@@ -7,7 +7,7 @@ using Xunit;
 /// Sea Chicken, Primate Pursuit, Temple Trouble and Deep Snow, each played from its
 /// controller's Start to the ResultsScene request, with the scene's objects wired as the scene
 /// would and input given through the stand-in's device.
-public class MiniGames13Tests : GameTest
+public class SeaPrimateTempleSnowTests : GameTest
 {
 	// ---- shared scene helpers ----
 
