@@ -210,7 +210,7 @@ public class HubSceneTests : GameTest
 		var heard = new List<string>();
 		var last = new AudioClip[sources.Length];
 		for (int f = Mathf.CeilToInt(seconds * 30); f > 0; f--) {
-			Host.Frame(1f / 30f);
+			Host.Frame(Dt);
 			for (int i = 0; i < sources.Length; i++) {
 				AudioClip clip = sources[i] && sources[i].isPlaying ? sources[i].clip : null;
 				if (clip != null && clip != last[i]) heard.Add(clip.name.Replace("English/", ""));
@@ -223,7 +223,7 @@ public class HubSceneTests : GameTest
 	static void LoadHub()
 	{
 		Application.LoadLevel("HubScene");
-		Host.Frame(1f / 30f);
+		Host.Frame(Dt);
 	}
 
 	[Fact]

@@ -145,7 +145,7 @@ public class MapSceneTests : GameTest
 		for (int i = 0; i < 150 && Host.LoadedScenes.Count == loaded; i++) {
 			x = s_vehicle.transform.position.x;
 			centred |= Mathf.Abs(x) < 0.01f;
-			Host.Frame(1f / 30f);
+			Host.Frame(Dt);
 		}
 		Assert.True(centred);
 		return x;
@@ -279,7 +279,7 @@ public class MapSceneTests : GameTest
 			pause.m_audioSource = pause.gameObject.AddComponent<AudioSource>();
 			pause.m_loadType = LoadType.MissionReversed;
 		});
-		Host.Frame(1f / 30f);
+		Host.Frame(Dt);
 		GlobalSettings.curWorld = WorldNameEnum.TUNDRA;
 		pause.QuitButtonClickedHandler();
 		Host.Run(2f / 30f);
