@@ -22,10 +22,10 @@ public class LostPenguinsFailHandler : MonoBehaviour
 	{
 		this._hasHadCollision = false;
 		// Connected in Start, so the emitters are connected only after every Awake has run.
-		this._disposer.connect(m_flickTarget.OnTriggerSignal, (System.Action<Collider>)(this.MarkCollision));
+		this._disposer.connect(m_flickTarget.OnTriggerSignal, this.MarkCollision);
 		foreach(SignalWhenUnderVelocity s in this.m_underVelocity)
 		{
-			this._disposer.connect(s.UnderVelocitySignal, (System.Action)(this.CheckForSuccess));
+			this._disposer.connect(s.UnderVelocitySignal, this.CheckForSuccess);
 		}
 	}
 	

@@ -27,11 +27,11 @@ public class LostPenguinsFlickSwapper : VictorySignaller
 		this._currentFlickable = 0;
 		foreach(PlayAndComplete p in this.m_aniIns)
 		{
-			this._disposer.connect(p.CompletedSignal,(System.Action)(this.AniInComplete));
+			this._disposer.connect(p.CompletedSignal,this.AniInComplete);
 		}
 		foreach(PlayAndComplete p in this.m_playAndCompletes)
 		{
-			this._disposer.connect(p.CompletedSignal,(System.Action)(this.CycleFlickables));
+			this._disposer.connect(p.CompletedSignal,this.CycleFlickables);
 		}
 		// At least one intro entry is needed, since index zero is played here.
 		this.m_aniIns[this._currentFlickable].Play();

@@ -15,14 +15,14 @@ public class LostPenguinsSlideSoundController : MonoBehaviour
 		foreach(Flickable f in this.m_flickables)
 		{
 			// Any flick turns the slide audio on; any completion turns it off.
-			this._disposer.connect(f.FlickedSignal,(System.Action)delegate ()
+			this._disposer.connect(f.FlickedSignal,delegate ()
 				{
 					m_audioSource.SetActive(true);
 				});
 		}
 		foreach(PlayAndComplete p in this.m_playAndCompletes)
 		{
-			this._disposer.connect(p.CompletedSignal,(System.Action)delegate ()
+			this._disposer.connect(p.CompletedSignal,delegate ()
 				{
 					m_audioSource.SetActive(false);
 				});

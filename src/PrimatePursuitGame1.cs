@@ -72,7 +72,7 @@ public class PrimatePursuitGame1 : PlayAndComplete
 		
 		// Each scribble update adds a fixed step of 360 times the frame time, however far the
 		// player scribbled.
-		parentTrans.localEulerAngles = new Vector3(parentTrans.localEulerAngles.x, parentTrans.localEulerAngles.y + ((float)(Time.deltaTime * 360f)), parentTrans.localEulerAngles.z );
+		parentTrans.localEulerAngles = new Vector3(parentTrans.localEulerAngles.x, parentTrans.localEulerAngles.y + Time.deltaTime * 360f, parentTrans.localEulerAngles.z );
 
 		//Take off SFX
 		if(_scribblePercentForSFX >= 0.2f)

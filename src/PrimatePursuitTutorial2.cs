@@ -27,12 +27,12 @@ public class PrimatePursuitTutorial2 : PlayAndComplete
         _disposer = gameObject.GetComponent<com.bravavel.util.Disposer>();
         if (!_disposer)
         {
-            _disposer = gameObject.AddComponent<com.bravavel.util.Disposer>() as com.bravavel.util.Disposer;
+            _disposer = gameObject.AddComponent<com.bravavel.util.Disposer>();
         }
 
         _chain = gameObject.GetComponent<com.bravavel.ActionChain.ActionChain>();
         if (!_chain)
-            _chain = gameObject.AddComponent<com.bravavel.ActionChain.ActionChain>() as com.bravavel.ActionChain.ActionChain;
+            _chain = gameObject.AddComponent<com.bravavel.ActionChain.ActionChain>();
 
         _inactiveSignaler = gameObject.GetComponent<InactiveSignaler>();
 		

@@ -103,7 +103,7 @@ public class StrandedDolphinGame2 : PlayAndComplete
 		_pathColliders = new GameObject[m_pathPoints.transform.childCount];
 		for(int i=0;i<m_pathPoints.transform.childCount;i++)
 		{
-			_pathColliders[i] = (m_pathPoints.transform.GetChild(i) as Transform).gameObject;
+			_pathColliders[i] = m_pathPoints.transform.GetChild(i).gameObject;
 			// The path markers act only as triggers and are hidden in play.
 			_pathColliders[i].transform.GetComponent<MeshRenderer>().enabled = false;
 			// once() means each marker can clear its segment a single time.
