@@ -44,10 +44,10 @@ public class CmonCaliGameInactiveTutorial1 : PlayAndComplete
     // === PRIVATE METHODS ================================================
     public override void Play()
     {
-        var spin = m_tutorialHand.GetComponent<RectTransform>();
-        // Snap the hand onto the flickable before reading spin.anchorMin. The MoveRect target
+        var handRect = m_tutorialHand.GetComponent<RectTransform>();
+        // Snap the hand onto the flickable before reading handRect.anchorMin. The MoveRect target
         // below is taken from this position.
-        SpaceTransform.WorldToViewport(spin, m_flickable.gameObject);
+        SpaceTransform.WorldToViewport(handRect, m_flickable.gameObject);
 
         // Set before the chain starts, so a flick on the first frame is handled by CompleteEarly.
         _playing = true;
@@ -68,7 +68,7 @@ public class CmonCaliGameInactiveTutorial1 : PlayAndComplete
                             new Delay(m_tutorialHand.fadeDuration),
                             new CallFunction(m_tutorialHand.MouseDown),
                             new Delay(m_tutorialHand.clickDuration),
-                            new MoveRect(m_tutorialHand.gameObject, spin.anchorMin.x + 0.25f, spin.anchorMin.y + 0.2f, 0.5f),
+                            new MoveRect(m_tutorialHand.gameObject, handRect.anchorMin.x + 0.25f, handRect.anchorMin.y + 0.2f, 0.5f),
                             new CallFunction(m_tutorialHand.MouseUp),
                             new Delay(m_tutorialHand.clickDuration),
                             new CallFunction(m_tutorialHand.Hide),

@@ -45,10 +45,10 @@ public class CmonCaliGameInactiveTutorial2 : PlayAndComplete
     // === PRIVATE METHODS ================================================
     public override void Play()
     {
-        var spin = m_tutorialHand.GetComponent<RectTransform>();
+        var handRect = m_tutorialHand.GetComponent<RectTransform>();
         // The position is taken once, when Play starts. The hand does not follow the target if it
         // moves during the hint.
-        SpaceTransform.WorldToViewport(spin, m_tapTarget);
+        SpaceTransform.WorldToViewport(handRect, m_tapTarget);
 
         // Cleared only by the last step of the sequence or by CompleteEarly, so Complete runs
         // exactly once for each Play.

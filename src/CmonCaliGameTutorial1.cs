@@ -55,7 +55,7 @@ public class CmonCaliGameTutorial1 : PlayAndComplete
         // for good.
         m_inactivitySignaler.Running = false;
 
-        var spin = m_tutorialHand.GetComponent<RectTransform>();
+        var handRect = m_tutorialHand.GetComponent<RectTransform>();
         // The destination is read now, but the hand's start is set later inside the chain. Only
         // the start follows the flickable if it moves during the one second delay.
         var flickDest = SpaceTransform.WorldToViewportCoord(m_tutorialHandFlickDestination);
@@ -76,7 +76,7 @@ public class CmonCaliGameTutorial1 : PlayAndComplete
                             new Sequence(
                                 new IAction[]
                                 {
-                                    new CallFunction(() => SpaceTransform.WorldToViewport(spin, m_flickable.gameObject)),
+                                    new CallFunction(() => SpaceTransform.WorldToViewport(handRect, m_flickable.gameObject)),
                                     new CallFunction(() => m_tutorialHand.Show(false)),
                                     new Delay(m_tutorialHand.fadeDuration),
                                     new CallFunction(m_tutorialHand.MouseDown),

@@ -49,8 +49,8 @@ public class CmonCaliGameTutorial2 : PlayAndComplete
         // The hand is placed immediately, but it stays hidden until Show runs after the intro
         // clip.
         m_inactivitySignaler.Running = false;
-        var spin = m_tutorialHand.GetComponent<RectTransform>();
-        SpaceTransform.WorldToViewport(spin, m_tapTarget);
+        var handRect = m_tutorialHand.GetComponent<RectTransform>();
+        SpaceTransform.WorldToViewport(handRect, m_tapTarget);
 
         // The flag is on through the delay and the intro clip. A tap during the intro ends the
         // tutorial before the hand is shown.
