@@ -45,8 +45,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	/// </summary>
 	public override void Play ()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-
 		_disposer.add(_chain.run(new Sequence(
 
 			new Parallel(
@@ -75,8 +73,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	/// </summary>
 	protected void SecondMouseMove()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-		
 		_disposer.add(_chain.run(new Sequence(
 				
 			new MoveRect(m_tutorialHand.gameObject, 0.8f, 0.15f, 0.5f),
@@ -92,8 +88,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	/// </summary>
 	protected void ThirdMouseMove()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-		
 		_disposer.add(_chain.run(new Sequence(
 			
 			new MoveRect(m_tutorialHand.gameObject, 0.95f, -0.15f, 0.5f),
@@ -116,8 +110,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	/// </summary>
 	public void PlayInactive()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-
 		_disposer.add(_chain.run(new Sequence(
 			new Parallel(
 				new CallFunction(m_tutorialHand.MouseDown),
@@ -134,8 +126,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	
 	protected void SecondMouseMoveInactive()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-		
 		_disposer.add(_chain.run(new Sequence(
 				
 				new MoveRect(m_tutorialHand.gameObject, 0.8f, 0.15f, 0.5f),
@@ -147,8 +137,6 @@ public class DeepSnowGameTutorial1 : PlayAndComplete {
 	
 	protected void ThirdMouseMoveInactive()
 	{
-		RectTransform rect = m_tutorialHand.transform.GetComponent<RectTransform>();
-		
 		_disposer.add(_chain.run(new Sequence(
 			
 				new MoveRect(m_tutorialHand.gameObject, 0.95f, -0.15f, 0.5f),

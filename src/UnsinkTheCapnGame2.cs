@@ -194,7 +194,7 @@ public class UnsinkTheCapnGame2 : PlayAndComplete
         // While this flag is set, OutsideTheLines stays silent so two voice lines do not overlap.
         _inactivityRunning = true;
         RectTransform rect = m_tutorialHand.gameObject.GetComponent<RectTransform>();
-        Vector2 viewportBuoy = SpaceTransform.WorldToViewport(rect, m_buoy);
+        SpaceTransform.WorldToViewport(rect, m_buoy);
         Vector2 buoyPos = SpaceTransform.WorldToViewportCoord(m_anchor);
 
         _disposer.add(_chain.run(new Sequence(new Parallel(
