@@ -147,13 +147,11 @@ public class DeepSnowGameController : MonoBehaviour {
 
     private void Mechanic1Complete()
     {
-        bool val = true;
-
         gameObject.GetComponents<InactiveSignaler>()[0].Running = false;
         m_lineTutorial1.transform.FindChild("Path").gameObject.SetActive(false);
 
         // The reward is always set here, since finishing the drive earns it with no time limit.
-        if(GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower] != val || GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower] == null)
+        if(GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower] != true || GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower] == null)
         {
             GlobalSettings.rewardEarnedState[RescueRewards.PowerPlower] = true;
         }

@@ -110,14 +110,13 @@ public class UpPupAndAwayGameController : MonoBehaviour
 
 	public void OnSkyeTapped()
 	{
-		bool firstTimeCompleted = true;
 		Debug.Log("SKYE WAS TAPPED");
 		if(!_skyeTapped)
 		{
 			
 			// The reward entry is set to true whenever it is not already true, so an earlier
 			// result is never cleared here.
-			if(GlobalSettings.rewardEarnedState[RescueRewards.HighFlyingFetch] != firstTimeCompleted || 
+			if(GlobalSettings.rewardEarnedState[RescueRewards.HighFlyingFetch] != true || 
 			   GlobalSettings.rewardEarnedState[RescueRewards.HighFlyingFetch] == null)
 			{
 				GlobalSettings.rewardEarnedState[RescueRewards.HighFlyingFetch] = true;
