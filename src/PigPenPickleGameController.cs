@@ -228,7 +228,7 @@ public class PigPenPickleGameController : MonoBehaviour
     {
         // The counter is shared by all ten repeats, so a splash sound plays at splats 0 and 5
         // only, two sounds in all.
-        int pind = 0;
+        int splatIndex = 0;
         _disposer.add(_chain.run(
             new Parallel(
                 new Sequence(
@@ -265,7 +265,7 @@ public class PigPenPickleGameController : MonoBehaviour
                             new CallFunction(() => 
                             {
                                 GameObject m = Instantiate(Resources.Load<GameObject>("MudSplatPrefab"), new Vector3(m_mainCanvas.transform.position.x, m_mainCanvas.transform.position.y, m_mainCanvas.transform.position.z), Quaternion.identity) as GameObject;
-								if(pind % 5 == 0)
+								if(splatIndex % 5 == 0)
 								{
 									// Pitch falls in [0.6, 0.8) and volume in [0.2, 0.7), so
 									// repeated splashes don't sound identical.
@@ -276,7 +276,7 @@ public class PigPenPickleGameController : MonoBehaviour
                                 // Splats are parented to the container, which keeps them grouped
                                 // under one object.
                                 m.transform.SetParent(m_mudSplatContainer.transform);
-                                pind++;
+                                splatIndex++;
                             })
                         ),
                         10
