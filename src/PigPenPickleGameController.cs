@@ -444,9 +444,9 @@ public class PigPenPickleGameController : MonoBehaviour
         {
             m_whistleSource.Play();
         }
-        Transform a = m_game2Screws[_curScrew].transform.GetChild(1).transform;
+        Transform screwHead = m_game2Screws[_curScrew].transform.GetChild(1).transform;
         // One complete drag turns the screw head one full turn. For example, pcnt 0.25 adds 90°.
-        a.localEulerAngles = new Vector3(a.localEulerAngles.x, _screwInitialAngle + 360.0f * pcnt, a.localEulerAngles.z);
+        screwHead.localEulerAngles = new Vector3(screwHead.localEulerAngles.x, _screwInitialAngle + 360.0f * pcnt, screwHead.localEulerAngles.z);
         Debug.Log("Triggered");
     }
 	
