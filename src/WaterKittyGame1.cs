@@ -389,7 +389,7 @@ public class WaterKittyGame1 : PlayAndComplete
 
         Vector3 tutHandPos = m_skye.transform.position;
         tutHandPos.y = m_topLaneY;
-        Vector2 viewportHand = SpaceTransform.WorldToViewport(rect, tutHandPos);
+        SpaceTransform.WorldToViewport(rect, tutHandPos);
 
 
         _disposer.add(_chain.run(new Sequence(new Parallel(
@@ -406,7 +406,7 @@ public class WaterKittyGame1 : PlayAndComplete
                         // Works out the bottom lane point from the hero's position at that moment.
                         tutHandPos = m_skye.transform.position;
                     tutHandPos.y = m_botLaneY;
-                    viewportHand = SpaceTransform.WorldToViewport(rect, tutHandPos);}),
+                    SpaceTransform.WorldToViewport(rect, tutHandPos);}),
                 new CallFunction(m_tutorialHand.MouseDown),
                 new Delay(m_tutorialHand.clickDuration),
                 new CallFunction(m_tutorialHand.MouseUp),
