@@ -67,9 +67,9 @@ public class ComeHomePigsGameController : MonoBehaviour {
         {
             collider.enabled = true;
         }
-        foreach (var tileTap in m_game1Complete)
+        foreach (var complete in m_game1Complete)
         {
-            _disposer.connect(tileTap.CompletedSignal, IncremementGame1);
+            _disposer.connect(complete.CompletedSignal, IncremementGame1);
         }
     }
 
@@ -120,8 +120,8 @@ public class ComeHomePigsGameController : MonoBehaviour {
     private void BeginGame2()
     {
         m_game2InputController.enabled = true;
-        foreach (var tileTap in m_game2Complete) {
-            _disposer.connect(tileTap.CompletedSignal, IncremementGame2);
+        foreach (var complete in m_game2Complete) {
+            _disposer.connect(complete.CompletedSignal, IncremementGame2);
         }
     }
 
